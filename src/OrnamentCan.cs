@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// Has no behaviour.
+/// </summary>
+public class OrnamentCan : MonoBehaviour
+{
+
+    
+}
