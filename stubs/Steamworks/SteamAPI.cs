@@ -1,0 +1,1 @@
+namespace Steamworks { public static class SteamAPI {} }

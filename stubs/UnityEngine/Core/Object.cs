@@ -1,0 +1,72 @@
+// Stand-in for the Unity engine (UnityEngine.CoreModule): the base of every engine object, with
+// Unity's null semantics (a destroyed object compares equal to null), Instantiate and Destroy.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public partial class Object
+    {
+        private static int _nextInstanceId;
+        private readonly int _instanceId = ++_nextInstanceId;
+        private string _name = "";
+        internal bool isDestroyed;
+
+        public virtual string name
+        {
+            get => _name;
+            set => _name = value ?? "";
+        }
+
+        public int GetInstanceID() => _instanceId;
+
+        public override string ToString() => $"{name} ({GetType().FullName})";
+
+        public override bool Equals(object other) => other is Object o ? this == o : other == null && isDestroyed;
+
+        public override int GetHashCode() => _instanceId;
+
+        private static bool IsNull(Object o) => (object)o == null || o.isDestroyed;
+
+        public static bool operator ==(Object x, Object y)
+        {
+            bool xNull = IsNull(x), yNull = IsNull(y);
+            if (xNull || yNull) return xNull && yNull;
+            return ReferenceEquals(x, y);
+        }
+
+        public static bool operator !=(Object x, Object y) => !(x == y);
+
+        public static implicit operator bool(Object o) => !IsNull(o);
+
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false);
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object =>
+            Instantiate(original, parent, false);
+
+        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object =>
+            (T)Cloner.Clone(original, parent, instantiateInWorldSpace);
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
+            Instantiate(original, position, rotation, null);
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            var clone = (T)Cloner.Clone(original, parent, true, position, rotation);
+            return clone;
+        }
+
+        /// <summary>Destroys at the end of the frame (or after t seconds of game time).</summary>
+        public static void Destroy(Object obj, float t = 0f)
+        {
+            if (IsNull(obj)) return;
+            Engine.ScheduleDestroy(obj, t);
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            if (IsNull(obj)) return;
+            Engine.DestroyNow(obj);
+        }
+    }
+}

@@ -1,0 +1,186 @@
+// Stand-in for the Unity engine (UnityEngine.CoreModule): Transform, the hierarchy of parents and
+// children with local and world position, rotation and scale.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public partial class Transform : Component, IEnumerable
+    {
+        internal Transform parentInternal;
+        internal readonly List<Transform> children = new List<Transform>();
+        private Vector3 _localPosition;
+        private Quaternion _localRotation = Quaternion.identity;
+        private Vector3 _localScale = Vector3.one;
+
+        internal virtual void CopyFrom(Transform other)
+        {
+            _localPosition = other._localPosition;
+            _localRotation = other._localRotation;
+            _localScale = other._localScale;
+            parentInternal = other.parentInternal;
+            children.AddRange(other.children);
+            foreach (var child in children) child.parentInternal = this;
+            if (parentInternal != null)
+                parentInternal.children[parentInternal.children.IndexOf(other)] = this;
+        }
+
+        public Vector3 localPosition
+        {
+            get => _localPosition;
+            set => _localPosition = value;
+        }
+
+        public Quaternion localRotation
+        {
+            get => _localRotation;
+            set => _localRotation = value;
+        }
+
+        public Vector3 localScale
+        {
+            get => _localScale;
+            set => _localScale = value;
+        }
+
+        public Vector3 position
+        {
+            get => parentInternal == null ? _localPosition : parentInternal.TransformPoint(_localPosition);
+            set => _localPosition = parentInternal == null ? value : parentInternal.InverseTransformPoint(value);
+        }
+
+        public Quaternion rotation
+        {
+            get => parentInternal == null ? _localRotation : parentInternal.rotation * _localRotation;
+            set => _localRotation = parentInternal == null ? value : Quaternion.Inverse(parentInternal.rotation) * value;
+        }
+
+        public Vector3 eulerAngles
+        {
+            get => rotation.eulerAngles;
+            set => rotation = Quaternion.Euler(value);
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get => _localRotation.eulerAngles;
+            set => _localRotation = Quaternion.Euler(value);
+        }
+
+        public Vector3 lossyScale => parentInternal == null ? _localScale : Vector3.Scale(parentInternal.lossyScale, _localScale);
+
+        public Vector3 right => rotation * Vector3.right;
+        public Vector3 up => rotation * Vector3.up;
+
+        public Vector3 TransformPoint(Vector3 point)
+        {
+            var local = _localRotation * Vector3.Scale(_localScale, point) + _localPosition;
+            return parentInternal == null ? local : parentInternal.TransformPoint(local);
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 point)
+        {
+            var p = parentInternal == null ? point : parentInternal.InverseTransformPoint(point);
+            var unrotated = Quaternion.Inverse(_localRotation) * (p - _localPosition);
+            return new Vector3(Div(unrotated.x, _localScale.x), Div(unrotated.y, _localScale.y), Div(unrotated.z, _localScale.z));
+        }
+
+        private static float Div(float a, float b) => b == 0f ? 0f : a / b;
+
+        public void Translate(Vector3 translation) => position += rotation * translation;
+
+        public void Rotate(Vector3 eulers) => _localRotation = _localRotation * Quaternion.Euler(eulers);
+
+        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
+
+        public Transform parent
+        {
+            get => parentInternal;
+            set => SetParent(value, true);
+        }
+
+        public Transform root
+        {
+            get
+            {
+                var t = this;
+                while (t.parentInternal != null) t = t.parentInternal;
+                return t;
+            }
+        }
+
+        public int childCount => children.Count;
+
+        public Transform GetChild(int index) => children[index];
+
+        public void SetParent(Transform p) => SetParent(p, true);
+
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == parentInternal) return;
+            var go = gameObject;
+            bool wasActive = go.activeInHierarchy;
+            Vector3 pos = position, scale = lossyScale;
+            Quaternion rot = rotation;
+
+            if (parentInternal != null) parentInternal.children.Remove(this);
+            else Engine.RemoveRoot(go);
+            parentInternal = p;
+            if (p != null) p.children.Add(this);
+            else Engine.AddRoot(go);
+
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                var ps = p == null ? Vector3.one : p.lossyScale;
+                _localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+            }
+
+            bool nowActive = go.activeInHierarchy;
+            if (wasActive != nowActive) Engine.HierarchyActiveChanged(go, nowActive);
+        }
+
+        public Transform Find(string n)
+        {
+            var t = this;
+            foreach (var part in n.Split('/'))
+            {
+                Transform next = null;
+                foreach (var child in t.children)
+                    if (child.gameObject.name == part) { next = child; break; }
+                if (next == null) return null;
+                t = next;
+            }
+            return t;
+        }
+
+        private List<Transform> Siblings => parentInternal != null ? parentInternal.children : Engine.RootTransforms;
+
+        public int GetSiblingIndex() => Siblings.IndexOf(this);
+
+        public void SetSiblingIndex(int index)
+        {
+            var list = Siblings;
+            list.Remove(this);
+            list.Insert(Mathf.Clamp(index, 0, list.Count), this);
+        }
+
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+
+        public bool IsChildOf(Transform p)
+        {
+            for (var t = this; t != null; t = t.parentInternal)
+                if (t == p) return true;
+            return false;
+        }
+
+        public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
+    }
+
+    public partial class RectTransform : Transform
+    {
+    }
+}
