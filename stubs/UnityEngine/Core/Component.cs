@@ -78,6 +78,12 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
+    public partial class Component
+    {
+        /// <summary>What `ls` prints for this component (a text, a toggle, a sprite...), or null.</summary>
+        internal virtual string Describe() => null;
+    }
+
     public partial class Behaviour
     {
         /// <summary>Engine-side components (Animator, AudioSource, ...) react to being enabled here.</summary>
