@@ -39,6 +39,17 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The world-space box around the shape, at the object's z with no depth.</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                WorldShape().GetBounds(out var min, out var max);
+                return new Bounds(new Vector3((min.x + max.x) / 2f, (min.y + max.y) / 2f, transform.position.z),
+                    new Vector3(max.x - min.x, max.y - min.y, 0f));
+            }
+        }
+
         /// <summary>The centre of the collider's world-space bounds.</summary>
         internal Vector2 WorldCenter
         {
