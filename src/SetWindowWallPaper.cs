@@ -1,4 +1,3 @@
-using Plugins.BuildProcessor;
 using System;
 using System.Collections;
 using System.Runtime.InteropServices;
