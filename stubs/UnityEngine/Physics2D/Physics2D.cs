@@ -180,21 +180,38 @@ namespace UnityEngine
         {
             var live = Colliders.Where(c => c.Live).Select(c =>
             {
-                var shape = c.WorldShape();
-                shape.GetBounds(out var min, out var max);
-                return (c, body: c.Body, shape, min, max);
+                var body = c.Body;
+                return (c, body: (object)body, moving: !IsStatic(body), trigger: c.isTrigger);
             }).ToList();
-            var now = new HashSet<(Collider2D, Collider2D)>();
-            for (int i = 0; i < live.Count; i++)
-                for (int j = i + 1; j < live.Count; j++)
+            var shapes = new (Shape2D shape, Vector2 min, Vector2 max)[live.Count];
+
+            (Shape2D shape, Vector2 min, Vector2 max) ShapeOf(int k)
+            {
+                if (shapes[k].shape == null)
                 {
-                    var a = live[i];
-                    var b = live[j];
-                    if (!a.c.isTrigger && !b.c.isTrigger) continue;
-                    if ((IsStatic(a.body) && IsStatic(b.body)) || (a.body != null && a.body == b.body)) continue;
-                    if (a.max.x < b.min.x || b.max.x < a.min.x || a.max.y < b.min.y || b.max.y < a.min.y) continue;
-                    if (Shape2D.Distance(a.shape, b.shape) <= 0f) now.Add(Key(a.c, b.c));
+                    var shape = live[k].c.WorldShape();
+                    shape.GetBounds(out var min, out var max);
+                    shapes[k] = (shape, min, max);
                 }
+                return shapes[k];
+            }
+
+            var now = new HashSet<(Collider2D, Collider2D)>();
+            // Each pair needs a non-static body on one side: pair every moving collider with the rest.
+            for (int i = 0; i < live.Count; i++)
+            {
+                var a = live[i];
+                if (!a.moving) continue;
+                for (int j = 0; j < live.Count; j++)
+                {
+                    var b = live[j];
+                    if ((j < i && b.moving) || (!a.trigger && !b.trigger) || ReferenceEquals(a.body, b.body)) continue;
+                    var sa = ShapeOf(i);
+                    var sb = ShapeOf(j);
+                    if (sa.max.x < sb.min.x || sb.max.x < sa.min.x || sa.max.y < sb.min.y || sb.max.y < sa.min.y) continue;
+                    if (Shape2D.Distance(sa.shape, sb.shape) <= 0f) now.Add(Key(a.c, b.c));
+                }
+            }
             var exited = Triggers.Where(p => !now.Contains(p)).ToList();
             var enteredNow = now.Where(p => !Triggers.Contains(p)).ToList();
             Triggers.Clear();
