@@ -50,13 +50,25 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The centre of the collider's world-space bounds.</summary>
+        /// <summary>
+        /// Where a click on the collider lands: the centre of its world-space bounds, or, when that
+        /// lies outside the shape (a concave outline), the first point of a grid over the bounds inside it.
+        /// </summary>
         internal Vector2 WorldCenter
         {
             get
             {
-                WorldShape().GetBounds(out var min, out var max);
-                return (min + max) / 2f;
+                var shape = WorldShape();
+                shape.GetBounds(out var min, out var max);
+                var center = (min + max) / 2f;
+                if (shape.Contains(center)) return center;
+                for (int i = 1; i < 8; i++)
+                    for (int j = 1; j < 8; j++)
+                    {
+                        var p = new Vector2(min.x + (max.x - min.x) * i / 8f, min.y + (max.y - min.y) * j / 8f);
+                        if (shape.Contains(p)) return p;
+                    }
+                return center;
             }
         }
 
