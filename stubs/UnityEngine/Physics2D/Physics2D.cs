@@ -67,7 +67,8 @@ namespace UnityEngine
 
         /// <summary>
         /// The collider that OnMouse* messages go to at a world point: among live colliders holding
-        /// the point (Ignore Raycast excepted), the one drawn on top, i.e. the latest in hierarchy order.
+        /// the point (Ignore Raycast excepted), the one drawn on top: by its renderer's (or its
+        /// nearest parent's) sorting layer, then sorting order, then the latest in hierarchy order.
         /// </summary>
         internal static Collider2D MouseTarget(Vector2 worldPoint)
         {
@@ -75,7 +76,11 @@ namespace UnityEngine
             if (hits.Count < 2) return hits.FirstOrDefault();
             var order = new Dictionary<GameObject, int>();
             foreach (var go in Engine.AllGameObjects()) order[go] = order.Count;
-            return hits.OrderBy(c => order.TryGetValue(c.gameObject, out int i) ? i : -1).Last();
+            return hits.Select(c => (c, r: c.GetComponentInParent<Renderer>(true)))
+                .OrderBy(h => h.r == null ? 0 : SortingLayer.GetLayerValueFromID(h.r.sortingLayerID))
+                .ThenBy(h => h.r == null ? 0 : h.r.sortingOrder)
+                .ThenBy(h => order.TryGetValue(h.c.gameObject, out int i) ? i : -1)
+                .Last().c;
         }
 
         /// <summary>The live colliders that move with the body (optionally only the solid ones).</summary>
