@@ -70,7 +70,17 @@ namespace UnityEngine
         public Vector3 lossyScale => parentInternal == null ? _localScale : Vector3.Scale(parentInternal.lossyScale, _localScale);
 
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
+        public Vector3 up
+        {
+            get => rotation * Vector3.up;
+            set
+            {
+                // The rotation that turns the up axis onto the value, as Unity's setter does (2D: about z).
+                var u = up;
+                float angle = (float)(System.Math.Atan2(value.y, value.x) - System.Math.Atan2(u.y, u.x)) * 57.29578f;
+                rotation = Quaternion.Euler(0f, 0f, angle) * rotation;
+            }
+        }
 
         public Vector3 TransformPoint(Vector3 point)
         {
