@@ -91,12 +91,4 @@ namespace UnityEngine
         {
         }
     }
-
-    public partial class MonoBehaviour
-    {
-        /// <summary>Its GameObject became inactive or it is being destroyed: its coroutines and invokes stop.</summary>
-        internal virtual void OnDeactivated()
-        {
-        }
-    }
 }

@@ -261,18 +261,23 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Game time summed in double, so a long run of frames does not drift.</summary>
+        private static double _time, _fixedTime;
+
         /// <summary>Runs one frame of deltaTime seconds.</summary>
         internal static void Frame(float deltaTime)
         {
             Time.deltaTime = deltaTime;
-            Time.time += deltaTime;
+            _time += deltaTime;
+            Time.time = (float)_time;
             Time.frameCount++;
             Behaviours.RemoveAll(b => b.isDestroyed);
 
             RunStarts();
-            while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
+            while (_fixedTime + Time.fixedDeltaTime <= _time + 1e-5)
             {
-                Time.fixedTime += Time.fixedDeltaTime;
+                _fixedTime += Time.fixedDeltaTime;
+                Time.fixedTime = (float)_fixedTime;
                 float frameDelta = Time.deltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
                 foreach (var mb in Behaviours.ToArray())
@@ -304,6 +309,7 @@ namespace UnityEngine
             PendingDestroy.Clear();
             Errors.Clear();
             Time.time = Time.fixedTime = 0f;
+            _time = _fixedTime = 0d;
             Time.frameCount = 0;
             Time.deltaTime = Time.FrameLength;
             Resetting?.Invoke();

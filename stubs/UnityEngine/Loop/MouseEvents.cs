@@ -1,0 +1,60 @@
+// Stand-in for the Unity engine: the OnMouse* messages (OnMouseEnter, OnMouseOver, OnMouseExit,
+// OnMouseDown, OnMouseDrag, OnMouseUp, OnMouseUpAsButton) that Unity sends, before Update, to
+// the scripts on the collider under the mouse (seen through Camera.main).
+namespace UnityEngine
+{
+    internal static class MouseEvents
+    {
+        private static Collider2D _hover, _pressed;
+
+        static MouseEvents()
+        {
+            Engine.BeforeUpdate += Dispatch;
+            Engine.Resetting += () => _hover = _pressed = null;
+        }
+
+        /// <summary>Hooks the messages into the frame (called once by the player).</summary>
+        internal static void Install()
+        {
+        }
+
+        /// <summary>The collider under the mouse, if any.</summary>
+        internal static Collider2D Target()
+        {
+            var cam = Camera.main;
+            return cam == null ? null : Physics2D.MouseTarget(cam.ScreenToWorldPoint(Input.mousePosition));
+        }
+
+        private static void Dispatch()
+        {
+            var target = Target();
+            if (target != _hover)
+            {
+                if (_hover != null) Send(_hover, "OnMouseExit");
+                _hover = target;
+                if (target != null) Send(target, "OnMouseEnter");
+            }
+            if (_hover != null) Send(_hover, "OnMouseOver");
+            if (Input.GetMouseButtonDown(0))
+            {
+                _pressed = _hover;
+                if (_pressed != null) Send(_pressed, "OnMouseDown");
+            }
+            else if (_pressed != null && Input.GetMouseButton(0)) Send(_pressed, "OnMouseDrag");
+            if (Input.GetMouseButtonUp(0) && _pressed != null)
+            {
+                var pressed = _pressed;
+                _pressed = null;
+                Send(pressed, "OnMouseUp");
+                if (pressed == _hover) Send(pressed, "OnMouseUpAsButton");
+            }
+        }
+
+        private static void Send(Component target, string message)
+        {
+            var components = target.gameObject.components;
+            for (int i = 0; i < components.Count; i++)
+                if (components[i] is MonoBehaviour mb && mb.awoken && !mb.isDestroyed) Engine.Call(mb, message);
+        }
+    }
+}
