@@ -7,10 +7,6 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
-        protected virtual void Awake()
-        {
-        }
-
         protected virtual void OnEnable()
         {
         }

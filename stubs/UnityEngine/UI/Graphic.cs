@@ -4,6 +4,8 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : EventSystems.UIBehaviour
     {
+        private static Material _defaultMaterial;
+
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private Material m_Material;
 
@@ -13,9 +15,10 @@ namespace UnityEngine.UI
             set => m_Color = value;
         }
 
+        /// <summary>The material set, else the canvas's shared default UI material.</summary>
         public virtual Material material
         {
-            get => m_Material;
+            get => m_Material != null ? m_Material : _defaultMaterial ?? (_defaultMaterial = new Material("Default UI Material"));
             set => m_Material = value;
         }
 
