@@ -223,27 +223,29 @@ namespace UnityEngine
             Triggers.UnionWith(now);
             foreach (var (a, b) in exited)
             {
-                Send(a, "OnTriggerExit2D", b);
-                Send(b, "OnTriggerExit2D", a);
+                Send(a, "OnTriggerExit2D", b, a.isTrigger);
+                Send(b, "OnTriggerExit2D", a, b.isTrigger);
             }
             foreach (var (a, b) in enteredNow)
             {
-                Send(a, "OnTriggerEnter2D", b);
-                Send(b, "OnTriggerEnter2D", a);
+                Send(a, "OnTriggerEnter2D", b, a.isTrigger);
+                Send(b, "OnTriggerEnter2D", a, b.isTrigger);
             }
         }
 
         /// <summary>
-        /// Sends a physics message to the scripts on the collider's object and, when the body sits on
-        /// another object, on the body's; as in Unity, disabled scripts get it too.
+        /// Sends a physics message to the scripts on the collider's object and on its body's object,
+        /// as in Unity; a collider that touches a trigger without being one gives it only to its
+        /// body (if it has one). Disabled scripts get it too.
         /// </summary>
-        private static void Send(Collider2D target, string message, object arg)
+        private static void Send(Collider2D target, string message, object arg, bool toCollider = true)
         {
             var go = target.gameObject;
             if (target.isDestroyed || go == null || !go.activeInHierarchy) return;
-            foreach (var mb in go.GetComponents<MonoBehaviour>()) Engine.Call(mb, message, arg);
             var body = target.Body;
-            if (body != null && body.gameObject != go)
+            if (toCollider || body == null)
+                foreach (var mb in go.GetComponents<MonoBehaviour>()) Engine.Call(mb, message, arg);
+            if (body != null && (body.gameObject != go || !toCollider))
                 foreach (var mb in body.gameObject.GetComponents<MonoBehaviour>()) Engine.Call(mb, message, arg);
         }
     }
