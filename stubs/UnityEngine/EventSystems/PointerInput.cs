@@ -1,9 +1,10 @@
 // Stand-in for the Unity UI package (UnityEngine.EventSystems): the pointer on UI elements, as the
 // EventSystem and its input module would move it for the typed commands (click, rclick, hold,
-// rhold, hover, drag, set). Handlers are found as ExecuteEvents finds them: enter/exit go to each
-// object from the target up to the common parent with the previous target, a press goes to the
-// nearest object (the target or an ancestor) with a press handler, release and click to the
-// pressed object, drags to the nearest drag handler. Exceptions in handlers are logged.
+// rhold, hover, drag, set), while an EventSystem is enabled. Handlers are found as ExecuteEvents
+// finds them: enter/exit go to each object from the target up to the common parent with the
+// previous target, a press goes to the nearest object (the target or an ancestor) with a press
+// handler, release and click to the pressed object, drags to the nearest drag handler.
+// Exceptions in handlers are logged.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -97,6 +98,7 @@ namespace UnityEngine.EventSystems
             Selectable control = (Selectable)go.GetComponent<Slider>() ?? (Selectable)go.GetComponent<Toggle>() ??
                 (Selectable)go.GetComponent<TMP_Dropdown>() ?? go.GetComponent<TMP_InputField>();
             if (control == null) return $"not a slider, toggle, dropdown or input field: {go.name}";
+            if (EventSystem.current == null) return "no EventSystem in the scene";
             if (!control.Usable) return $"not interactable: {go.name}";
             Hover(go);
             value = value.Trim();
@@ -207,10 +209,13 @@ namespace UnityEngine.EventSystems
             return null;
         }
 
-        /// <summary>Calls the handlers of this kind on the object (gathered first, as ExecuteEvents does); true if there was one.</summary>
+        /// <summary>
+        /// Calls the handlers of this kind on the object (gathered first, as ExecuteEvents does); true if there
+        /// was one. Without an enabled EventSystem the UI gets no events, as in Unity.
+        /// </summary>
         private static bool Execute<T>(GameObject go, Action<T> call) where T : class
         {
-            if (go == null) return false;
+            if (go == null || EventSystem.current == null) return false;
             var handlers = Array.FindAll(go.GetComponents<Component>(), Receives<T>);
             foreach (var handler in handlers)
             {
