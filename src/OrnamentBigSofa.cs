@@ -35,7 +35,7 @@ public class OrnamentBigSofa : MonoBehaviour
             //首次点击弹出提示
             if (SaveManager.Instance.gameData.neverShowOrnamentDropTip)
                 return;
-            Tips.Instance.ShowTip(GameManager.Instance.localizationMgr.GetLocalization((uint)TipUI.Common),GameManager.Instance.localizationMgr.GetLocalization((uint)TipContent.BearTip), 0.5f,OnToggleSelect);
+            Tips.Instance.ShowTip(GameManager.Instance.localizationMgr.GetLocalization((uint)TipContent.BearTip),GameManager.Instance.localizationMgr.GetLocalization((uint)TipUI.Common), 0.5f,OnToggleSelect);
             SteamSDK.SO.FindCreditsDollAchievementSO.RecordDollCount();
             // 触发Steam成就检查
             try

@@ -1,0 +1,7 @@
+/// <summary>
+/// When a FunctionButton may be pressed.
+/// </summary>
+public enum ButtonMode
+{
+    Normal
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Localization ids of one-off tip texts.
+/// </summary>
+public enum TipContent : uint
+{
+    BearTip = 72
+}
