@@ -2,7 +2,9 @@
 // click, rclick, hold, rhold, hover, drag, set, key, scroll, mouse, ls, quit), plays them as a
 // player's mouse and keyboard would, and runs frames of simulated time between them. A press on
 // a UI element goes through the event system's pointer handlers; on the world it moves the mouse
-// onto the object and presses there. Quitting sends OnApplicationQuit and tears the scene down.
+// onto the object and presses there; `click` alone presses where the mouse is, and a press off
+// the screen goes to another window, so the game loses focus (OnApplicationFocus) until the next
+// press on it. Quitting sends OnApplicationQuit and tears the scene down.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -217,14 +219,12 @@ namespace UnityEngine.PlayerLoop
         }
 
         /// <summary>
-        /// Presses at the mouse for one frame (or the seconds given) and releases in the next. With
-        /// nothing of the game under the mouse the press lands on the desktop: the game loses focus.
+        /// Presses at the mouse for one frame (or the seconds given) and releases in the next. A press
+        /// outside the screen lands on another window: the game does not see it and loses focus.
         /// </summary>
         private static void PressWorld(int button, float seconds)
         {
-            bool onGame = MouseEvents.Target() != null;
-            Focus(onGame);
-            if (!onGame) return;
+            if (!FocusAtMouse()) return;
             Input.SetMouseButton(button, true);
             RunFrames(1);
             if (seconds > 0f) RunFor(seconds);
@@ -235,9 +235,7 @@ namespace UnityEngine.PlayerLoop
         private static void DragWorld(GameObject go, Vector2 delta)
         {
             MoveTo(go);
-            bool onGame = MouseEvents.Target() != null;
-            Focus(onGame);
-            if (!onGame) return;
+            if (!FocusAtMouse()) return;
             var start = Input.mousePosition;
             Input.SetMouseButton(0, true);
             RunFrames(1);
@@ -248,6 +246,15 @@ namespace UnityEngine.PlayerLoop
             }
             Input.SetMouseButton(0, false);
             RunFrames(1);
+        }
+
+        /// <summary>A press inside the screen gives the game focus, one outside takes it away.</summary>
+        private static bool FocusAtMouse()
+        {
+            var m = Input.mousePosition;
+            bool inside = m.x >= 0f && m.y >= 0f && m.x < Screen.width && m.y < Screen.height;
+            Focus(inside);
+            return inside;
         }
 
         /// <summary>Sends OnApplicationFocus to the scripts when the game's window gains or loses focus.</summary>

@@ -1,16 +1,25 @@
 // Stand-in for the Unity engine: the OnMouse* messages (OnMouseEnter, OnMouseOver, OnMouseExit,
 // OnMouseDown, OnMouseDrag, OnMouseUp, OnMouseUpAsButton) that Unity sends, before Update, to
-// the scripts on the collider under the mouse (seen through Camera.main).
+// the scripts on the collider under the mouse (seen through Camera.main). While the mouse rests
+// with no button held, what lies under it is looked up every few frames only, so long waits stay
+// fast; a move or a press looks it up at once.
 namespace UnityEngine
 {
     internal static class MouseEvents
     {
+        private const int IdleLookupFrames = 6;
         private static Collider2D _hover, _pressed;
+        private static Vector3 _lastMouse;
+        private static int _lastLookup;
 
         static MouseEvents()
         {
             Engine.BeforeUpdate += Dispatch;
-            Engine.Resetting += () => _hover = _pressed = null;
+            Engine.Resetting += () =>
+            {
+                _hover = _pressed = null;
+                _lastLookup = 0;
+            };
         }
 
         /// <summary>Hooks the messages into the frame (called once by the player).</summary>
@@ -27,7 +36,15 @@ namespace UnityEngine
 
         private static void Dispatch()
         {
-            var target = Target();
+            var mouse = Input.mousePosition;
+            bool idle = mouse == _lastMouse && _pressed == null && !Input.GetMouseButtonDown(0) &&
+                        Time.frameCount - _lastLookup < IdleLookupFrames && (_hover == null || _hover.isActiveAndEnabled);
+            var target = idle ? _hover : Target();
+            if (!idle)
+            {
+                _lastMouse = mouse;
+                _lastLookup = Time.frameCount;
+            }
             if (target != _hover)
             {
                 if (_hover != null) Send(_hover, "OnMouseExit");
