@@ -96,6 +96,7 @@ public class DragObjectController : MonoBehaviour
             transform.position = new Vector3(_targetPosition.x, _targetPosition.y, transform.position.z);
 
             _canMove = false;
+            MonoSingleton<GameManager>.Instance.IsDragging = false;
             _holdRightButtonTimer = 0;
             MonoSingleton<DragInputManager>.Instance.targetObjectSpriteRenderer.sprite = null;
             OnPlace?.Invoke(hitObject);
@@ -152,6 +153,7 @@ public class DragObjectController : MonoBehaviour
     {
         OnBeginDrag?.Invoke();
         _canMove = true;
+        MonoSingleton<GameManager>.Instance.IsDragging = true;
         _startPosition = transform.position;
         MonoSingleton<DragInputManager>.Instance.targetObjectSpriteRenderer.sprite = targetSprite;
         MonoSingleton<DragInputManager>.Instance.targetObjectSpriteRenderer.flipX = IsFlipped();
@@ -162,6 +164,7 @@ public class DragObjectController : MonoBehaviour
         // Returns the object to where DragItem picked it up.
         transform.position = _startPosition;
         _canMove = false;
+        MonoSingleton<GameManager>.Instance.IsDragging = false;
         _holdRightButtonTimer = 0;
         OnCancel?.Invoke(hitObject);
     }

@@ -100,6 +100,9 @@ public class Garden : MonoSingleton<Garden>
     protected override void Awake()
     {
         base.Awake();
+        ornamentsParent = transform;
+        // Taken in Awake, since the save may load (and scene effects read it) before Start.
+        groundTrigger = ground.GetComponent<EdgeCollider2D>();
 
         // Subscribed in Awake so the handler is in place before SaveManager raises OnDataLoaded;
         // it is removed again in OnDestroy.

@@ -9,6 +9,7 @@ public class GlobalVolumController : MonoBehaviour {
     private ColorAdjustments _colorAdjustments;
     private void Awake() {
         _globalVolume = GetComponent<Volume>();
+        MonoSingleton<Garden>.Instance.gvController = this;
         // TryGet leaves a field null when the profile lacks that override, so a profile without
         // ColorAdjustments makes Contrast and PostExposure throw.
         _globalVolume.profile.TryGet(out _bloom);

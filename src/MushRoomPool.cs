@@ -19,7 +19,7 @@ public class MushRoomPool : MonoSingleton<MushRoomPool>
     {
         base.Awake();
         // 初始化通用对象池：预制体、初始容量50、最大容量300、父节点
-        _pool = new PoolBase<MushRoom>(mushroomPrefab, initialCapacity: 50, maxCapacity: 300, mushroomParent);
+        _pool = new PoolBase<MushRoom>(mushroomPrefab, initialSize: 50, maxSize: 300, mushroomParent);
     }
 
 

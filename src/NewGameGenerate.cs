@@ -1,4 +1,3 @@
-using Game_Scripts.Settings;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
@@ -44,6 +43,12 @@ public class NewGameGenerate : MonoBehaviour
 
     public RectTransform videoTutorialButton;
     public RectTransform videoTutorialPage;
+
+    private void Awake()
+    {
+        // Set in Awake: Garden reads it when the save loads, which can come before this Start.
+        MonoSingleton<Garden>.Instance.newGameGenerate = this;
+    }
     
     private void Start()
     {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using MoreMountains.Tools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
