@@ -1,5 +1,5 @@
 // Stand-in for Unity's Universal Render Pipeline package (2D renderer): Light2D, keeping its colour,
-// intensity and outer radius; `ls` shows its intensity, or "off" while it is disabled.
+// intensity and outer radius; `ls` shows its intensity, and "(off)" while it is disabled.
 using System.Globalization;
 
 namespace UnityEngine.Rendering.Universal
@@ -29,6 +29,6 @@ namespace UnityEngine.Rendering.Universal
         }
 
         internal override string Describe() =>
-            "light=" + (enabled ? m_Intensity.ToString("0.##", CultureInfo.InvariantCulture) : "off");
+            "light=" + m_Intensity.ToString("0.##", CultureInfo.InvariantCulture) + (enabled ? "" : " (off)");
     }
 }
