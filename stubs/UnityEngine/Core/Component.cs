@@ -42,6 +42,13 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => gameObject.GetComponentInParent<T>(includeInactive);
 
+        /// <summary>Fills the list (cleared first) with the active components in this object and its children.</summary>
+        public void GetComponentsInChildren<T>(List<T> result)
+        {
+            result.Clear();
+            result.AddRange(gameObject.GetComponentsInChildren<T>());
+        }
+
     }
 
     public partial class Behaviour : Component
