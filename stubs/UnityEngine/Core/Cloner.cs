@@ -125,15 +125,18 @@ namespace UnityEngine
                 ? Activator.CreateInstance(type, true)
                 : FormatterServices.GetUninitializedObject(type);
 
-        private static void CopyFields(object from, object to, Dictionary<Object, Object> map)
+        /// <summary>Unity serializes [Serializable] classes ten levels deep at most.</summary>
+        private const int MaxDepth = 10;
+
+        private static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth = 0)
         {
             foreach (var (field, kind) in Plan(from.GetType()))
-                field.SetValue(to, Copy(field.GetValue(from), kind, field.FieldType, map));
+                field.SetValue(to, Copy(field.GetValue(from), kind, field.FieldType, map, depth));
         }
 
-        private static object Copy(object value, Kind kind, Type type, Dictionary<Object, Object> map)
+        private static object Copy(object value, Kind kind, Type type, Dictionary<Object, Object> map, int depth)
         {
-            if (value == null) return null;
+            if (value == null || kind == Kind.Class && depth >= MaxDepth) return null;
             switch (kind)
             {
                 case Kind.Reference:
@@ -144,7 +147,7 @@ namespace UnityEngine
                     var element = type.GetElementType();
                     var elementKind = KindOf(element);
                     var array = Array.CreateInstance(element, source.Length);
-                    for (int i = 0; i < source.Length; i++) array.SetValue(Copy(source.GetValue(i), elementKind, element, map), i);
+                    for (int i = 0; i < source.Length; i++) array.SetValue(Copy(source.GetValue(i), elementKind, element, map, depth), i);
                     return array;
                 }
                 case Kind.List:
@@ -153,19 +156,19 @@ namespace UnityEngine
                     var element = type.GetGenericArguments()[0];
                     var elementKind = KindOf(element);
                     var list = (IList)Activator.CreateInstance(type, source.Count);
-                    foreach (var item in source) list.Add(Copy(item, elementKind, element, map));
+                    foreach (var item in source) list.Add(Copy(item, elementKind, element, map, depth));
                     return list;
                 }
                 case Kind.Struct:
                 {
                     object copy = RuntimeHelpers.GetObjectValue(value);
-                    CopyFields(value, copy, map);
+                    CopyFields(value, copy, map, depth);
                     return copy;
                 }
                 case Kind.Class:
                 {
                     var copy = Create(value.GetType());
-                    CopyFields(value, copy, map);
+                    CopyFields(value, copy, map, depth + 1);
                     return copy;
                 }
                 default:
