@@ -18,6 +18,7 @@ namespace UnityEngine.PlayerLoop
     public static class Player
     {
         private const int DragSteps = 10;
+        private static readonly string[] PathVerbs = { "click", "rclick", "hold", "rhold", "hover", "drag", "set" };
         private static bool _focused = true;
         private static bool _quit;
 
@@ -114,7 +115,7 @@ namespace UnityEngine.PlayerLoop
                     return true;
             }
 
-            if (path == null) return false;
+            if (path == null || Array.IndexOf(PathVerbs, verb) < 0) return false;
             var go = Find(path);
             if (go == null)
             {
