@@ -310,7 +310,7 @@ public class NewGameGenerate : MonoBehaviour
         tutorialStep10.targetType = TutorialTargetType.GameObject;
         tutorialStep10.targetGameObject = MonoSingleton<WoodBox>.Instance.gameObject;
         // A Click step; completion is detected by the tutorial manager, not by a flag here.
-        tutorialStep10.requiredAction = TutorialAction.Click;
+        tutorialStep10.requiredAction = TutorialAction.LeftClick;
         tutorialStep10.arrowOffset = new Vector2(0f, 50f);
         steps.Add(tutorialStep10);
         
@@ -412,7 +412,7 @@ public class NewGameGenerate : MonoBehaviour
         tutorialStep16.animateName = "Arrow_Down_Left";
         tutorialStep16.targetType = TutorialTargetType.GameObject;
         tutorialStep16.targetGameObject = MonoSingleton<WoodBox>.Instance.gameObject;
-        tutorialStep16.requiredAction = TutorialAction.Click;
+        tutorialStep16.requiredAction = TutorialAction.LeftClick;
         tutorialStep16.arrowOffset = new Vector2(0f, 50f);
         steps.Add(tutorialStep16);
         

@@ -67,7 +67,7 @@ public class TutorialArrow : MonoBehaviour
         }
             
 
-        if (currentStep.targetType == TutorialTargetType.Object && currentStep.targetGameObject != null)
+        if (currentStep.targetType == TutorialTargetType.GameObject && currentStep.targetGameObject != null)
         {
             // 世界坐标转换为屏幕坐标
             Vector2 screenPos = mainCamera.WorldToScreenPoint(currentStep.targetGameObject.transform.position);

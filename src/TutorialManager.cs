@@ -101,7 +101,7 @@ public class TutorialManager : MonoSingleton<TutorialManager>
     private void AttachComponent(TutorialStep step)
     {
         // 获取目标GameObject
-        GameObject target = (step.targetType == TutorialTargetType.Object)
+        GameObject target = (step.targetType == TutorialTargetType.GameObject)
             ? step.targetGameObject
             : step.targetUIElement.gameObject;
             

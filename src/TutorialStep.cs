@@ -7,7 +7,7 @@ using UnityEngine;
 public enum TutorialTargetType
 {
     [Header("游戏对象")]
-    Object,
+    GameObject,
     [Header("UI元素")]
     UIElement
 }
