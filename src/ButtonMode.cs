@@ -1,5 +1,5 @@
 /// <summary>
-/// When a FunctionButton may be pressed.
+/// Mode of a FunctionButton.
 /// </summary>
 public enum ButtonMode
 {
