@@ -1,0 +1,80 @@
+using UnityEngine;
+
+namespace SteamSDK.SO
+{
+
+    /// <summary>
+    /// 触发传说蘑菇特效累计X(Int)次，(变量名LegendaryMushroomEffectCountNew)
+    /// </summary>
+    [CreateAssetMenu(fileName = "LegendaryMushroomEffectAchievementSO", menuName = "创建Steam成就SO/触发X次传说蘑菇特效", order = 2)]
+    public class LegendaryMushroomEffectAchievementSO : SteamAchievementDataSO
+    {
+        /// <summary>
+        /// 本地存储PlayerPrefs的Key（新版本）
+        /// </summary>
+        private const string PREFS_KEY = "LegendaryMushroomEffectCountNew";
+
+        /// <summary>
+        /// 触发成就的检查方法
+        /// </summary>
+        public override bool OnCheck()
+        {
+            if (achievementData.IsAchieved)
+            {
+                return false;
+            }
+            //读取本地存储的数值
+            int currentValue = StorageSystem.LoadIntFromPlayerPrefs(PREFS_KEY);
+            if (currentValue >= requiredNum)
+            {
+                OnTriggerAchievement();
+                return true;
+            }
+
+            return false;
+        }
+
+        public override float GetRunTimeValue()
+        {
+            int currentValue = StorageSystem.LoadIntFromPlayerPrefs(PREFS_KEY);
+            return currentValue;
+        }
+
+        /// <summary>
+        /// 增加传说蘑菇特效次数
+        /// </summary>
+        public static void RecordLegendaryMushroomEffect()
+        {
+            int currentValue = StorageSystem.LoadIntFromPlayerPrefs(PREFS_KEY);
+            StorageSystem.SaveIntToPlayerPrefs(PREFS_KEY, currentValue + 1);
+        }
+
+        public override void OnReset()
+        {
+            StorageSystem.DeleteKeyFromPlayerPrefs(PREFS_KEY);
+        }
+
+        public override void OnUserStatsReceived(bool isAchieved)
+        {
+            base.OnUserStatsReceived(isAchieved);
+            // 安全检查：未绑定变量名则直接返回
+            if (string.IsNullOrEmpty(achievementData.AssociatedVariableName))
+            {
+                return;
+            }
+            
+            if (!achievementData.IsAchieved)
+            {
+                if (achievementData.ValueType == ValueType.Int)
+                {
+                    StorageSystem.SaveIntToPlayerPrefs(PREFS_KEY, (int)GetValue());
+                }
+                else if (achievementData.ValueType == ValueType.Float)
+                {
+                    StorageSystem.SaveFloatToPlayerPrefs(PREFS_KEY, GetValue());
+                }
+
+            }
+        }
+    }
+}
