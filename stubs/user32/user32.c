@@ -58,6 +58,8 @@ static int foreground = -1;
 static int progman, defView, gameWindow = -1, workerW = -1;
 static char wallpaper[260];
 
+static void activateNext(int gone);
+
 static int add(const char *cls, const char *title, int parent, unsigned style, unsigned exstyle,
                int x, int y, int w, int h)
 {
@@ -148,10 +150,10 @@ int DestroyWindow(HWND h)
     if (i < 0) return 0;
     for (int c = 0; c < MAXWIN; c++)
         if (wins[c].used && (wins[c].parent == i || wins[c].owner == i)) DestroyWindow(handle(c));
+    activateNext(i);
     wins[i].used = 0;
     if (i == workerW) workerW = -1;
     if (i == gameWindow) gameWindow = -1;
-    if (foreground == i) foreground = progman;
     return 1;
 }
 
@@ -289,6 +291,15 @@ int SystemParametersInfo(int action, int param, char *value, int winIni)
     return 0;
 }
 
+/* When the foreground window goes away, Windows activates the next window: the game's if it is
+ * shown and not minimized, else the desktop. */
+static void activateNext(int gone)
+{
+    if (foreground != gone) return;
+    int g = gameWindow;
+    foreground = (g >= 0 && g != gone && (wins[g].style & WS_VISIBLE) && !wins[g].iconic) ? g : progman;
+}
+
 static int isOwnWindow(int i) { return i >= 0 && strcmp(wins[i].cls, "Progman") && strcmp(wins[i].cls, "Shell_TrayWnd"); }
 
 /* The active window of the calling thread: the foreground window when it is one of the game's. */
@@ -310,12 +321,12 @@ int ShowWindow(HWND h, int cmd)
     switch (cmd) {
     case 0: /* SW_HIDE */
         wins[i].style &= ~WS_VISIBLE;
-        if (foreground == i) foreground = progman;
+        activateNext(i);
         break;
     case 2: case 6: case 7: case 11: /* minimize: stays visible, loses activation */
         wins[i].style |= WS_VISIBLE;
         wins[i].iconic = 1;
-        if (foreground == i) foreground = progman;
+        activateNext(i);
         break;
     case 1: case 9: /* SW_SHOWNORMAL, SW_RESTORE */
         wins[i].style |= WS_VISIBLE;
