@@ -1,0 +1,308 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
+using UnityEngine.UI;
+using Z.UI;
+
+/// <summary>
+/// The garden: its root and ground, grass, wallpaper and volume, the wood box, the drag manager and
+/// place tool, the pools with the MushRoom and Coin prefabs, the watering bottle and shovel, and on
+/// the canvas the wood-box panel (MushroomUI with its four pages), the catalogue page, the status
+/// bar and the grab tip; and the mushroom data.
+/// </summary>
+public static partial class GameScene
+{
+    private static Garden garden;
+    private static GameObject gameUI;
+    private static GameObjectCheck gameObjectCheck;
+    private static ScreenBoundCollider screenBound;
+    private static Water water;
+    private static MushRoomPool mushRoomPool;
+    private static MushroomUI mushroomUI;
+
+    private static void BuildGarden()
+    {
+        gameObjectCheck = Child(world, "GameObjectCheck").AddComponent<GameObjectCheck>();
+
+        // The screen's bottom edge (taskbar offset), one unit below the ground.
+        var bound = Child(world, "ScreenBound");
+        bound.layer = LayerMask.NameToLayer("ScreenCollider");
+        bound.AddComponent<EdgeCollider2D>().points = new[] { new Vector2(-9.6f, -5.4f), new Vector2(9.6f, -5.4f) };
+        screenBound = bound.AddComponent<ScreenBoundCollider>();
+
+        var gardenRoot = Child(world, "Garden");
+        gardenRoot.transform.position = new Vector3(0f, -4.8f, 0f);
+        var scale = gardenRoot.AddComponent<GameObjectScaleControl>();
+        scale.isScene = true;
+        Set(scale, ("bottomCollider", screenBound));
+        gameManager.gameSceneScaleControl = scale;
+
+        // Saved positions are local to the garden root; the ground line is the mounds' spawn line.
+        var ground = Child(gardenRoot, "Ground");
+        ground.layer = LayerMask.NameToLayer("MainGround");
+        ground.AddComponent<EdgeCollider2D>().points = new[] { new Vector2(-9f, 0.34f), new Vector2(9f, 0.34f) };
+        var mainGround = ground.AddComponent<MainGround>();
+        var groundBack = Child(gardenRoot, "GroundBack");
+        var groundFront = Child(gardenRoot, "GroundFront");
+
+        var wallpaper = Child(gardenRoot, "Wallpaper");
+        wallpaper.layer = LayerMask.NameToLayer("Wallpaper");
+        var wallpaperPrefab = Child(prefabs, "WallPaper", typeof(SpriteRenderer), typeof(WallPaper));
+        var wallpaperContainer = wallpaper.AddComponent<WallpaperContainer>();
+        Set(wallpaperContainer, ("wallpaperPrefab", wallpaperPrefab));
+        wallpaperContainer._wallpaperCollider = wallpaper.AddComponent<BoxCollider2D>();
+        wallpaperContainer._wallpaperCollider.size = new Vector2(38.4f, 10.8f);
+        wallpaperContainer._wallpaperCollider.enabled = false;
+
+        var profile = ScriptableObject.CreateInstance<VolumeProfile>();
+        profile.Add<ColorAdjustments>();
+        profile.Add<Bloom>();
+        profile.Add<Vignette>();
+        var volume = Child(gardenRoot, "GlobalVolume");
+        volume.AddComponent<Volume>().profile = profile;
+        volume.AddComponent<GlobalVolumController>();
+
+        var mushroomsParent = Child(gardenRoot, "Mushrooms");
+        var coinsParent = Child(gardenRoot, "Coins");
+
+        var woodBox = WoodBoxObject(gardenRoot, mainGround);
+
+        garden = gardenRoot.AddComponent<Garden>();
+        garden.wallpaperContainer = wallpaperContainer;
+        Set(garden, ("groundFrontSprites", groundFront.transform), ("groundBackSprites", groundBack.transform),
+            ("groundSpritePrefab", Child(prefabs, "GroundSprite", typeof(SpriteRenderer), typeof(GroundSprite))),
+            ("ground", mainGround), ("woodBox", woodBox.gameObject));
+
+        var drag = Child(world, "DragInputManager");
+        var ghost = Child(drag, "Ghost").AddComponent<SpriteRenderer>();
+        ghost.sortingLayerID = SortingLayer.NameToID("Coins");
+        var dragInput = drag.AddComponent<DragInputManager>();
+        dragInput.targetObjectSpriteRenderer = ghost;
+        dragInput.canPlaceColor = new Color(1f, 1f, 1f, 0.6f);
+        dragInput.canNotPlaceColor = new Color(1f, 0.3f, 0.3f, 0.6f);
+
+        var placeTool = Child(world, "MushroomPlaceTool", typeof(SpriteRenderer));
+        var placeToolLabel = Child(placeTool, "Count").AddComponent<TextMeshPro>();
+        Set(placeTool.AddComponent<MushroomPlaceTool>(), ("textMeshPro", placeToolLabel),
+            ("groundLayer", (LayerMask)LayerMask.GetMask("MainGround")),
+            ("colliderLayer", (LayerMask)LayerMask.GetMask("MushRoomCollider", "ScreenCollider")));
+
+        mushRoomPool = Child(world, "MushRoomPool").AddComponent<MushRoomPool>();
+        Set(mushRoomPool, ("mushroomPrefab", MushroomPrefab()), ("mushroomParent", mushroomsParent.transform));
+        Set(Child(world, "CoinPool").AddComponent<CoinPool>(), ("coinPrefab", CoinPrefab()), ("coinsParent", coinsParent.transform));
+
+        var bottle = Child(world, "Water");
+        var bottleSprite = Child(bottle, "Bottle").AddComponent<SpriteRenderer>();
+        var drops = Child(bottle, "Drops").AddComponent<ParticleSystem>();
+        var dropsMain = drops.main;
+        dropsMain.playOnAwake = false;
+        water = bottle.AddComponent<Water>();
+        Set(water, ("waterSprite", bottleSprite), ("waterParticle", drops));
+
+        var shovel = Child(world, "ShovelCursor", typeof(SpriteRenderer));
+        shovel.SetActive(false);
+        gameManager.shovelCursor = shovel.AddComponent<ShovelCursor>();
+
+        BuildGardenUI(woodBox);
+    }
+
+    /// <summary>The wood box: a placed object that opens the wood-box panel when clicked.</summary>
+    private static WoodBox WoodBoxObject(GameObject gardenRoot, MainGround mainGround)
+    {
+        var box = Child(gardenRoot, "WoodBox", typeof(SpriteRenderer));
+        box.layer = LayerMask.NameToLayer("PlaceObject");
+        box.GetComponent<SpriteRenderer>().sprite = BlankSprite("WoodBox", 96, 80);
+        box.AddComponent<BoxCollider2D>().size = new Vector2(0.96f, 0.8f);
+        var place = Child(box, "PlaceBox").AddComponent<BoxCollider2D>();
+        place.size = new Vector2(0.96f, 0.1f);
+        var drag = box.AddComponent<DragObjectController>();
+        drag.placeCollider = place;
+        Set(drag, ("groundLayer", (LayerMask)LayerMask.GetMask("MainGround")));
+        drag.colliderLayer = LayerMask.GetMask("ScreenCollider");
+        var boxNew = Child(box, "BoxNew", typeof(SpriteRenderer), typeof(Animator), typeof(BoxCollider2D)).AddComponent<BoxNew>();
+        var woodBox = box.AddComponent<WoodBox>();
+        woodBox.boxNew = boxNew;
+        Set(woodBox, ("mainGround", mainGround));
+        return woodBox;
+    }
+
+    /// <summary>The MushRoom template of MushRoomPool (clones are named MushRoom_000...).</summary>
+    private static MushRoom MushroomPrefab()
+    {
+        var root = Child(prefabs, "MushRoom", typeof(PolygonCollider2D));
+        root.layer = LayerMask.NameToLayer("PlaceObject");
+        var sprite = Child(root, "Sprite", typeof(SpriteRenderer), typeof(Animator));
+        var place = Child(root, "PlaceBox").AddComponent<BoxCollider2D>();
+        place.gameObject.layer = LayerMask.NameToLayer("MushRoomCollider");
+        place.size = new Vector2(0.5f, 0.1f);
+        var effect = Child(root, "Effect", typeof(SpriteRenderer), typeof(Animator)).AddComponent<MushroomEffect>();
+        var shining = Child(root, "Shining", typeof(SpriteRenderer), typeof(Animator)).AddComponent<MushroomShining>();
+        var icon = Child(root, "Icon", typeof(SpriteRenderer), typeof(Animator), typeof(IconAnimatorEvent));
+        icon.GetComponent<SpriteRenderer>().sprite = BlankSprite("MushroomIcon", 32, 32);
+        icon.SetActive(false);
+        var light = Child(root, "Light", typeof(Light2D)).AddComponent<MushroomLight>();
+
+        Set(root.AddComponent<AutoUpdatePolygonCollider>(), ("spriteRenderer", sprite.GetComponent<SpriteRenderer>()));
+        var interact = root.AddComponent<MushroomInteract>();
+        Set(interact, ("spriteRenderer", sprite.GetComponent<SpriteRenderer>()),
+            ("bounceCurve", AnimationCurve.EaseInOut(0f, 0f, 1f, 1f)));
+        var drag = root.AddComponent<DragObjectController>();
+        drag.placeCollider = place;
+        Set(drag, ("groundLayer", (LayerMask)LayerMask.GetMask("MainGround")));
+        drag.colliderLayer = LayerMask.GetMask("MushRoomCollider", "ScreenCollider");
+
+        var mushroom = root.AddComponent<MushRoom>();
+        Set(mushroom, ("mushRoomSprite", sprite.GetComponent<SpriteRenderer>()), ("mushRoomAnimator", sprite.GetComponent<Animator>()),
+            ("mushroomEffect", effect), ("mushroomShing", shining), ("mushroomIconTransform", icon.transform),
+            ("mushroomIcon", icon.GetComponent<SpriteRenderer>()), ("mushroomIconAnimator", icon.GetComponent<Animator>()),
+            ("mushroomLight", light), ("moundBreakSprite", BlankSprite("MoundBreak")));
+        // What Unity's serializer gives a prefab: an empty event and an empty level (a mound has no level data).
+        mushroom.onMushroomGrowUp = new UnityEvent<MushroomGrowthType>();
+        mushroom.mushroomPerLevel = new MushroomPerLevel { mushroomPerInteracts = new List<IMushroomInteract>() };
+        return mushroom;
+    }
+
+    /// <summary>The Coin template of CoinPool: a falling body with its sprite and amount label.</summary>
+    private static Coin CoinPrefab()
+    {
+        var root = Child(prefabs, "Coin", typeof(Rigidbody2D), typeof(CircleCollider2D));
+        root.GetComponent<CircleCollider2D>().radius = 0.1f;
+        var sprite = Child(root, "Sprite", typeof(SpriteRenderer), typeof(Animator));
+        var money = Child(root, "Money").AddComponent<TextMeshPro>();
+        var coin = root.AddComponent<Coin>();
+        Set(sprite.AddComponent<CoinAnimationEvent>(), ("coin", coin));
+        Set(coin, ("collectDistance", 0.5f), ("normalSpore", BlankSprite("Spore")), ("pearlSpore", BlankSprite("PearlSpore")),
+            ("_coinSpriteRenderer", sprite.GetComponent<SpriteRenderer>()), ("_coinAnimator", sprite.GetComponent<Animator>()),
+            ("moneyText", money));
+        return coin;
+    }
+
+    /// <summary>On the canvas: the wood-box panel and its catalogue page, the status bar and the grab tip.</summary>
+    private static void BuildGardenUI(WoodBox woodBox)
+    {
+        // MushroomUI hides its panel in Start, the catalogue page hides itself when initialized.
+        gameUI = UI(canvas, "GameUI", typeof(UIReferenceComponent), typeof(ToggleGroup));
+        Parts(gameUI, "MushroomNums_TextMeshProUGUI", "CoinNums_TextMeshProUGUI", "Water_Button",
+            "Gardens_Toggle", "Shopping_Toggle", "MushroomList_Toggle", "Setting_Toggle",
+            "GardensPage_RectTransform", "ShoppingPage_RectTransform", "MushroomsPage_RectTransform",
+            "SettingPage_RectTransform", "ScrollBar_RectTransform", "Close_Button", "Announcement_Button",
+            "CollectAllMushroom_Image", "CollectAllMushroom_LongPressButton", "CollectModeButton_Button");
+        foreach (var tab in new[] { "Gardens", "Shopping", "MushroomList", "Setting" })
+            gameUI.transform.Find(tab).GetComponent<Toggle>().group = gameUI.GetComponent<ToggleGroup>();
+        woodBox.gameUI = gameUI;
+
+        var page = gameUI.transform.Find("MushroomsPage").gameObject;
+        page.AddComponent<UIReferenceComponent>();
+        Parts(page, "mushroomList_ListView", "BarList_ListView", "LockWhenPlaceButton_Button");
+        ToggleSprites(page.transform.Find("LockWhenPlaceButton").gameObject);
+        ItemList(page.transform.Find("mushroomList").gameObject, "Card");
+        ItemList(page.transform.Find("BarList").gameObject, "Bar");
+        var infoPage = UI(canvas, "MushroomInfoPage").AddComponent<MushroomInfoPage>();
+        infoPage.gameObject.SetActive(false);
+        var mushroomsPage = page.AddComponent<MushroomsPage>();
+        Set(mushroomsPage, ("ui", page.GetComponent<UIReferenceComponent>()), ("mushroomInfoPage", infoPage));
+
+        mushroomUI = gameUI.AddComponent<MushroomUI>();
+        mushroomUI.ui = gameUI.GetComponent<UIReferenceComponent>();
+        mushroomUI.water = water;
+        mushroomUI.mushroomPage = mushroomsPage;
+        mushroomUI.gameObjectCheck = gameObjectCheck;
+        Set(mushroomUI, ("collectallmushroom_gameObject", gameUI.transform.Find("CollectAllMushroom").gameObject));
+        Set(gameManager, ("initialList", new IInitial[] { mushroomUI, mushroomsPage }));
+        Set(woodBox.boxNew, ("mushroomUI", mushroomUI));
+
+        var bar = UI(canvas, "StatusBar", typeof(UIReferenceComponent));
+        Parts(bar, "Grab_Button", "Collect_Button", "Collect_Image", "Collect_LongPressButton", "Fill_Image",
+            "Sell_Button", "Sell_Image", "Sell_LongPressButton", "Stats_RectTransform", "NameText_TextMeshProUGUI",
+            "RarityBG_Image", "CoinGnerationText_TextMeshProUGUI", "MaxCoinText_TextMeshProUGUI", "LightIcon_Image",
+            "midMushroomImage_Image", "bigMushroomImage_Image", "GrowthProgress_Slider", "WaterProgress_Slider",
+            "Slider_Slider", "Growth_RectTransform", "SellNum_TextMeshProUGUI", "InfoBtn_Button");
+        var configs = ScriptableObject.CreateInstance<StatusBarConfigs>();
+        Set(configs, ("collectEnable", BlankSprite("CollectEnable")), ("collectDisable", BlankSprite("CollectDisable")),
+            ("sellEnable", BlankSprite("SellEnable")), ("sellDisable", BlankSprite("SellDisable")),
+            ("ornamentSellSprite", BlankSprite("OrnamentSell")), ("mushroomSellSprite", BlankSprite("MushroomSell")));
+        Set(bar.AddComponent<StatusBar>(), ("ui", bar.GetComponent<UIReferenceComponent>()), ("gameObjectCheck", gameObjectCheck),
+            ("statusBarConfigs", configs), ("disableVector3", new Vector3(-10000f, -10000f, 0f)),
+            ("normal_sprite", BlankSprite("NormalBG")), ("rarity_sprite", BlankSprite("RarityBG")),
+            ("epic_sprite", BlankSprite("EpicBG")), ("legendary_sprite", BlankSprite("LegendaryBG")),
+            ("mushroomCollector", bar.transform.Find("Collect").gameObject),
+            ("mushroomCollectAll", gameUI.transform.Find("CollectAllMushroom").gameObject),
+            ("mushroomUI", mushroomUI), ("mushroomInfoPage", infoPage));
+
+        var grabTip = UI(canvas, "IconTip");
+        var frame = UI(grabTip, "Frame");
+        Set(grabTip.AddComponent<IconTip>(), ("grabProcess", UI(frame, "Process").AddComponent<Image>()),
+            ("grabIconFrame", frame.transform), ("disablePosition", new Vector3(-10000f, -10000f, 0f)));
+    }
+
+    /// <summary>A ListView with an inactive item template (a UIReferenceComponent) inside its scroll view.</summary>
+    internal static ListView ItemList(GameObject list, string itemName, params string[] itemParts)
+    {
+        var content = UI(list, "Content");
+        var item = UI(content, itemName, typeof(UIReferenceComponent));
+        Parts(item, itemParts);
+        item.SetActive(false);
+        var view = list.GetComponent<ListView>();
+        if (view == null) view = list.AddComponent<ListView>();
+        Set(view, ("itemTemplate", item.GetComponent<UIReferenceComponent>()), ("scrollRect", list.AddComponent<ScrollRect>()));
+        return view;
+    }
+
+    /// <summary>The mushrooms: one or more of each rarity, the ids the code names, three levels each.</summary>
+    private static List<MushRoomSO> Mushrooms() => new List<MushRoomSO>
+    {
+        Mushroom("MUSHROOM_Level1_1", 1001, MushRoomRarity.Normal),
+        Mushroom("MUSHROOM_Level1_2", 1002, MushRoomRarity.Normal),
+        Mushroom("MUSHROOM_Level2_40", 1003, MushRoomRarity.Rarity),
+        Mushroom("MUSHROOM_Level3_30", 1005, MushRoomRarity.Epic),
+        Mushroom("MUSHROOM_Level4_7", 1008, MushRoomRarity.Legendary),
+        Mushroom("MUSHROOM_Dlc_1", 1012, MushRoomRarity.Dlc, DLCGroup.DLC1),
+    };
+
+    private static MushRoomSO Mushroom(string id, uint nameId, MushRoomRarity rarity, DLCGroup dlc = DLCGroup.None)
+    {
+        var levels = new List<MushroomPerLevel>();
+        for (int level = 0; level < 3; level++)
+        {
+            levels.Add(new MushroomPerLevel
+            {
+                growthType = MushroomGrowthType.Seedling + level,
+                sprites = new List<Sprite> { BlankSprite($"{id}_{level}", 48, 48 + 16 * level) },
+                perMudTexture = BlankTexture($"{id}_Mud{level}"),
+                mushroomPrice = 10 * (level + 1) * ((int)rarity + 1),
+                growthToNextLevel = 100f,
+                growthUpPerSecond = 1f,
+                generateCoinInterval = 10f,
+                maxSaveCoinsAmount = 5 * (level + 1),
+                mushroomColliderWidth = 0.3f + 0.1f * level,
+                coinPosition = new Vector2(0f, 0.3f + 0.15f * level),
+                intervalInteractTime = 1f,
+                mushroomPerInteracts = new List<IMushroomInteract>(),
+            });
+        }
+
+        return new MushRoomSO
+        {
+            name = id,
+            objectID = id,
+            objectNameID = nameId,
+            rarity = rarity,
+            dlcGroup = dlc,
+            spriteInLibrary = BlankSprite(id),
+            lightTexture = BlankTexture(id + "_Light"),
+            lightColor = Color.white,
+            dayLightColor = Color.white,
+            bloomColor = Color.white,
+            dayBloomColor = Color.white,
+            wateringAbsorptivity = 30f,
+            waterLoss = 0.05f,
+            minAutomaticInteractInterval = 20f,
+            maxAutomaticInteractInterval = 40f,
+            mushroomPerLevels = levels,
+            bigMushroomListSprite = new List<Sprite>(),
+        };
+    }
+}

@@ -1,0 +1,185 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Video;
+using Z.UI;
+
+/// <summary>
+/// The small panels: tips and their arrows, the error cross, the announcement, the wood-box menu,
+/// the crowding letter, credits and thanks, the guide videos, the wish list, and the tutorial with
+/// its new-game steps.
+/// </summary>
+public static partial class GameScene
+{
+    private static void BuildPanels()
+    {
+        var tipCanvasCanvas = tipCanvas.GetComponent<Canvas>();
+        tipCanvas.AddComponent<TipCanvas>().tipCanvas = tipCanvasCanvas;
+
+        var arrows = UI(canvas, "ErrorArrowTip");
+        UI(arrows, "Arrow", typeof(Image), typeof(Animator));
+        var arrowTip = arrows.AddComponent<ErrorArrowTip>();
+        arrowTip.errorArrowAnimator2 = UI(canvas, "ErrorArrow2", typeof(Image), typeof(Animator)).GetComponent<Animator>();
+
+        var tips = UI(canvas, "Tips", typeof(UIReferenceComponent));
+        Parts(tips, "T_RectTransform");
+        var body = tips.transform.Find("T").gameObject;
+        Parts(body, "TipImage_Image", "TipText_TextMeshProUGUI", "CloseBtn_Button", "NeverShow_Toggle", "NeverShowText_TextMeshProUGUI");
+        var coinNums = gameUI.transform.Find("CoinNums").gameObject;
+        var mushroomNums = gameUI.transform.Find("MushroomNums").gameObject;
+        var tip = tips.AddComponent<Tips>();
+        tip.ui = tips.GetComponent<UIReferenceComponent>();
+        tip.tipToggle = body.transform.Find("NeverShow").GetComponent<Toggle>();
+        tip.tipToggleText = body.transform.Find("NeverShowText").GetComponent<TextMeshProUGUI>();
+        tip.errorArrowTip = arrowTip;
+        tip.coinText = coinNums.transform;
+        tip.mushroomText = mushroomNums.transform;
+        tip.coinNumText = coinNums.GetComponent<TextMeshProUGUI>();
+        tip.mushroomNumText = mushroomNums.GetComponent<TextMeshProUGUI>();
+        tip.coinNumAnimator = coinNums.AddComponent<Animator>();
+        tip.mushroomNumAnimator = mushroomNums.AddComponent<Animator>();
+        tip.waterUI = gameUI.transform.Find("Water");
+        tip.gardenListToggle = (RectTransform)gameUI.transform.Find("Gardens");
+        tip.gardenListPage = (RectTransform)gameUI.transform.Find("GardensPage");
+        tip.upgradeGardenButton = (RectTransform)gameUI.transform.Find("GardensPage/UpgradeGardenBtn");
+        tip.showTime = 2f;
+        tip.mushroomNumColor = tip.coinColor = Color.white;
+
+        var cross = UI(canvas, "ErrorCross");
+        var crossAnimation = UI(cross, "Cross", typeof(Image), typeof(Animator), typeof(ErrorCrossHideAnimEvent));
+        Set(cross.AddComponent<ErrorCross>(), ("animator", crossAnimation.GetComponent<Animator>()));
+        gameManager.errorCross = cross.GetComponent<ErrorCross>();
+
+        var announcement = UI(canvas, "Announcement");
+        Parts(announcement, "Hello_TextMeshProUGUI", "Hello2_TextMeshProUGUI", "Title_TextMeshProUGUI",
+            "Content_TextMeshProUGUI", "Close_Button");
+        T Text<T>(GameObject panel, string name) where T : Component => panel.transform.Find(name).GetComponent<T>();
+        var notice = announcement.AddComponent<Announcement>();
+        Set(notice, ("announcementHello", Text<TextMeshProUGUI>(announcement, "Hello")),
+            ("announcementHello2", Text<TextMeshProUGUI>(announcement, "Hello2")),
+            ("announcementTitle", Text<TextMeshProUGUI>(announcement, "Title")),
+            ("announcementContent", Text<TextMeshProUGUI>(announcement, "Content")));
+        Text<Button>(announcement, "Close").onClick.AddListener(() => announcement.SetActive(false));
+        announcement.SetActive(false);
+        gameManager.gameAnnouncement = notice;
+
+        var letter = UI(canvas, "LetterMessage");
+        Parts(letter, "Letter_Button");
+        var letterMessage = letter.AddComponent<LetterMessage>();
+        letterMessage.letterButton = Text<Button>(letter, "Letter");
+        letterMessage.letterButton.gameObject.SetActive(false);
+        Set(mushRoomPool, ("letterMessage", letterMessage));
+
+        var menu = UI(canvas, "WoodBoxUI");
+        Parts(menu, "Top_Button", "Mute_Button", "Wallpaper_Button", "Water_Button", "ScaleBig_Button", "ScaleSmall_Button",
+            "MinSize_Button", "Top_Image", "Mute_Image", "Wallpaper_Image", "Water_Image", "ScaleBig_Image",
+            "ScaleSmall_Image", "MinSize_Image");
+        var woodBoxUI = menu.AddComponent<WoodBoxUI>();
+        woodBoxUI.cameraController = cameraController;
+        Set(woodBoxUI, ("water", water), ("offset", new Vector3(0f, 1.2f, 0f)),
+            ("topButton", Text<Button>(menu, "Top")), ("muteButton", Text<Button>(menu, "Mute")),
+            ("backGroundButton", Text<Button>(menu, "Wallpaper")), ("waterButton", Text<Button>(menu, "Water")),
+            ("scaleBigButton", Text<Button>(menu, "ScaleBig")), ("scaleSmallButton", Text<Button>(menu, "ScaleSmall")),
+            ("minSizeButton", Text<Button>(menu, "MinSize")));
+        BlankSprites(woodBoxUI, "nonTopSprite", "nonTopPressSprite", "topSprite", "topPressSprite", "unMuteSprite",
+            "unMutePressSprite", "muteSprite", "mutePressSprite", "unWallpaperSprite", "unWallpaperPressedSprite",
+            "wallpaperSprite", "wallpaperPressSprite");
+        Set(garden.transform.Find("WoodBox").GetComponent<WoodBox>(), ("woodBoxUI", woodBoxUI));
+
+        BuildCredits();
+        var guideVideoPage = BuildGuideVideo();
+
+        var wishList = UI(canvas, "WishListStore");
+        Parts(wishList, "WishList_Button", "Close_Button");
+        Set(wishList.AddComponent<WishListStore>(), ("wishListButton", Text<Button>(wishList, "WishList")),
+            ("closeButton", Text<Button>(wishList, "Close")));
+
+        var ok = UI(tutorialCanvas, "TutorialOK", typeof(Animator), typeof(tutorialOK));
+        var tutorial = tutorialCanvas.AddComponent<TutorialManager>();
+        tutorial.tutorialCanvas = tutorialCanvas.GetComponent<Canvas>();
+        tutorial.finishedOKAnimation = (RectTransform)ok.transform;
+        var arrow = UI(prefabs, "TutorialArrow", typeof(Animator), typeof(Image), typeof(TextMeshProUGUI));
+        var tutorialArrow = arrow.AddComponent<TutorialArrow>();
+        tutorialArrow.animator = arrow.GetComponent<Animator>();
+        tutorialArrow.image = arrow.GetComponent<Image>();
+        tutorialArrow.tutorialText = arrow.GetComponent<TextMeshProUGUI>();
+        tutorialArrow.hintText = UI(arrow, "Text").AddComponent<Text>();
+        tutorial.arrowPrefab = arrow;
+
+        // The new-game steps (after SaveManager: they start from the garden the load made).
+        var waterButton = gameUI.transform.Find("Water").gameObject;
+        waterButton.AddComponent<Animator>();
+        var waterUI = waterButton.AddComponent<WaterUI>();
+        Set(waterUI, ("waterFrame", UI(waterButton, "Frame").AddComponent<Image>()));
+        var steps = Child(late, "NewGameGenerate").AddComponent<NewGameGenerate>();
+        var shopping = gameUI.transform.Find("ShoppingPage");
+        Set(steps, ("shoppingToggle", gameUI.transform.Find("Shopping")), ("settingToggle", gameUI.transform.Find("Setting")),
+            ("settingPage", settingPage.GetComponent<SettingPage>()),
+            ("wallPaperBtn", settingPage.transform.Find("WallpaperButton").gameObject),
+            ("step2ShoppingPage", shopping.GetComponent<ShoppingPage>()),
+            ("step3EggDetail", shopping.GetComponentInChildren<EggDetail>(true)), ("waterUI", waterUI),
+            ("waterButton", waterButton.GetComponent<Button>()), ("waterCursor", water),
+            ("statusButton", canvas.transform.Find("StatusBar/Grab").GetComponent<Button>()),
+            ("waterParticle", water.GetComponentInChildren<ParticleSystem>(true)),
+            ("changeSceneRect", settingPage.transform.Find("ChangeSceneButton")),
+            ("videoTutorialButton", settingPage.transform.Find("GuideButton")), ("videoTutorialPage", guideVideoPage));
+    }
+
+    /// <summary>The credits list (opened from the settings page) and the thanks page.</summary>
+    private static void BuildCredits()
+    {
+        var thanks = UI(canvas, "CreditsThanksPage", typeof(Image));
+        Parts(thanks, "Title_TextMeshProUGUI", "Main_TextMeshProUGUI", "Names_ListView", "Close_Button");
+        var names = ItemList(thanks.transform.Find("Names").gameObject, "Name", "ThanksName_TextMeshProUGUI");
+        var page = thanks.AddComponent<CreditsThanksPage>();
+        Set(page, ("backGroundImage", thanks.GetComponent<Image>()),
+            ("thanksTextTitle", thanks.transform.Find("Title").GetComponent<TextMeshProUGUI>()),
+            ("thanksTextMain", thanks.transform.Find("Main").GetComponent<TextMeshProUGUI>()), ("listView", names),
+            ("smallBackground", BlankSprite("ThanksSmall")), ("bigBackground", BlankSprite("ThanksBig")));
+        thanks.transform.Find("Close").GetComponent<Button>().onClick.AddListener(() => thanks.SetActive(false));
+        thanks.SetActive(false);
+
+        var dolls = Child(world, "Dolls");
+        var doll = Child(prefabs, "CreditsDoll", typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(CreditsDoll));
+        doll.GetComponent<SpriteRenderer>().sprite = BlankSprite("CreditsDoll", 40, 40);
+        doll.GetComponent<BoxCollider2D>().size = new Vector2(0.4f, 0.4f);
+        var credits = UI(canvas, "Credits");
+        Parts(credits, "Credits1_Button", "Credits2_Button", "Credits3_Button", "Close_Button");
+        for (int i = 0; i < 3; i++)
+        {
+            var button = credits.transform.Find("Credits" + (i + 1)).gameObject.AddComponent<CreditsButton>();
+            Set(button, ("TitleID", (uint)(300 + 2 * i)), ("ContentID", (uint)(301 + 2 * i)), ("hasListName", i == 2),
+                ("listName", i == 2 ? new[] { "Friend A", "Friend B", "Friend C" } : new string[0]), ("thanksPage", page),
+                ("dollsParent", dolls.transform), ("creditsDoll_prefab", doll));
+        }
+
+        credits.transform.Find("Close").GetComponent<Button>().onClick.AddListener(() => credits.SetActive(false));
+        credits.SetActive(false);
+        Set(settingPage.GetComponent<SettingPage>(), ("creditsList", credits));
+    }
+
+    /// <summary>The guide video player and its panel; the settings guide button opens it. Returns the panel.</summary>
+    private static RectTransform BuildGuideVideo()
+    {
+        var guide = Child(late, "GuideVideo", typeof(VideoPlayer));
+        var panel = UI(canvas, "GuideVideo");
+        Parts(panel, "Description_TextMeshProUGUI", "Next_Button", "Previous_Button");
+        var ui = guide.AddComponent<GuideVideoUIController>();
+        ui.VideoCanvas = panel;
+        ui.VideoDescriptionText = panel.transform.Find("Description").GetComponent<TextMeshProUGUI>();
+        var controller = guide.AddComponent<GuideVideoController>();
+        controller.videoPlayer = guide.GetComponent<VideoPlayer>();
+        controller.guideVideoUIController = ui;
+        controller.guideVideos = new GuideVideoController.GuideVideo[3];
+        for (int i = 0; i < 3; i++)
+        {
+            controller.guideVideos[i].videoDescription = (uint)(400 + i);
+            controller.guideVideos[i].videoClip = new VideoClip("Guide" + (i + 1), 20 + 5 * i);
+        }
+
+        panel.transform.Find("Next").GetComponent<Button>().onClick.AddListener(controller.PlayNextVideo);
+        panel.transform.Find("Previous").GetComponent<Button>().onClick.AddListener(controller.PlayPreviousVideo);
+        settingPage.transform.Find("GuideButton").GetComponent<Button>().onClick.AddListener(controller.ToggleVideoCanvas);
+        return (RectTransform)panel.transform;
+    }
+}

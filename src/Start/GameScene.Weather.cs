@@ -1,0 +1,119 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.UI;
+using Z.UI;
+
+/// <summary>
+/// Weather (rain, leaf and snow particles, the rain watering, the weather panel), the scene effects
+/// (firefly and Tyndall groups), the audio (mixer, music tracks, every sound the code plays) and the
+/// white noise with its panel.
+/// </summary>
+public static partial class GameScene
+{
+    /// <summary>Every sound name the code plays (AudioManager throws on a name it does not hold).</summary>
+    private static readonly string[] SoundNames =
+    {
+        "1LevelMoundUp", "2LevelMoundUp", "3LevelMoundUp", "4LevelMoundUp", "AudioSetting", "BreakMound", "ClickMound",
+        "ClickMushroom_Big", "DoorClose", "DoorFullOpen", "DoorHalfOpen", "EggOrnamentBtn", "EggRotate", "EnterMushroom",
+        "EnterWaterBottle", "Error2", "FrogInteractEnter", "FrogInteractEnter2", "GardenEnterDoor", "GardenGetCoin",
+        "GardenOpenDoor", "GenerateCoins", "GetCatalogMushroom", "GrabMushroom_Big", "HoldBuyEggButton",
+        "HoldGrabMushroom", "LackWater", "LightBoardClose", "LightBoardOpen", "LightBoardTwinkle", "MushroomGetWater",
+        "MushroomGrowUp", "MushroomInteractSound", "OvenClose", "OvenOpen", "PlaceMushroom", "PlaceMushroom_Big",
+        "PlaceOrnament", "RadioNoise", "SelectOrnament", "SettingButton", "SunumbrellaClose", "SunumbrellaOpen",
+        "SunumbrellaTelescopic", "TentClose", "TentOpen", "Top", "TouchMushroom_Big", "TubClose", "TubOpen",
+        "TubWaterLoop", "UINewDisappear", "UIOrnamentSelect", "UIPage", "UIPurchase", "WallPaper", "WashMachineClose",
+        "WashMachineOpen", "eggLevel1", "eggLevel2", "eggLevel3", "eggLevel4", "getCoin", "grabMushroomButton", "ClownBall",
+    };
+
+    private static readonly string[] WhiteNoiseNames = { "WhiteNoise_Rain", "WhiteNoise_Fire" };
+
+    private static void BuildWeather()
+    {
+        var mixer = new AudioMixer("BGM", "SFX", "WhiteNoise");
+        Set(late.AddComponent<AudioManager>(), ("mixer", mixer),
+            ("bgmAudios", new[] { Sound("Track1", 120f, true), Sound("Track2", 150f, true) }),
+            ("sfxAudios", SoundNames.Select(name => Sound(name, 1f)).Concat(WhiteNoiseNames.Select(name => Sound(name, 10f, true))).ToArray()));
+
+        var effects = Child(garden.gameObject, "SceneEffects");
+        var sceneEffects = effects.AddComponent<SceneEffectController>();
+        Set(sceneEffects, ("effectsParent", effects.transform), ("sceneEffectGroup", new List<SceneEffectGroup>
+        {
+            new SceneEffectGroup { effectEnum = EffectEnum.Firefly },
+            new SceneEffectGroup { effectEnum = EffectEnum.Tyndall },
+        }));
+        garden.SceneEffectController = sceneEffects;
+
+        var weather = Child(late, "Weather");
+        var controller = weather.AddComponent<WeatherEffectController>();
+        foreach (var type in new[] { EffectEnum.Rain, EffectEnum.Leaf, EffectEnum.Snow })
+        {
+            var particles = Child(weather, type.ToString()).AddComponent<ParticleSystem>();
+            var main = particles.main;
+            main.playOnAwake = false;
+            controller.weatherEffects.Add(new WeatherEffectController.WeatherEffectData
+            {
+                weatherType = type, particleSystem = particles, isInRandomPool = true,
+            });
+        }
+
+        weather.AddComponent<RainWateringController>();
+        controller.WeatherCanvas = WeatherPanel();
+
+        var whiteNoisePanel = UI(canvas, "WhiteNoise");
+        var items = WhiteNoiseNames.Select(name =>
+        {
+            var row = UI(whiteNoisePanel, name);
+            Parts(row, "Toggle_Toggle", "Volume_Slider");
+            row.transform.Find("Volume").GetComponent<Slider>().maxValue = 10f;
+            return new WhiteNoiseUIController.WhiteNoiseItem
+            {
+                audioName = name, toggle = row.GetComponentInChildren<Toggle>(true), volumeSlider = row.GetComponentInChildren<Slider>(true),
+            };
+        }).ToArray();
+        Parts(whiteNoisePanel, "Master_Slider");
+        var master = whiteNoisePanel.transform.Find("Master").GetComponent<Slider>();
+        master.maxValue = 10f;
+        var whiteNoiseUI = whiteNoisePanel.AddComponent<WhiteNoiseUIController>();
+        whiteNoiseUI.whiteNoiseItems = items;
+        whiteNoiseUI.masterVolumeSlider = master;
+        Set(Child(late, "WhiteNoiseManager").AddComponent<WhiteNoiseManager>(), ("mixer", mixer),
+            ("whiteNoiseUIController", whiteNoiseUI),
+            ("whiteNoiseAudios", WhiteNoiseNames.Select(name => BlankClip(name, 10f)).ToArray()));
+    }
+
+    /// <summary>A sound entry: a blank clip of the given length under its name.</summary>
+    private static Audio Sound(string name, float seconds, bool loop = false) =>
+        new Audio { audioName = name, clip = BlankClip(name, seconds), volume = 1f, pitch = 1f, isLoop = loop };
+
+    /// <summary>The weather panel: a row per weather and the firefly and Tyndall buttons; it hides itself in Awake.</summary>
+    private static WeatherUIController WeatherPanel()
+    {
+        var panel = UI(canvas, "WeatherPanel");
+        var rows = new[] { "Rain", "Leaf", "Snow" }.Select(weather =>
+        {
+            var row = UI(panel, weather, typeof(UIReferenceComponent));
+            Parts(row, weather + "_Icon_Button", weather + "_OnceButton_Button", weather + "_StartAndStopButton_Button",
+                weather + "_RandomValueButton_Button", weather + "_Slider_Slider", weather + "_Text_TextMeshProUGUI");
+            foreach (var button in row.GetComponentsInChildren<Button>(true)) ToggleSprites(button.gameObject);
+            row.GetComponentInChildren<Slider>(true).maxValue = 10f;
+            return row.GetComponent<UIReferenceComponent>();
+        }).ToArray();
+        Button EffectButton(string name)
+        {
+            Parts(panel, name + "_Button");
+            var button = panel.transform.Find(name).gameObject;
+            ToggleSprites(button);
+            return button.GetComponent<Button>();
+        }
+
+        var ui = panel.AddComponent<WeatherUIController>();
+        Set(ui, ("rain_ui", rows[0]), ("leaf_ui", rows[1]), ("snow_ui", rows[2]),
+            ("FireFlyBtn", EffectButton("FireFly")), ("FireFlyOnceBtn", EffectButton("FireFlyOnce")),
+            ("FireFlyStartAndStopBtn", EffectButton("FireFlyStartAndStop")), ("TyndallEffectBtn", EffectButton("Tyndall")),
+            ("TyndallEffectOnceBtn", EffectButton("TyndallOnce")),
+            ("TyndallEffectStartAndStopBtn", EffectButton("TyndallStartAndStop")));
+        return ui;
+    }
+}
