@@ -114,10 +114,13 @@ public static partial class GameScene
     {
         var box = Child(gardenRoot, "WoodBox", typeof(SpriteRenderer));
         box.layer = LayerMask.NameToLayer("PlaceObject");
-        box.GetComponent<SpriteRenderer>().sprite = BlankSprite("WoodBox", 96, 80);
-        box.AddComponent<BoxCollider2D>().size = new Vector2(0.96f, 0.8f);
+        box.GetComponent<SpriteRenderer>().sprite = BlankSprite("WoodBox", 96, 80, true);
+        var body = box.AddComponent<BoxCollider2D>();
+        body.size = new Vector2(0.96f, 0.8f);
+        body.offset = new Vector2(0f, 0.4f);
         var place = Child(box, "PlaceBox").AddComponent<BoxCollider2D>();
         place.size = new Vector2(0.96f, 0.1f);
+        place.offset = new Vector2(0f, 0.05f);
         var drag = box.AddComponent<DragObjectController>();
         drag.placeCollider = place;
         Set(drag, ("groundLayer", (LayerMask)LayerMask.GetMask("MainGround")));
@@ -198,7 +201,10 @@ public static partial class GameScene
         page.AddComponent<UIReferenceComponent>();
         Parts(page, "mushroomList_ListView", "BarList_ListView", "LockWhenPlaceButton_Button");
         ToggleSprites(page.transform.Find("LockWhenPlaceButton").gameObject);
-        ItemList(page.transform.Find("mushroomList").gameObject, "Card");
+        MushroomCard(ItemList(page.transform.Find("mushroomList").gameObject, "Card", "MushRoomCard_Image",
+            "MushRoomCard_Button", "MushRoomCard_Animator", "nums_TextMeshProUGUI", "nums_Image", "nums_Animator",
+            "mushroomImage_Image", "hasLightIcon_Image", "new_UINew", "new_Animator", "Info_Button", "Info_Animator",
+            "Sell_Button", "Sell_Animator", "Lock_Button", "Lock_Image"));
         ItemList(page.transform.Find("BarList").gameObject, "Bar");
         var infoPage = UI(canvas, "MushroomInfoPage").AddComponent<MushroomInfoPage>();
         infoPage.gameObject.SetActive(false);
@@ -238,6 +244,32 @@ public static partial class GameScene
             ("grabIconFrame", frame.transform), ("disablePosition", new Vector3(-10000f, -10000f, 0f)));
     }
 
+    /// <summary>A catalogue card (the list's item template) and its name tip.</summary>
+    private static void MushroomCard(ListView list)
+    {
+        var item = Get<UIReferenceComponent>(list, "Content/Card");
+        var tip = UI(item.gameObject, "Tip", typeof(UIReferenceComponent), typeof(Animator));
+        Parts(tip, "TipImage_Image", "MushroomName_TextMeshProUGUI", "Rope_Image");
+        var mushroomTip = tip.AddComponent<MushroomTip>();
+        Set(mushroomTip, ("ui", tip.GetComponent<UIReferenceComponent>()), ("animator", tip.GetComponent<Animator>()));
+        var card = Get<Transform>(item, "MushRoomCard").gameObject.AddComponent<MushroomCard>();
+        card.ui = item;
+        card.mushroomTip = mushroomTip;
+        card.show = Color.white;
+        card.hide = Color.black;
+        card.numText = Get<TMPro.TextMeshProUGUI>(item, "nums");
+        card.numsAnimator = Get<Animator>(item, "nums");
+        card.mushroomCardButtonAnimator = Get<Animator>(item, "MushRoomCard");
+        card.informationButton = Get<Button>(item, "Info");
+        card.informationButtonAnimator = Get<Animator>(item, "Info");
+        card.sellButton = Get<Button>(item, "Sell");
+        card.sellButtonAnimator = Get<Animator>(item, "Sell");
+        card.lockButton = Get<Button>(item, "Lock");
+        card.lockButtonImage = Get<Image>(item, "Lock");
+        card.normalMushroomButtonAnimator = new AnimatorController { name = "NormalMushroomButton" };
+        card.bigMushroomButtonAnimator = new AnimatorController { name = "BigMushroomButton" };
+    }
+
     /// <summary>A ListView with an inactive item template (a UIReferenceComponent) inside its scroll view.</summary>
     internal static ListView ItemList(GameObject list, string itemName, params string[] itemParts)
     {
@@ -270,7 +302,7 @@ public static partial class GameScene
             levels.Add(new MushroomPerLevel
             {
                 growthType = MushroomGrowthType.Seedling + level,
-                sprites = new List<Sprite> { BlankSprite($"{id}_{level}", 48, 48 + 16 * level) },
+                sprites = new List<Sprite> { BlankSprite($"{id}_{level}", 48, 48 + 16 * level, true) },
                 perMudTexture = BlankTexture($"{id}_Mud{level}"),
                 mushroomPrice = 10 * (level + 1) * ((int)rarity + 1),
                 growthToNextLevel = 100f,

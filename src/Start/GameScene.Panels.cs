@@ -29,8 +29,8 @@ public static partial class GameScene
         var mushroomNums = gameUI.transform.Find("MushroomNums").gameObject;
         var tip = tips.AddComponent<Tips>();
         tip.ui = tips.GetComponent<UIReferenceComponent>();
-        tip.tipToggle = body.transform.Find("NeverShow").GetComponent<Toggle>();
-        tip.tipToggleText = body.transform.Find("NeverShowText").GetComponent<TextMeshProUGUI>();
+        tip.tipToggle = Get<Toggle>(body, "NeverShow");
+        tip.tipToggleText = Get<TextMeshProUGUI>(body, "NeverShowText");
         tip.errorArrowTip = arrowTip;
         tip.coinText = coinNums.transform;
         tip.mushroomText = mushroomNums.transform;
@@ -53,20 +53,19 @@ public static partial class GameScene
         var announcement = UI(canvas, "Announcement");
         Parts(announcement, "Hello_TextMeshProUGUI", "Hello2_TextMeshProUGUI", "Title_TextMeshProUGUI",
             "Content_TextMeshProUGUI", "Close_Button");
-        T Text<T>(GameObject panel, string name) where T : Component => panel.transform.Find(name).GetComponent<T>();
         var notice = announcement.AddComponent<Announcement>();
-        Set(notice, ("announcementHello", Text<TextMeshProUGUI>(announcement, "Hello")),
-            ("announcementHello2", Text<TextMeshProUGUI>(announcement, "Hello2")),
-            ("announcementTitle", Text<TextMeshProUGUI>(announcement, "Title")),
-            ("announcementContent", Text<TextMeshProUGUI>(announcement, "Content")));
-        Text<Button>(announcement, "Close").onClick.AddListener(() => announcement.SetActive(false));
+        Set(notice, ("announcementHello", Get<TextMeshProUGUI>(announcement, "Hello")),
+            ("announcementHello2", Get<TextMeshProUGUI>(announcement, "Hello2")),
+            ("announcementTitle", Get<TextMeshProUGUI>(announcement, "Title")),
+            ("announcementContent", Get<TextMeshProUGUI>(announcement, "Content")));
+        Get<Button>(announcement, "Close").onClick.AddListener(() => announcement.SetActive(false));
         announcement.SetActive(false);
         gameManager.gameAnnouncement = notice;
 
         var letter = UI(canvas, "LetterMessage");
         Parts(letter, "Letter_Button");
         var letterMessage = letter.AddComponent<LetterMessage>();
-        letterMessage.letterButton = Text<Button>(letter, "Letter");
+        letterMessage.letterButton = Get<Button>(letter, "Letter");
         letterMessage.letterButton.gameObject.SetActive(false);
         Set(mushRoomPool, ("letterMessage", letterMessage));
 
@@ -77,10 +76,10 @@ public static partial class GameScene
         var woodBoxUI = menu.AddComponent<WoodBoxUI>();
         woodBoxUI.cameraController = cameraController;
         Set(woodBoxUI, ("water", water), ("offset", new Vector3(0f, 1.2f, 0f)),
-            ("topButton", Text<Button>(menu, "Top")), ("muteButton", Text<Button>(menu, "Mute")),
-            ("backGroundButton", Text<Button>(menu, "Wallpaper")), ("waterButton", Text<Button>(menu, "Water")),
-            ("scaleBigButton", Text<Button>(menu, "ScaleBig")), ("scaleSmallButton", Text<Button>(menu, "ScaleSmall")),
-            ("minSizeButton", Text<Button>(menu, "MinSize")));
+            ("topButton", Get<Button>(menu, "Top")), ("muteButton", Get<Button>(menu, "Mute")),
+            ("backGroundButton", Get<Button>(menu, "Wallpaper")), ("waterButton", Get<Button>(menu, "Water")),
+            ("scaleBigButton", Get<Button>(menu, "ScaleBig")), ("scaleSmallButton", Get<Button>(menu, "ScaleSmall")),
+            ("minSizeButton", Get<Button>(menu, "MinSize")));
         BlankSprites(woodBoxUI, "nonTopSprite", "nonTopPressSprite", "topSprite", "topPressSprite", "unMuteSprite",
             "unMutePressSprite", "muteSprite", "mutePressSprite", "unWallpaperSprite", "unWallpaperPressedSprite",
             "wallpaperSprite", "wallpaperPressSprite");
@@ -91,8 +90,8 @@ public static partial class GameScene
 
         var wishList = UI(canvas, "WishListStore");
         Parts(wishList, "WishList_Button", "Close_Button");
-        Set(wishList.AddComponent<WishListStore>(), ("wishListButton", Text<Button>(wishList, "WishList")),
-            ("closeButton", Text<Button>(wishList, "Close")));
+        Set(wishList.AddComponent<WishListStore>(), ("wishListButton", Get<Button>(wishList, "WishList")),
+            ("closeButton", Get<Button>(wishList, "Close")));
 
         var ok = UI(tutorialCanvas, "TutorialOK", typeof(Animator), typeof(tutorialOK));
         var tutorial = tutorialCanvas.AddComponent<TutorialManager>();
@@ -119,7 +118,7 @@ public static partial class GameScene
             ("step2ShoppingPage", shopping.GetComponent<ShoppingPage>()),
             ("step3EggDetail", shopping.GetComponentInChildren<EggDetail>(true)), ("waterUI", waterUI),
             ("waterButton", waterButton.GetComponent<Button>()), ("waterCursor", water),
-            ("statusButton", canvas.transform.Find("StatusBar/Grab").GetComponent<Button>()),
+            ("statusButton", Get<Button>(canvas, "StatusBar/Grab")),
             ("waterParticle", water.GetComponentInChildren<ParticleSystem>(true)),
             ("changeSceneRect", settingPage.transform.Find("ChangeSceneButton")),
             ("videoTutorialButton", settingPage.transform.Find("GuideButton")), ("videoTutorialPage", guideVideoPage));
@@ -133,10 +132,10 @@ public static partial class GameScene
         var names = ItemList(thanks.transform.Find("Names").gameObject, "Name", "ThanksName_TextMeshProUGUI");
         var page = thanks.AddComponent<CreditsThanksPage>();
         Set(page, ("backGroundImage", thanks.GetComponent<Image>()),
-            ("thanksTextTitle", thanks.transform.Find("Title").GetComponent<TextMeshProUGUI>()),
-            ("thanksTextMain", thanks.transform.Find("Main").GetComponent<TextMeshProUGUI>()), ("listView", names),
+            ("thanksTextTitle", Get<TextMeshProUGUI>(thanks, "Title")),
+            ("thanksTextMain", Get<TextMeshProUGUI>(thanks, "Main")), ("listView", names),
             ("smallBackground", BlankSprite("ThanksSmall")), ("bigBackground", BlankSprite("ThanksBig")));
-        thanks.transform.Find("Close").GetComponent<Button>().onClick.AddListener(() => thanks.SetActive(false));
+        Get<Button>(thanks, "Close").onClick.AddListener(() => thanks.SetActive(false));
         thanks.SetActive(false);
 
         var dolls = Child(world, "Dolls");
@@ -147,13 +146,13 @@ public static partial class GameScene
         Parts(credits, "Credits1_Button", "Credits2_Button", "Credits3_Button", "Close_Button");
         for (int i = 0; i < 3; i++)
         {
-            var button = credits.transform.Find("Credits" + (i + 1)).gameObject.AddComponent<CreditsButton>();
+            var button = Get<Transform>(credits, "Credits" + (i + 1)).gameObject.AddComponent<CreditsButton>();
             Set(button, ("TitleID", (uint)(300 + 2 * i)), ("ContentID", (uint)(301 + 2 * i)), ("hasListName", i == 2),
                 ("listName", i == 2 ? new[] { "Friend A", "Friend B", "Friend C" } : new string[0]), ("thanksPage", page),
                 ("dollsParent", dolls.transform), ("creditsDoll_prefab", doll));
         }
 
-        credits.transform.Find("Close").GetComponent<Button>().onClick.AddListener(() => credits.SetActive(false));
+        Get<Button>(credits, "Close").onClick.AddListener(() => credits.SetActive(false));
         credits.SetActive(false);
         Set(settingPage.GetComponent<SettingPage>(), ("creditsList", credits));
     }
@@ -166,7 +165,7 @@ public static partial class GameScene
         Parts(panel, "Description_TextMeshProUGUI", "Next_Button", "Previous_Button");
         var ui = guide.AddComponent<GuideVideoUIController>();
         ui.VideoCanvas = panel;
-        ui.VideoDescriptionText = panel.transform.Find("Description").GetComponent<TextMeshProUGUI>();
+        ui.VideoDescriptionText = Get<TextMeshProUGUI>(panel, "Description");
         var controller = guide.AddComponent<GuideVideoController>();
         controller.videoPlayer = guide.GetComponent<VideoPlayer>();
         controller.guideVideoUIController = ui;
@@ -177,9 +176,9 @@ public static partial class GameScene
             controller.guideVideos[i].videoClip = new VideoClip("Guide" + (i + 1), 20 + 5 * i);
         }
 
-        panel.transform.Find("Next").GetComponent<Button>().onClick.AddListener(controller.PlayNextVideo);
-        panel.transform.Find("Previous").GetComponent<Button>().onClick.AddListener(controller.PlayPreviousVideo);
-        settingPage.transform.Find("GuideButton").GetComponent<Button>().onClick.AddListener(controller.ToggleVideoCanvas);
+        Get<Button>(panel, "Next").onClick.AddListener(controller.PlayNextVideo);
+        Get<Button>(panel, "Previous").onClick.AddListener(controller.PlayPreviousVideo);
+        Get<Button>(settingPage, "GuideButton").onClick.AddListener(controller.ToggleVideoCanvas);
         return (RectTransform)panel.transform;
     }
 }

@@ -49,16 +49,15 @@ public static partial class GameScene
             "OpenLight_Animator", "OpenStars_Animator", "OpenLeaf_Animator", "Price_TextMeshProUGUI",
             "MushroomName_TextMeshProUGUI", "Normal_TextMeshProUGUI", "Rarity_TextMeshProUGUI", "Epic_TextMeshProUGUI",
             "Legendary_TextMeshProUGUI", "Dlc_TextMeshProUGUI");
-        T Part<T>(string name) where T : Component => eggDetail.transform.Find(name).GetComponent<T>();
-        Set(eggDetail.AddComponent<EggDetail>(), ("get1EggButton", Part<Button>("Get1")),
-            ("get1EggLongPressButton", Part<LongPressButton>("Get1")), ("get1EggFillImage", Part<Image>("Fill")),
-            ("get10EggButton", Part<Button>("Get10")), ("currentEggImage", Part<Image>("Egg")),
-            ("currentMushroomImage", Part<Image>("Mushroom")), ("openLightAnimator", Part<Animator>("OpenLight")),
-            ("openStarsAnimator", Part<Animator>("OpenStars")), ("openLeafAnimator", Part<Animator>("OpenLeaf")),
-            ("priceText", Part<TMPro.TextMeshProUGUI>("Price")), ("mushroomNameText", Part<TMPro.TextMeshProUGUI>("MushroomName")),
-            ("normalChangeText", Part<TMPro.TextMeshProUGUI>("Normal")), ("rarityChangeText", Part<TMPro.TextMeshProUGUI>("Rarity")),
-            ("epicChangeText", Part<TMPro.TextMeshProUGUI>("Epic")), ("legendaryChangeText", Part<TMPro.TextMeshProUGUI>("Legendary")),
-            ("dlcChangeText", Part<TMPro.TextMeshProUGUI>("Dlc")));
+        Set(eggDetail.AddComponent<EggDetail>(), ("get1EggButton", Get<Button>(eggDetail, "Get1")),
+            ("get1EggLongPressButton", Get<LongPressButton>(eggDetail, "Get1")), ("get1EggFillImage", Get<Image>(eggDetail, "Fill")),
+            ("get10EggButton", Get<Button>(eggDetail, "Get10")), ("currentEggImage", Get<Image>(eggDetail, "Egg")),
+            ("currentMushroomImage", Get<Image>(eggDetail, "Mushroom")), ("openLightAnimator", Get<Animator>(eggDetail, "OpenLight")),
+            ("openStarsAnimator", Get<Animator>(eggDetail, "OpenStars")), ("openLeafAnimator", Get<Animator>(eggDetail, "OpenLeaf")),
+            ("priceText", Get<TMPro.TextMeshProUGUI>(eggDetail, "Price")), ("mushroomNameText", Get<TMPro.TextMeshProUGUI>(eggDetail, "MushroomName")),
+            ("normalChangeText", Get<TMPro.TextMeshProUGUI>(eggDetail, "Normal")), ("rarityChangeText", Get<TMPro.TextMeshProUGUI>(eggDetail, "Rarity")),
+            ("epicChangeText", Get<TMPro.TextMeshProUGUI>(eggDetail, "Epic")), ("legendaryChangeText", Get<TMPro.TextMeshProUGUI>(eggDetail, "Legendary")),
+            ("dlcChangeText", Get<TMPro.TextMeshProUGUI>(eggDetail, "Dlc")));
 
         var config = new OrnamentPageUIScriptableObject
         {
@@ -96,15 +95,17 @@ public static partial class GameScene
     private static OrnamentSO Ornament<T>(string id, uint nameId, int price, OrnamentLayer layer, int width, int height,
         bool holdsMushrooms = false) where T : Component
     {
-        var sprite = BlankSprite(id, width, height);
+        var sprite = BlankSprite(id, width, height, true);
         var root = Child(prefabs, id, typeof(SpriteRenderer));
         root.layer = LayerMask.NameToLayer("PlaceObject");
         root.GetComponent<SpriteRenderer>().sprite = sprite;
         var size = new Vector2(width / 100f, height / 100f);
-        root.AddComponent<BoxCollider2D>().size = size;
+        var body = root.AddComponent<BoxCollider2D>();
+        body.size = size;
+        body.offset = new Vector2(0f, size.y / 2f);
         var placeable = Child(root, "Placeable").AddComponent<BoxCollider2D>();
         placeable.size = new Vector2(size.x, 0.1f);
-        placeable.offset = new Vector2(0f, -size.y / 2f);
+        placeable.offset = new Vector2(0f, 0.05f);
         var rotateTip = Child(root, "RotateTip").AddComponent<SpriteRenderer>();
         rotateTip.enabled = false;
         var mushrooms = Child(root, "Mushrooms");
@@ -112,7 +113,7 @@ public static partial class GameScene
         {
             var ground = Child(root, "Ground");
             ground.layer = LayerMask.NameToLayer("MainGround");
-            ground.AddComponent<EdgeCollider2D>().points = new[] { new Vector2(-size.x / 2f, size.y / 2f), new Vector2(size.x / 2f, size.y / 2f) };
+            ground.AddComponent<EdgeCollider2D>().points = new[] { new Vector2(-size.x / 2f, size.y), new Vector2(size.x / 2f, size.y) };
             ground.AddComponent<OrnamentGround>();
         }
 
