@@ -174,6 +174,15 @@ public static partial class GameScene
         var root = Child(prefabs, "Coin", typeof(Rigidbody2D), typeof(CircleCollider2D));
         root.GetComponent<CircleCollider2D>().radius = 0.1f;
         var sprite = Child(root, "Sprite", typeof(SpriteRenderer), typeof(Animator));
+        // Collected: the getCoin trigger plays a short clip whose event hands the coin back to the pool.
+        var collect = new AnimationClip { name = "CoinCollect", length = 0.5f };
+        collect.AddEvent(new AnimationEvent { functionName = "RecycleCoin", time = 0.5f });
+        var controller = new AnimatorController { name = "Coin" };
+        controller.AddParameter("getCoin", AnimatorControllerParameterType.Trigger);
+        controller.AddState("Idle");
+        controller.AddAnyStateTransition(controller.AddMotion(collect))
+            .AddCondition(AnimatorConditionMode.If, 0f, "getCoin");
+        sprite.GetComponent<Animator>().runtimeAnimatorController = controller;
         var money = Child(root, "Money").AddComponent<TextMeshPro>();
         var coin = root.AddComponent<Coin>();
         Set(sprite.AddComponent<CoinAnimationEvent>(), ("coin", coin));
@@ -251,7 +260,9 @@ public static partial class GameScene
         var tip = UI(item.gameObject, "Tip", typeof(UIReferenceComponent), typeof(Animator));
         Parts(tip, "TipImage_Image", "MushroomName_TextMeshProUGUI", "Rope_Image");
         var mushroomTip = tip.AddComponent<MushroomTip>();
-        Set(mushroomTip, ("ui", tip.GetComponent<UIReferenceComponent>()), ("animator", tip.GetComponent<Animator>()));
+        Set(mushroomTip, ("ui", tip.GetComponent<UIReferenceComponent>()), ("animator", tip.GetComponent<Animator>()),
+            ("rect", tip.transform), ("tipimage_image", Get<Image>(tip, "TipImage")),
+            ("mushroomname_textmeshprougui", Get<TMPro.TextMeshProUGUI>(tip, "MushroomName")));
         var card = Get<Transform>(item, "MushRoomCard").gameObject.AddComponent<MushroomCard>();
         card.ui = item;
         card.mushroomTip = mushroomTip;
@@ -266,21 +277,18 @@ public static partial class GameScene
         card.sellButtonAnimator = Get<Animator>(item, "Sell");
         card.lockButton = Get<Button>(item, "Lock");
         card.lockButtonImage = Get<Image>(item, "Lock");
+        // Its named parts too (serialized, so a card drawn while the page is hidden has them before its Awake).
+        card.mushroomcard_image = Get<Image>(item, "MushRoomCard");
+        card.mushroomcard_button = Get<Button>(item, "MushRoomCard");
+        card.nums_textmeshprougui = card.numText;
+        card.nums_image = Get<Image>(item, "nums");
+        card.mushroomimage_image = Get<Image>(item, "mushroomImage");
+        card.mushroomImageMaterial = new Material(card.mushroomimage_image.material) { name = "CatalogCard" };
+        card.haslighticon_image = Get<Image>(item, "hasLightIcon");
+        card.new_uinew = Get<UINew>(item, "new");
+        card.new_uinew.animator = Get<Animator>(item, "new");
         card.normalMushroomButtonAnimator = new AnimatorController { name = "NormalMushroomButton" };
         card.bigMushroomButtonAnimator = new AnimatorController { name = "BigMushroomButton" };
-    }
-
-    /// <summary>A ListView with an inactive item template (a UIReferenceComponent) inside its scroll view.</summary>
-    internal static ListView ItemList(GameObject list, string itemName, params string[] itemParts)
-    {
-        var content = UI(list, "Content");
-        var item = UI(content, itemName, typeof(UIReferenceComponent));
-        Parts(item, itemParts);
-        item.SetActive(false);
-        var view = list.GetComponent<ListView>();
-        if (view == null) view = list.AddComponent<ListView>();
-        Set(view, ("itemTemplate", item.GetComponent<UIReferenceComponent>()), ("scrollRect", list.AddComponent<ScrollRect>()));
-        return view;
     }
 
     /// <summary>The mushrooms: one or more of each rarity, the ids the code names, three levels each.</summary>
