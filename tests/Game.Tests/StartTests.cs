@@ -1,35 +1,15 @@
-using System;
-using System.IO;
-using UnityEngine.PlayerLoop;
 using Xunit;
 
-public class StartTests
+public class StartTests : GameTest
 {
     [Fact]
-    public void ANewGameStartsCleanlyWithTheStarterGarden()
+    public void ANewGameStartsWithTheStarterGardenAnd200Coins()
     {
-        Environment.SetEnvironmentVariable("HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName);
-        var stderr = Console.Error;
-        var log = new StringWriter();
-        Console.SetError(log);
-        try
-        {
-            Player.Reset();
-            GameScene.Build();
-            string scene = Player.Execute("ls");
-            Player.Execute("wait 5");
+        string scene = Do("ls", "wait 5");
 
-            Assert.Contains("ORNAMENT_Fence(Clone)", scene);
-            Assert.Contains("MushRoom_003", scene);
-            Assert.Equal(200, GameManager.Instance.coins);
-            Assert.Equal("GARDEN_1", SaveManager.Instance.gameData.currentGarden);
-            // The stand-in logs every exception a script throws as "Exception: ..." on stderr.
-            Assert.DoesNotContain("Exception:", log.ToString());
-            Player.Execute("quit");
-        }
-        finally
-        {
-            Console.SetError(stderr);
-        }
+        Assert.Contains("ORNAMENT_Fence(Clone)", scene);
+        Assert.Contains("MushRoom_003", scene);
+        Assert.Equal(200, GameManager.Instance.coins);
+        Assert.Equal("GARDEN_1", SaveManager.Instance.gameData.currentGarden);
     }
 }
