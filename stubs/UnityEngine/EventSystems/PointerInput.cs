@@ -158,6 +158,19 @@ namespace UnityEngine.EventSystems
                 Execute<IPointerClickHandler>(pressed, h => h.OnPointerClick(data));
         }
 
+        /// <summary>
+        /// A left click on a world collider: with an enabled Physics2DRaycaster on the main camera it
+        /// goes to the collider's nearest click handler too.
+        /// </summary>
+        internal static void WorldClick(GameObject go)
+        {
+            var cam = Camera.main;
+            var raycaster = cam == null ? null : cam.GetComponent<Physics2DRaycaster>();
+            if (raycaster == null || !raycaster.isActiveAndEnabled) return;
+            var data = Data(0, Input.mousePosition);
+            Execute<IPointerClickHandler>(GetEventHandler<IPointerClickHandler>(go), h => h.OnPointerClick(data));
+        }
+
         private static void ExitAndEnter(GameObject target, PointerEventData data)
         {
             if (target == null || _enter == null)

@@ -2,7 +2,8 @@
 // OnMouseDown, OnMouseDrag, OnMouseUp, OnMouseUpAsButton) that Unity sends, before Update, to
 // the scripts on the collider under the mouse (seen through Camera.main). While the mouse rests
 // with no button held, what lies under it is looked up every few frames only, so long waits stay
-// fast; a move or a press looks it up at once.
+// fast; a move or a press looks it up at once. A left click on a collider also reaches the event
+// system when the camera has a Physics2DRaycaster.
 namespace UnityEngine
 {
     internal static class MouseEvents
@@ -63,7 +64,9 @@ namespace UnityEngine
                 var pressed = _pressed;
                 _pressed = null;
                 Send(pressed, "OnMouseUp");
-                if (pressed == _hover) Send(pressed, "OnMouseUpAsButton");
+                if (pressed != _hover) return;
+                Send(pressed, "OnMouseUpAsButton");
+                EventSystems.PointerInput.WorldClick(pressed.gameObject);
             }
         }
 
