@@ -118,8 +118,8 @@ public class NewGameGenerate : MonoBehaviour
         //切换蘑菇形状开始
         tutorialStep1.customCondition = () =>
         {
-            // Done as soon as the mushroom leaves its fully grown shape.
-            return step1mushroom.growthType != MushroomGrowthType.FullGrown;
+            // Done as soon as the mound breaks open into a mushroom.
+            return step1mushroom.growthType != MushroomGrowthType.Mound;
         };
         tutorialStep1.arrowOffset = new Vector2(0f, 40f);
         tutorialStep1.hintTextOffset = new Vector2(0f, 50f);

@@ -1,3 +1,4 @@
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,9 +18,11 @@ public static partial class GameScene
         tipCanvas.AddComponent<TipCanvas>().tipCanvas = tipCanvasCanvas;
 
         var arrows = UI(canvas, "ErrorArrowTip");
-        UI(arrows, "Arrow", typeof(Image), typeof(Animator));
+        var arrowFlash = Controller("ErrorArrow", Clip("ErrorArrow", 0.5f));
+        UI(arrows, "Arrow", typeof(Image), typeof(Animator)).GetComponent<Animator>().runtimeAnimatorController = arrowFlash;
         var arrowTip = arrows.AddComponent<ErrorArrowTip>();
         arrowTip.errorArrowAnimator2 = UI(canvas, "ErrorArrow2", typeof(Image), typeof(Animator)).GetComponent<Animator>();
+        arrowTip.errorArrowAnimator2.runtimeAnimatorController = arrowFlash;
 
         var tips = UI(canvas, "Tips", typeof(UIReferenceComponent));
         Parts(tips, "T_RectTransform");
@@ -36,8 +39,12 @@ public static partial class GameScene
         tip.mushroomText = mushroomNums.transform;
         tip.coinNumText = coinNums.GetComponent<TextMeshProUGUI>();
         tip.mushroomNumText = mushroomNums.GetComponent<TextMeshProUGUI>();
+        // The counters flash while their animator is on (Tips turns it on for a refused buy).
+        var flicker = Controller("NumFlicker", Clip("NumFlicker", 0.25f));
         tip.coinNumAnimator = coinNums.AddComponent<Animator>();
         tip.mushroomNumAnimator = mushroomNums.AddComponent<Animator>();
+        tip.coinNumAnimator.runtimeAnimatorController = tip.mushroomNumAnimator.runtimeAnimatorController = flicker;
+        tip.coinNumAnimator.enabled = tip.mushroomNumAnimator.enabled = false;
         tip.waterUI = gameUI.transform.Find("Water");
         tip.gardenListToggle = (RectTransform)gameUI.transform.Find("Gardens");
         tip.gardenListPage = (RectTransform)gameUI.transform.Find("GardensPage");
@@ -47,6 +54,8 @@ public static partial class GameScene
 
         var cross = UI(canvas, "ErrorCross");
         var crossAnimation = UI(cross, "Cross", typeof(Image), typeof(Animator), typeof(ErrorCrossHideAnimEvent));
+        crossAnimation.GetComponent<Animator>().runtimeAnimatorController =
+            Controller("ErrorCross", Clip("ErrorCross", 0.8f, "InvisibleErrorCross"));
         Set(cross.AddComponent<ErrorCross>(), ("animator", crossAnimation.GetComponent<Animator>()));
         gameManager.errorCross = cross.GetComponent<ErrorCross>();
 
@@ -93,13 +102,20 @@ public static partial class GameScene
         Set(wishList.AddComponent<WishListStore>(), ("wishListButton", Get<Button>(wishList, "WishList")),
             ("closeButton", Get<Button>(wishList, "Close")));
 
+        // The tutorial's click steps on world objects (the wood box) hear the click through the event system.
+        mainCamera.AddComponent<UnityEngine.EventSystems.Physics2DRaycaster>();
         var ok = UI(tutorialCanvas, "TutorialOK", typeof(Animator), typeof(tutorialOK));
+        ok.GetComponent<Animator>().runtimeAnimatorController = Controller("TutorialOK", Clip("TutorialOK", 1f, "OkAnimateFinish"));
         var tutorial = tutorialCanvas.AddComponent<TutorialManager>();
         tutorial.tutorialCanvas = tutorialCanvas.GetComponent<Canvas>();
         tutorial.finishedOKAnimation = (RectTransform)ok.transform;
         var arrow = UI(prefabs, "TutorialArrow", typeof(Animator), typeof(Image), typeof(TextMeshProUGUI));
         var tutorialArrow = arrow.AddComponent<TutorialArrow>();
         tutorialArrow.animator = arrow.GetComponent<Animator>();
+        // One bool per step animation (TutorialStep.animateName): the arrow plays it while it is on.
+        tutorialArrow.animator.runtimeAnimatorController = Controller("TutorialArrow", Clip("Default", 1f),
+            new[] { "Arrow_Down_Left", "Arrow_Down_Right", "Arrow_Up_Left", "Arrow_Water", "Empty", "Hold_Left", "Hold_Right", "MouseScroll" }
+                .Select(name => (name, Clip(name, 1f))).ToArray());
         tutorialArrow.image = arrow.GetComponent<Image>();
         tutorialArrow.tutorialText = arrow.GetComponent<TextMeshProUGUI>();
         tutorialArrow.hintText = UI(arrow, "Text").AddComponent<Text>();
@@ -107,7 +123,11 @@ public static partial class GameScene
 
         // The new-game steps (after SaveManager: they start from the garden the load made).
         var waterButton = gameUI.transform.Find("Water").gameObject;
-        waterButton.AddComponent<Animator>();
+        waterButton.AddComponent<Animator>().runtimeAnimatorController =
+            Controller("WaterUI", Clip("WaterIdle", 1f), ("isShow", Clip("WaterShow", 1f)));
+        // A catalogue card's "new" marker fades out when its card is first clicked, then hides.
+        gameUI.transform.Find("MushroomsPage/mushroomList/Content/Card/new").GetComponent<Animator>().runtimeAnimatorController =
+            Controller("UINew", Clip("New", 1f), ("onMouse", Clip("NewDisappear", 0.5f, "InvisibleNew")));
         var waterUI = waterButton.AddComponent<WaterUI>();
         Set(waterUI, ("waterFrame", UI(waterButton, "Frame").AddComponent<Image>()));
         var steps = Child(late, "NewGameGenerate").AddComponent<NewGameGenerate>();
@@ -180,5 +200,34 @@ public static partial class GameScene
         Get<Button>(panel, "Previous").onClick.AddListener(controller.PlayPreviousVideo);
         Get<Button>(settingPage, "GuideButton").onClick.AddListener(controller.ToggleVideoCanvas);
         return (RectTransform)panel.transform;
+    }
+
+    /// <summary>A looping clip, or, with an end event, one that sends it when it ends.</summary>
+    private static AnimationClip Clip(string name, float length, string endEvent = null)
+    {
+        var clip = new AnimationClip { name = name, length = length, isLooping = endEvent == null };
+        if (endEvent != null) clip.AddEvent(new AnimationEvent { functionName = endEvent, time = length });
+        return clip;
+    }
+
+    /// <summary>
+    /// A controller that plays its first clip, and each bool's clip while that bool is on (back to
+    /// the first when it goes off).
+    /// </summary>
+    private static AnimatorController Controller(string name, AnimationClip first, params (string flag, AnimationClip clip)[] bools)
+    {
+        var controller = new AnimatorController { name = name };
+        var idle = controller.AddMotion(first);
+        foreach (var (flag, clip) in bools)
+        {
+            controller.AddParameter(flag, AnimatorControllerParameterType.Bool);
+            var state = controller.AddMotion(clip);
+            var on = controller.AddAnyStateTransition(state);
+            on.canTransitionToSelf = false;
+            on.AddCondition(AnimatorConditionMode.If, 0f, flag);
+            state.AddTransition(idle).AddCondition(AnimatorConditionMode.IfNot, 0f, flag);
+        }
+
+        return controller;
     }
 }
