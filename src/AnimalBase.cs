@@ -168,6 +168,7 @@ public class AnimalBase : MonoBehaviour, IReusableObject
         }
 
         SteamSDK.SO.AnimalClickCountAchievementSO.RecordAnimalClickCount();
+        MonoSingleton<SteamSDK.SteamAchievementManager>.Instance.TriggerAchievementCheck("Achievement_Animal_Click_Count");
         OnMouse_Down();
     }
     #endregion

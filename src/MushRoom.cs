@@ -366,6 +366,7 @@ public class MushRoom : MonoBehaviour, IReusableObject
         if (mushRoomSO.rarity == MushRoomRarity.Legendary && growthType == MushroomGrowthType.Mature)
         {
             SteamSDK.SO.LegendaryMushroomEffectAchievementSO.RecordLegendaryMushroomEffect();
+            MonoSingleton<SteamSDK.SteamAchievementManager>.Instance.TriggerAchievementCheck("Achievement_Legendary_Mushroom_Effect_Count");
         }
 
         if (!MonoSingleton<SaveManager>.Instance.gameData.neverShowMushroomInteractContinuouslyTip)

@@ -333,7 +333,11 @@ int ShowWindow(HWND h, int cmd)
         wins[i].iconic = 0;
         foreground = i;
         break;
-    default: /* SW_SHOW and the rest */
+    case 5: /* SW_SHOW: shown in its current state and activated */
+        wins[i].style |= WS_VISIBLE;
+        foreground = i;
+        break;
+    default: /* the rest */
         wins[i].style |= WS_VISIBLE;
         break;
     }
