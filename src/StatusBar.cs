@@ -165,6 +165,10 @@ public class StatusBar : MonoSingleton<StatusBar>
         // zero.
         sell_longpressbutton.onLongPressFinished.AddListener(OnLongPressUp);
         sell_longpressbutton.onLongPressEnd.AddListener(OnLongPressUp);
+        // Holding collect fills its ring and plays the hold sound; the release collects (Collect_Button).
+        collect_longpressbutton.onLongPressStart.AddListener(OnCollectStart);
+        collect_longpressbutton.onLongPress.AddListener(OnCollectLongPress);
+        collect_longpressbutton.onLongPressEnd.AddListener(OnCollectPressUp);
 
         HidePriceText();
         HideObject();

@@ -126,6 +126,7 @@ public static partial class GameScene
         Set(drag, ("groundLayer", (LayerMask)LayerMask.GetMask("MainGround")));
         drag.colliderLayer = LayerMask.GetMask("ScreenCollider");
         var boxNew = Child(box, "BoxNew", typeof(SpriteRenderer), typeof(Animator), typeof(BoxCollider2D)).AddComponent<BoxNew>();
+        boxNew.GetComponent<Animator>().runtimeAnimatorController = GardenAnimator("BoxNew", new string[0], new[] { "onMouse" });
         var woodBox = box.AddComponent<WoodBox>();
         woodBox.boxNew = boxNew;
         Set(woodBox, ("mainGround", mainGround));
@@ -137,14 +138,25 @@ public static partial class GameScene
     {
         var root = Child(prefabs, "MushRoom", typeof(PolygonCollider2D));
         root.layer = LayerMask.NameToLayer("PlaceObject");
+        // A pooled mushroom starts as a mound: its sprite shows the mound until the mushroom grows.
         var sprite = Child(root, "Sprite", typeof(SpriteRenderer), typeof(Animator));
+        sprite.GetComponent<SpriteRenderer>().sprite = BlankSprite("Mound", 48, 32, true);
+        sprite.GetComponent<Animator>().runtimeAnimatorController = GardenAnimator("Mound", new string[0]);
         var place = Child(root, "PlaceBox").AddComponent<BoxCollider2D>();
         place.gameObject.layer = LayerMask.NameToLayer("MushRoomCollider");
         place.size = new Vector2(0.5f, 0.1f);
         var effect = Child(root, "Effect", typeof(SpriteRenderer), typeof(Animator)).AddComponent<MushroomEffect>();
+        effect.GetComponent<Animator>().runtimeAnimatorController = GardenAnimator("MushroomEffect",
+            new[] { "unBoxEffect", "growUpEffect", "1Level_moundup", "2Level_moundup", "3Level_moundup", "4Level_moundup" });
         var shining = Child(root, "Shining", typeof(SpriteRenderer), typeof(Animator)).AddComponent<MushroomShining>();
+        shining.GetComponent<Animator>().runtimeAnimatorController = GardenAnimator("MushroomShining",
+            new[] { "MoundUpStars", "LightBeam_level1", "LightBeam_level2", "LightBeam_level3", "LightBeam_level4", "LightBeam_level5" });
         var icon = Child(root, "Icon", typeof(SpriteRenderer), typeof(Animator), typeof(IconAnimatorEvent));
         icon.GetComponent<SpriteRenderer>().sprite = BlankSprite("MushroomIcon", 32, 32);
+        // The water drop's clip plays the drop sound (IconAnimatorEvent.WaterIcon).
+        icon.GetComponent<Animator>().runtimeAnimatorController = GardenAnimator("MushroomIcon", new[] { "LackWater", "Water" },
+            new[] { "isWild", "isMoundFind", "isNewForCatalog", "isNewFromEgg" }, ("Water", "WaterIcon"));
+        // Shown once the mushroom lacks water (MushRoom.MushroomIcon).
         icon.SetActive(false);
         var light = Child(root, "Light", typeof(Light2D)).AddComponent<MushroomLight>();
 
@@ -192,6 +204,41 @@ public static partial class GameScene
         return coin;
     }
 
+    /// <summary>
+    /// An animator controller as the scripts drive it: an Idle state; each trigger plays a short
+    /// clip of its name from any state and returns to Idle; each bool holds a looping state of its
+    /// name while it is set. events name (state, method) pairs: the method is called as the
+    /// state's clip ends.
+    /// </summary>
+    private static AnimatorController GardenAnimator(string name, string[] triggers, string[] bools = null,
+        params (string state, string function)[] events)
+    {
+        var controller = new AnimatorController { name = name };
+        var idle = controller.AddMotion(new AnimationClip { name = "Idle", isLooping = true });
+        foreach (var trigger in triggers)
+        {
+            controller.AddParameter(trigger, AnimatorControllerParameterType.Trigger);
+            var clip = new AnimationClip { name = trigger, length = 0.5f };
+            foreach (var e in events)
+                if (e.state == trigger) clip.AddEvent(new AnimationEvent { functionName = e.function, time = 0.5f });
+            var state = controller.AddMotion(clip);
+            controller.AddAnyStateTransition(state).AddCondition(AnimatorConditionMode.If, 0f, trigger);
+            state.AddTransition(idle).hasExitTime = true;
+        }
+
+        foreach (var flag in bools ?? new string[0])
+        {
+            controller.AddParameter(flag, AnimatorControllerParameterType.Bool);
+            var state = controller.AddMotion(new AnimationClip { name = flag, isLooping = true });
+            var enter = controller.AddAnyStateTransition(state);
+            enter.canTransitionToSelf = false;
+            enter.AddCondition(AnimatorConditionMode.If, 0f, flag);
+            state.AddTransition(idle).AddCondition(AnimatorConditionMode.IfNot, 0f, flag);
+        }
+
+        return controller;
+    }
+
     /// <summary>On the canvas: the wood-box panel and its catalogue page, the status bar and the grab tip.</summary>
     private static void BuildGardenUI(WoodBox woodBox)
     {
@@ -214,11 +261,17 @@ public static partial class GameScene
             "MushRoomCard_Button", "MushRoomCard_Animator", "nums_TextMeshProUGUI", "nums_Image", "nums_Animator",
             "mushroomImage_Image", "hasLightIcon_Image", "new_UINew", "new_Animator", "Info_Button", "Info_Animator",
             "Sell_Button", "Sell_Animator", "Lock_Button", "Lock_Image"));
-        ItemList(page.transform.Find("BarList").gameObject, "Bar");
-        var infoPage = UI(canvas, "MushroomInfoPage").AddComponent<MushroomInfoPage>();
-        infoPage.gameObject.SetActive(false);
+        // The shelves under the cards, one for each row of five.
+        ItemList(page.transform.Find("BarList").gameObject, "Bar", "Shelf_Image");
         var mushroomsPage = page.AddComponent<MushroomsPage>();
-        Set(mushroomsPage, ("ui", page.GetComponent<UIReferenceComponent>()), ("mushroomInfoPage", infoPage));
+        Set(mushroomsPage, ("ui", page.GetComponent<UIReferenceComponent>()), ("mushroomInfoPage", InfoPage()),
+            ("normalLockPos", new Vector2(40f, -40f)), ("bigLockPos", new Vector2(80f, -40f)));
+        BlankSprites(mushroomsPage, "normalCardBackground", "rarityCardBackground", "epicCardBackground",
+            "legendaryCardBackground", "dlcCardBackground", "normalCardBackground_Demo", "rarityCardBackground_Demo",
+            "epicCardBackground_Demo", "legendaryCardBackground_Demo", "normalCardNumImage", "rarityCardNumImage",
+            "epicCardNumImage", "legendaryCardNumImage", "dlcCardNumImage", "bigNormalCardNumImage",
+            "bigRarityCardNumImage", "bigEpicCardNumImage", "bigLegendaryCardNumImage", "dlcCardBigBackground",
+            "sellLockSprite", "sellUnLockSprite");
 
         mushroomUI = gameUI.AddComponent<MushroomUI>();
         mushroomUI.ui = gameUI.GetComponent<UIReferenceComponent>();
@@ -245,12 +298,35 @@ public static partial class GameScene
             ("epic_sprite", BlankSprite("EpicBG")), ("legendary_sprite", BlankSprite("LegendaryBG")),
             ("mushroomCollector", bar.transform.Find("Collect").gameObject),
             ("mushroomCollectAll", gameUI.transform.Find("CollectAllMushroom").gameObject),
-            ("mushroomUI", mushroomUI), ("mushroomInfoPage", infoPage));
+            ("mushroomUI", mushroomUI), ("mushroomInfoPage", Get<MushroomInfoPage>(canvas, "MushroomInfoPage")));
+        Get<Slider>(bar, "WaterProgress").maxValue = 100f;
 
         var grabTip = UI(canvas, "IconTip");
         var frame = UI(grabTip, "Frame");
         Set(grabTip.AddComponent<IconTip>(), ("grabProcess", UI(frame, "Process").AddComponent<Image>()),
             ("grabIconFrame", frame.transform), ("disablePosition", new Vector3(-10000f, -10000f, 0f)));
+    }
+
+    /// <summary>
+    /// The mushroom's page (hidden until a card or the status bar's info button opens it): its
+    /// three growth pictures, name on its rarity background, description and attribute icons.
+    /// </summary>
+    private static MushroomInfoPage InfoPage()
+    {
+        var page = UI(canvas, "MushroomInfoPage");
+        Parts(page, "Image1_Image", "Image2_Image", "Image3_Image", "NameBackground_Image", "Name_TextMeshProUGUI",
+            "Info_TextMeshProUGUI", "LightIcon_Image", "EffectIcon_Image", "YummyIcon_Image", "GrossIcon_Image",
+            "ToxicIcon_Image", "LethallyToxicIcon_Image", "Real_Image", "UnKnownToxicity_Image");
+        var info = page.AddComponent<MushroomInfoPage>();
+        Set(info, ("image1", Get<Image>(page, "Image1")), ("image2", Get<Image>(page, "Image2")), ("image3", Get<Image>(page, "Image3")),
+            ("mushroomNameBackground", Get<Image>(page, "NameBackground")),
+            ("mushroomNameText", Get<TextMeshProUGUI>(page, "Name")), ("mushroomInfoText", Get<TextMeshProUGUI>(page, "Info")));
+        foreach (var icon in new[] { "LightIcon", "EffectIcon", "YummyIcon", "GrossIcon", "ToxicIcon", "LethallyToxicIcon", "Real", "UnKnownToxicity" })
+            Set(info, (icon, Get<Image>(page, icon)));
+        BlankSprites(info, "normalSprite", "raritySprite", "epicSprite", "legendarySprite");
+        Set(info, ("normalColor", Color.white), ("rarityColor", Color.cyan), ("epicColor", Color.red), ("legendaryColor", Color.yellow));
+        page.SetActive(false);
+        return info;
     }
 
     /// <summary>A catalogue card (the list's item template) and its name tip.</summary>
@@ -287,22 +363,83 @@ public static partial class GameScene
         card.haslighticon_image = Get<Image>(item, "hasLightIcon");
         card.new_uinew = Get<UINew>(item, "new");
         card.new_uinew.animator = Get<Animator>(item, "new");
-        card.normalMushroomButtonAnimator = new AnimatorController { name = "NormalMushroomButton" };
-        card.bigMushroomButtonAnimator = new AnimatorController { name = "BigMushroomButton" };
+        card.normalMushroomButtonAnimator = GardenAnimator("NormalMushroomButton", new string[0]);
+        card.bigMushroomButtonAnimator = GardenAnimator("BigMushroomButton", new string[0]);
+        // The card plays its Normal state when drawn; the count flickers while its animator runs.
+        var cardAnimator = GardenAnimator("MushroomCardButton", new string[0]);
+        cardAnimator.defaultState.name = "Normal";
+        card.mushroomCardButtonAnimator.runtimeAnimatorController = cardAnimator;
+        card.numsAnimator.runtimeAnimatorController = GardenAnimator("NumsRedFlicker", new string[0]);
+        card.new_uinew.animator.runtimeAnimatorController = GardenAnimator("UINew", new string[0], new[] { "onMouse" });
+        var tipAnimator = GardenAnimator("MushroomTip", new string[0], new[] { "isShow" });
+        tipAnimator.defaultState.name = "MushroomTipDefault";
+        tipAnimator.AddParameter("speedFloat", AnimatorControllerParameterType.Float);
+        mushroomTip.animator.runtimeAnimatorController = tipAnimator;
     }
 
-    /// <summary>The mushrooms: one or more of each rarity, the ids the code names, three levels each.</summary>
-    private static List<MushRoomSO> Mushrooms() => new List<MushRoomSO>
+    /// <summary>
+    /// The mushrooms: one or more of each rarity, the ids the code names, a light one and a big
+    /// one, three levels each; every kind of click effect sits on some mushroom's mature level.
+    /// </summary>
+    private static List<MushRoomSO> Mushrooms()
     {
-        Mushroom("MUSHROOM_Level1_1", 1001, MushRoomRarity.Normal),
-        Mushroom("MUSHROOM_Level1_2", 1002, MushRoomRarity.Normal),
-        Mushroom("MUSHROOM_Level2_40", 1003, MushRoomRarity.Rarity),
-        Mushroom("MUSHROOM_Level3_30", 1005, MushRoomRarity.Epic),
-        Mushroom("MUSHROOM_Level4_7", 1008, MushRoomRarity.Legendary),
-        Mushroom("MUSHROOM_Dlc_1", 1012, MushRoomRarity.Dlc, DLCGroup.DLC1),
-    };
+        var mushrooms = new List<MushRoomSO>
+        {
+            Mushroom("MUSHROOM_Level1_1", 1001, MushRoomRarity.Normal, null,
+                Interact<AnimInteractTrigger>(InteractEnum.Base, ("controller", GardenAnimator("Hop", new[] { "interact" }))),
+                Interact<AudioInteract>(InteractEnum.Base, ("audioName", "RadioNoise"))),
+            Mushroom("MUSHROOM_Level1_2", 1002, MushRoomRarity.Normal, null,
+                Interact<AnimInteractBool>(InteractEnum.Base, ("controller", GardenAnimator("Dance", new string[0], new[] { "interact" })))),
+            Mushroom("MUSHROOM_Level2_40", 1003, MushRoomRarity.Rarity, null,
+                Interact<AnimInteractOneClip>(InteractEnum.Base, ("controller", GardenAnimator("Nod", new string[0])))),
+            Mushroom("MUSHROOM_Level2_41", 1004, MushRoomRarity.Rarity, null,
+                Interact<AnimInteractOneClipHasDefault>(InteractEnum.Base,
+                    ("controller", GardenAnimator("Spin", new[] { "InteractClip" }))),
+                Interact<PlayOnceParticle>(InteractEnum.Particle, ("mushroomParticleSystem", InteractParticles("SporePuff")),
+                    ("offsetPos", new Vector3(0f, 0.5f, 0f)), ("isApplySceneColor", true))),
+            Mushroom("MUSHROOM_Level3_30", 1005, MushRoomRarity.Epic, null,
+                Interact<AnimInteractBoolPlayTime>(InteractEnum.Base,
+                    ("controller", GardenAnimator("Wave", new string[0], new[] { "interact" })), ("playTime", 2f)),
+                Interact<BoolLoopParticle>(InteractEnum.Particle, ("mushroomParticleSystem", InteractParticles("SporeStream")),
+                    ("offsetPos", new Vector3(0f, 0.6f, 0f)))),
+            Mushroom("MUSHROOM_Level3_31", 1006, MushRoomRarity.Epic, so => so.mushroomAttributeTypes = MushroomAttributeTypes.Light,
+                Interact<AnimationNonInteract>(InteractEnum.Base, ("controller", GardenAnimator("Glow", new string[0]))),
+                Interact<MushroomTurnOnOffLightInteract>(InteractEnum.Light, ("lightDuration", 0.5f))),
+            Mushroom("MUSHROOM_Level3_37", 1007, MushRoomRarity.Epic, null,
+                Interact<GenerateInteract>(InteractEnum.Particle, ("generation", DropThingsPrefab()),
+                    ("offsetPos", new Vector3(0f, 0.6f, 0f)))),
+            Mushroom("MUSHROOM_Level4_7", 1008, MushRoomRarity.Legendary, null,
+                Interact<AnimInteractTriggerWithParticle>(InteractEnum.Base, ("controller", GardenAnimator("Burst", new[] { "interact" })),
+                    ("particleSystem", InteractParticles("BurstSpores")), ("targetAnimClipName", "interact"),
+                    ("offsetPos", new Vector3(0f, 0.6f, 0f))),
+                Interact<MushroomLightTimesInteract>(InteractEnum.Light, ("lightDurations", new List<LightTimesDurations>
+                {
+                    new LightTimesDurations { startDuration = 0f, lightDuration = 0.3f, endDuration = 1f, unLightDuration = 0.3f },
+                }))),
+            Mushroom("MUSHROOM_Level4_10", 1009, MushRoomRarity.Legendary, null,
+                Interact<GenerateRandomItemInteract>(InteractEnum.Particle, ("generation", CloudPrefab()), ("minTimes", 2),
+                    ("maxTimes", 4), ("intervalTimes", 0.2f), ("offsetPos", new Vector3(0f, 0.8f, 0f))),
+                Interact<PlayOnceParticleAndAnim>(InteractEnum.Particle,
+                    ("mushroomParticleSystem", InteractParticles("StarSpores", GardenAnimator("StarSpores", new[] { "interact" }))))),
+            Mushroom("MUSHROOM_Level4_11", 1010, MushRoomRarity.Legendary, null,
+                Interact<GenerateOneBoolInteract>(InteractEnum.Particle,
+                    ("generation", Child(prefabs, "Bubble", typeof(SpriteRenderer))), ("offsetPos", new Vector3(0f, 1f, 0f)))),
+            Mushroom("MUSHROOM_Level4_14", 1011, MushRoomRarity.Legendary, so =>
+                {
+                    so.isBigMushroom = true;
+                    so.bigMushroomListSprite = new List<Sprite> { BlankSprite("Big_0"), BlankSprite("Big_1"), BlankSprite("Big_2") };
+                },
+                Interact<Mushroom_4level_14_Anim>(InteractEnum.Base,
+                    ("controller", GardenAnimator("Sleepy", new[] { "Click" }, new[] { "IsSleep" }))),
+                Interact<MushroomLightInteract>(InteractEnum.Light)),
+            Mushroom("MUSHROOM_Dlc_1", 1012, MushRoomRarity.Dlc, so => so.dlcGroup = DLCGroup.DLC1),
+            Mushroom("MUSHROOM_Dlc_0", 1012, MushRoomRarity.Dlc, so => so.dlcGroup = DLCGroup.DLC0),
+        };
+        return mushrooms;
+    }
 
-    private static MushRoomSO Mushroom(string id, uint nameId, MushRoomRarity rarity, DLCGroup dlc = DLCGroup.None)
+    private static MushRoomSO Mushroom(string id, uint nameId, MushRoomRarity rarity, System.Action<MushRoomSO> extra,
+        params IMushroomInteract[] matureInteracts)
     {
         var levels = new List<MushroomPerLevel>();
         for (int level = 0; level < 3; level++)
@@ -320,17 +457,16 @@ public static partial class GameScene
                 mushroomColliderWidth = 0.3f + 0.1f * level,
                 coinPosition = new Vector2(0f, 0.3f + 0.15f * level),
                 intervalInteractTime = 1f,
-                mushroomPerInteracts = new List<IMushroomInteract>(),
+                mushroomPerInteracts = new List<IMushroomInteract>(level == 2 ? matureInteracts : new IMushroomInteract[0]),
             });
         }
 
-        return new MushRoomSO
+        var mushroom = new MushRoomSO
         {
             name = id,
             objectID = id,
             objectNameID = nameId,
             rarity = rarity,
-            dlcGroup = dlc,
             spriteInLibrary = BlankSprite(id),
             lightTexture = BlankTexture(id + "_Light"),
             lightColor = Color.white,
@@ -344,5 +480,47 @@ public static partial class GameScene
             mushroomPerLevels = levels,
             bigMushroomListSprite = new List<Sprite>(),
         };
+        extra?.Invoke(mushroom);
+        return mushroom;
+    }
+
+    /// <summary>A click effect asset: its kind (where it acts) and its fields.</summary>
+    private static T Interact<T>(InteractEnum kind, params (string field, object value)[] fields) where T : IMushroomInteract
+    {
+        var interact = ScriptableObject.CreateInstance<T>();
+        interact.name = typeof(T).Name;
+        interact.interactEnum = kind;
+        return Set(interact, fields);
+    }
+
+    /// <summary>A particle prefab of a click effect (a one-shot burst; with a controller, an animated one).</summary>
+    private static ParticleSystem InteractParticles(string name, RuntimeAnimatorController controller = null)
+    {
+        var particles = Child(prefabs, name, typeof(SpriteRenderer)).AddComponent<ParticleSystem>();
+        var main = particles.main;
+        main.playOnAwake = false;
+        main.loop = false;
+        main.duration = 1f;
+        if (controller != null) particles.gameObject.AddComponent<Animator>().runtimeAnimatorController = controller;
+        return particles;
+    }
+
+    /// <summary>What a click throws out: a sprite that flies up, falls and goes away.</summary>
+    private static GameObject DropThingsPrefab()
+    {
+        var drop = Child(prefabs, "DropThings", typeof(SpriteRenderer), typeof(Rigidbody2D));
+        var things = drop.AddComponent<InteractDropThings>();
+        things.sprites = new List<Sprite> { BlankSprite("Drop_0", 16, 16), BlankSprite("Drop_1", 16, 16) };
+        things.spriteRenderer = drop.GetComponent<SpriteRenderer>();
+        things._rb2d = drop.GetComponent<Rigidbody2D>();
+        return drop;
+    }
+
+    /// <summary>A small cloud that floats up and fades.</summary>
+    private static GameObject CloudPrefab()
+    {
+        var cloud = Child(prefabs, "Cloud", typeof(SpriteRenderer));
+        cloud.AddComponent<Cloud>().cloudSprites = new List<Sprite> { BlankSprite("Cloud_0", 32, 16) };
+        return cloud;
     }
 }
