@@ -62,8 +62,8 @@ public class SettingPage : MonoBehaviour
         quit_and_save_button = ui.GetUI<Button>("QUIT_AND_SAVE_Button");
         quit_button.onClick.AddListener(MonoSingleton<GameManager>.Instance.QuitGame);
         quit_and_save_button.onClick.AddListener(MonoSingleton<GameManager>.Instance.QuitGame);
-        sfx_Slider = ui.GetUI<Slider>("BGM_Slider");
-        bgm_Slider = ui.GetUI<Slider>("SFX_Slider");
+        sfx_Slider = ui.GetUI<Slider>("SFX_Slider");
+        bgm_Slider = ui.GetUI<Slider>("BGM_Slider");
         sfx_Slider.onValueChanged.AddListener(MonoSingleton<AudioManager>.Instance.SetSFXVolume);
         bgm_Slider.onValueChanged.AddListener(MonoSingleton<AudioManager>.Instance.SetBGMVolume);
         prevbgm_button = ui.GetUI<Button>("PrevBgm_Button");

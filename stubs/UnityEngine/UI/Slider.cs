@@ -26,6 +26,17 @@ namespace UnityEngine.UI
             set => m_OnValueChanged = value;
         }
 
+        public float minValue
+        {
+            get => m_MinValue;
+            set
+            {
+                if (m_MinValue == value) return;
+                m_MinValue = value;
+                Set(m_Value, true);
+            }
+        }
+
         public float maxValue
         {
             get => m_MaxValue;
