@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// One garden's saved state: its mushrooms and ornaments keyed by guid, level, scene and time of
-/// day, and the wood box position.
+/// day, the wood box position, and the name the player gave it.
 /// </summary>
 [Serializable]
 public class GardenData
@@ -17,4 +17,5 @@ public class GardenData
     public float woodBoxPosX;
     public float woodBoxPosY;
     public float coinsSum;
+    public string gardenName;
 }

@@ -41,6 +41,8 @@ public class GardenListPage:MonoBehaviour
         upgradegardenbtn_longpressbutton.onLongPressStart.AddListener(PressTextPos);
         upgradegardenbtn_longpressbutton.onLongPress.AddListener(BuyOrnamentProgress);
         upgradegardenbtn_longpressbutton.onLongPressEnd.AddListener(OnUpgradeBtnUp);
+        gardenlist_listview.onItemRender.AddListener(OnItemRender);
+        upgradegardenbtn_longpressbutton.onLongPressFinished.AddListener(UpgradeGarden);
 
         // Hidden only after every lookup and subscription is done, so loads and calculator events
         // still reach it while closed.
@@ -91,10 +93,6 @@ public class GardenListPage:MonoBehaviour
         //如果存档里的花园数据比配置表里的要少，只显示存档里的花园数据
         gardenlist_listview.numItems =
             (uint)Mathf.Min(MonoSingleton<SaveManager>.Instance.gameData.GardenDataDic.Count +1, gardens.Count);
-        // This callback runs again on every save load, so these AddListener calls stack up
-        // duplicate handlers each time.
-        gardenlist_listview.onItemRender.AddListener(OnItemRender);
-        upgradegardenbtn_longpressbutton.onLongPressFinished.AddListener(UpgradeGarden);
     }
 
     private void OnItemRender(int index, UIReferenceComponent uiComponent)
@@ -154,6 +152,10 @@ public class GardenListPage:MonoBehaviour
         // Throws if the owned count and the dictionary keys disagree about which gardens exist.
         var gardenData = MonoSingleton<SaveManager>.Instance.gameData.GardenDataDic[gardenSo.gardenID];
         gardenNamePro_TextMeshProUGUI.text = gardenSo.gardenName_Temp;
+        // The name the player typed (empty until renamed: the field then shows the name above).
+        gardenName_tmpInput.text = gardenData.gardenName;
+        gardenName_tmpInput.onEndEdit.RemoveAllListeners();
+        gardenName_tmpInput.onEndEdit.AddListener(gardenName => gardenData.gardenName = gardenName);
         enterGarden_button.onClick.RemoveAllListeners();
         enterGarden_button.onClick.AddListener((() =>
         {

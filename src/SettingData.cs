@@ -9,10 +9,11 @@ using Z.Core.Localization;
 [Serializable]
 public class SettingData
 {
-    // Volumes in dB (-30..6) and mute
+    // Volumes in dB (-30..6), mute and the music's loop mode
     public float bgmVolume;
     public float sfxVolume;
     public bool isMute;
+    public AudioManager.BgmLoopMode bgmLoopMode;
 
     // Window and view
     public int scaleSize;

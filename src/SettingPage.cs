@@ -266,6 +266,7 @@ public class SettingPage : MonoBehaviour
             screenBoundCollider.UpdateCollider();
             stopgenerratemud_toggle.isOn = data.settingData.stopGenerateMud;
             stopscrollscene_toggle.isOn = data.settingData.edgeScrollingEnabled;
+            loopbgm_toggle.isOn = data.settingData.bgmLoopMode == AudioManager.BgmLoopMode.SingleLoop;
             LogManager.Log("加载任务栏高度:" + data.settingData.taskbarInfoOffset);
             // Must stay within 1..4, the range the scale buttons keep, or later presses step from
             // an out-of-range value.
@@ -398,6 +399,7 @@ public class SettingPage : MonoBehaviour
             MonoSingleton<AudioManager>.Instance.SetBgmLoopMode(AudioManager.BgmLoopMode.PlaylistLoop);
             loopbgm_image.sprite = unLoopImageSprite;
         }
+        MonoSingleton<SaveManager>.Instance.gameData.settingData.bgmLoopMode = MonoSingleton<AudioManager>.Instance.bgmLoopMode;
         MonoSingleton<AudioManager>.Instance.PlaySFX("SettingButton");
     }
 

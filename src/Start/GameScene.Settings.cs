@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.Universal;
@@ -22,11 +23,15 @@ public static partial class GameScene
         var cam = mainCamera.AddComponent<Camera>();
         cam.orthographicSize = 5.4f;
         mainCamera.AddComponent<PixelPerfectCamera>();
+        // Watches the window's size: the zoom, the garden's scale and the drag ghost follow it.
+        mainCamera.AddComponent<CameraSizeAdapter>();
         var wallpaperCam = Child(mainCamera, "WallpaperCamera", typeof(Camera));
         wallPaperCamera = wallpaperCam.AddComponent<WallPaperCamera>();
         Set(wallPaperCamera, ("wallPaperCamera", wallpaperCam.GetComponent<Camera>()),
             ("wallPaperMask", (LayerMask)LayerMask.GetMask("Wallpaper")));
         cameraController = mainCamera.AddComponent<CameraController>();
+        // The zoom is static: a start (a new process) begins at 1x, the save then replays its zoom.
+        CameraController.currentPxScale = 1;
         cameraController.cam = cam;
         cameraController.wallpaperCamera = wallPaperCamera;
         cameraController.gameObjectScaleControl = gameManager.gameSceneScaleControl;
@@ -37,18 +42,39 @@ public static partial class GameScene
         BuildSettingPage();
     }
 
-    /// <summary>The gardens page (GardensPage of the wood-box panel); it hides itself in Awake.</summary>
+    /// <summary>
+    /// The gardens page (GardensPage of the wood-box panel); it hides itself in Awake. A row is a
+    /// buy slot (button and price) or an owned garden (its name, which the player may edit, the
+    /// door, and the stored coins of another garden or the marker of the current one).
+    /// </summary>
     private static void BuildGardenList()
     {
         var page = gameUI.transform.Find("GardensPage").gameObject;
         page.AddComponent<UIReferenceComponent>();
         Parts(page, "GardenList_ListView", "currentMaxMushroom_TextMeshProUGUI", "nextMaxMushroom_TextMeshProUGUI",
-            "UpgradeGardenBtn_LongPressButton", "price_TextMeshProUGUI", "purchaseFill_Image");
-        ItemList(page.transform.Find("GardenList").gameObject, "Garden", "BuyGardenButton_Button", "Price_TextMeshProUGUI",
-            "BoughtGarden_RectTransform", "GardenName_TMP_InputField", "GardenCoins_Button", "coinsNum_TextMeshProUGUI",
-            "EnterGarden_Button", "OtherGarden_RectTransform", "LocationGardenImage_RectTransform",
-            "GardenName_Temp_TextMeshProUGUI");
-        Set(page.AddComponent<GardenListPage>(), ("ui", page.GetComponent<UIReferenceComponent>()));
+            "UpgradeGardenBtn_LongPressButton", "UpgradeGardenBtn_Image", "price_TextMeshProUGUI", "purchaseFill_Image");
+        ItemList(page.transform.Find("GardenList").gameObject, "Garden", "BuyGardenButton_Button", "BoughtGarden_RectTransform");
+        var row = page.transform.Find("GardenList/Content/Garden").gameObject;
+        Parts(row.transform.Find("BuyGardenButton").gameObject, "Price_TextMeshProUGUI");
+        var bought = row.transform.Find("BoughtGarden").gameObject;
+        Parts(bought, "GardenName_TMP_InputField", "EnterGarden_Button", "OtherGarden_RectTransform",
+            "LocationGardenImage_RectTransform");
+        Parts(bought.transform.Find("GardenName").gameObject, "GardenName_Temp_TextMeshProUGUI", "ChangeName_Button",
+            "ChangeName_Image");
+        Parts(bought.transform.Find("OtherGarden").gameObject, "GardenCoins_Button", "coinsNum_TextMeshProUGUI");
+        bought.transform.Find("EnterGarden").gameObject.AddComponent<GardenListDoorBtn>();
+
+        var name = bought.transform.Find("GardenName").gameObject;
+        var changeName = name.transform.Find("ChangeName").GetComponent<Button>();
+        changeName.gameObject.SetActive(false);
+        var input = name.GetComponent<TMP_InputField>();
+        input.interactable = false;
+        var nameArea = name.AddComponent<GardenNameChangeArea>();
+        nameArea.changeButton = changeName;
+        nameArea.inputField = input;
+        BlankSprites(nameArea, "normalSprite", "normalPressSprite", "editingButtonSprite", "pressEditingButtonSprite");
+        Set(page.AddComponent<GardenListPage>(), ("ui", page.GetComponent<UIReferenceComponent>()),
+            ("pressedPricePos", new Vector2(0f, -4f)));
     }
 
     /// <summary>The settings page (SettingPage of the wood-box panel); it hides itself in Awake.</summary>
@@ -70,6 +96,11 @@ public static partial class GameScene
             "SaveBackupList_Button");
         foreach (var slider in new[] { "BGM", "SFX" })
             settingPage.transform.Find(slider).GetComponent<Slider>().maxValue = 10f;
+        // Start as a new game's settings are: the music repeats its track, the taskbar icon shows.
+        var loop = BlankSprite("Loop");
+        Get<Toggle>(settingPage, "LoopBgm").isOn = true;
+        Get<Image>(settingPage, "LoopBgm").sprite = loop;
+        Get<Toggle>(settingPage, "ShowTaskbarIconToggle").isOn = true;
         ToggleSprites(settingPage.transform.Find("ToggleWeatherButton").gameObject);
         ToggleSprites(settingPage.transform.Find("ToggleWhiteNoiseButton").gameObject);
         // The languages in ELanguageType order (the page sets index + 1).
@@ -91,34 +122,46 @@ public static partial class GameScene
             ("nightSprite", BlankSprite("Night")), ("nightSpritePressed", BlankSprite("NightPressed")),
             ("autoTimeOpenSprite", BlankSprite("AutoOpen")), ("autoTimeOpenPressedSprite", BlankSprite("AutoOpenPressed")),
             ("autoTimeCloseSprite", BlankSprite("AutoClose")), ("autoTimeClosePressedSprite", BlankSprite("AutoClosePressed")),
-            ("loopImageSprite", BlankSprite("Loop")), ("unLoopImageSprite", BlankSprite("UnLoop")));
+            ("loopImageSprite", loop), ("unLoopImageSprite", BlankSprite("UnLoop")));
     }
+
+    /// <summary>
+    /// The scene effects each scene plays (SceneEffectData with the firefly and Tyndall prefabs):
+    /// the weather part fills this before the gardens are made.
+    /// </summary>
+    private static SceneEffectData[] sceneEffectData = new SceneEffectData[0];
 
     /// <summary>The gardens, in list order (owned ones, then the next one to buy).</summary>
     private static List<GardenSO> Gardens() => new List<GardenSO>
     {
-        new GardenSO(0)
+        GardenSo("GARDEN_1", "Garden 1", 0, 60f, Scene("Meadow", 2, 2), Scene("Forest", 3, 2)),
+        GardenSo("GARDEN_2", "Garden 2", 300, 90f, Scene("Lake", 2, 3), Scene("Snowfield", 1, 1)),
+    };
+
+    /// <summary>A garden: its price, its scenes and three capacity levels (6, 9 and 12 mushrooms).</summary>
+    private static GardenSO GardenSo(string id, string shownName, int price, float generateTime, params Scenes[] scenes) =>
+        new GardenSO(price)
         {
-            name = "GARDEN_1",
-            gardenID = "GARDEN_1",
-            gardenName_Temp = "Garden 1",
-            generateMushroomTime = 60f,
+            name = id,
+            gardenID = id,
+            gardenName_Temp = shownName,
+            generateMushroomTime = generateTime,
             generateMushroomRate = 0.05f,
-            scenesList = new List<Scenes> { Scene("Meadow") },
+            scenesList = scenes.ToList(),
             sceneMaxMushroomsLevel = new List<GardenLevel>
             {
                 new GardenLevel { maxMushroomNums = 6, upgradeLevelPrice = 0 },
-                new GardenLevel { maxMushroomNums = 9, upgradeLevelPrice = 500 },
-                new GardenLevel { maxMushroomNums = 12, upgradeLevelPrice = 1500 },
+                new GardenLevel { maxMushroomNums = 9, upgradeLevelPrice = 300 },
+                new GardenLevel { maxMushroomNums = 12, upgradeLevelPrice = 600 },
             },
-        },
-    };
+        };
 
-    /// <summary>A scene: grass, a plant prefab, and its day and night.</summary>
-    private static Scenes Scene(string name)
+    /// <summary>A scene: back and front grass, a plant prefab, its effects, and its day and night.</summary>
+    private static Scenes Scene(string name, int backGrass, int frontGrass)
     {
         var plants = Child(prefabs, name + "Plants");
         Child(plants, "Plant", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().sprite = BlankSprite(name + "Plant");
+        Child(plants, "Bush", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().sprite = BlankSprite(name + "Bush");
         plants.AddComponent<ScenePlant>();
         return new Scenes
         {
@@ -128,13 +171,17 @@ public static partial class GameScene
                 DayTime(name + "Day", false, Color.white),
                 DayTime(name + "Night", true, new Color(0.45f, 0.5f, 0.75f, 1f)),
             },
-            backGrass = new List<Sprite> { BlankSprite(name + "BackGrass0", 640, 64), BlankSprite(name + "BackGrass1", 640, 64) },
-            frontGrass = new List<Sprite> { BlankSprite(name + "FrontGrass0", 640, 64), BlankSprite(name + "FrontGrass1", 640, 64) },
-            sceneEffects = new SceneEffectData[0],
+            backGrass = Enumerable.Range(0, backGrass).Select(i => BlankSprite(name + "BackGrass" + i, 640, 64)).ToList(),
+            frontGrass = Enumerable.Range(0, frontGrass).Select(i => BlankSprite(name + "FrontGrass" + i, 640, 64)).ToList(),
+            sceneEffects = sceneEffectData,
             scenePlantPrefab = plants,
         };
     }
 
+    /// <summary>
+    /// A time of day: its mask colours, two wallpaper layers, and the volume for each scene effect
+    /// (Garden looks up the entry of the playing effect, None included).
+    /// </summary>
     private static SceneDayTimeData DayTime(string name, bool isNight, Color mask) => new SceneDayTimeData
     {
         name = name,
@@ -142,11 +189,12 @@ public static partial class GameScene
         timeMaskColor = mask,
         grassTimeMaskColor = mask,
         effectColor = mask,
-        // Garden looks up the entry of the playing scene effect, None included.
-        dayTimeEffectVolumes = new[]
-        {
-            new DayTimeEffectVolumeData { effectEnum = EffectEnum.None, changeDuration = 1f, postExposure = isNight ? -0.5f : 0f },
-        },
-        timeWallPapers = new[] { BlankSprite(name + "Wallpaper", 1920, 1080) },
+        dayTimeEffectVolumes = new[] { EffectEnum.None, EffectEnum.Firefly, EffectEnum.Tyndall }.Select(effect =>
+            new DayTimeEffectVolumeData
+            {
+                effectEnum = effect, changeDuration = 1f, contrast = effect == EffectEnum.None ? 0f : 10f,
+                postExposure = (isNight ? -0.5f : 0f) + (effect == EffectEnum.None ? 0f : 0.2f),
+            }).ToArray(),
+        timeWallPapers = new[] { BlankSprite(name + "Wallpaper", 1920, 1080), BlankSprite(name + "Clouds", 1920, 1080) },
     };
 }

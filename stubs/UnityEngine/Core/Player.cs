@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the player loop. It reads the typed commands (one a line: wait,
-// click, rclick, hold, rhold, hover, drag, set, key, scroll, mouse, ls, quit), plays them as a
+// click, rclick, hold, rhold, hover, drag, rdrag, set, key, scroll, mouse, ls, quit), plays them as a
 // player's mouse and keyboard would, and runs frames of simulated time between them. A press on
 // a UI element goes through the event system's pointer handlers; on the world it moves the mouse
 // onto the object and presses there; `click` alone presses where the mouse is, and a press off
@@ -18,7 +18,7 @@ namespace UnityEngine.PlayerLoop
     public static class Player
     {
         private const int DragSteps = 10;
-        private static readonly string[] PathVerbs = { "click", "rclick", "hold", "rhold", "hover", "drag", "set" };
+        private static readonly string[] PathVerbs = { "click", "rclick", "hold", "rhold", "hover", "drag", "rdrag", "set" };
         private static bool _focused = true;
         private static bool _quit;
 
@@ -148,11 +148,13 @@ namespace UnityEngine.PlayerLoop
                     else MoveTo(go);
                     break;
                 case "drag":
+                case "rdrag":
+                    if (ui && verb == "rdrag") return false;
                     var delta = (rest ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     if (delta.Length != 2) return false;
                     var d = new Vector2(Number(delta[0]), Number(delta[1]));
                     if (ui) PointerInput.Drag(go, d);
-                    else DragWorld(go, d);
+                    else DragWorld(go, d, verb == "drag" ? 0 : 1);
                     break;
                 case "set":
                     if (rest == null) return false;
@@ -233,19 +235,19 @@ namespace UnityEngine.PlayerLoop
             RunFrames(1);
         }
 
-        private static void DragWorld(GameObject go, Vector2 delta)
+        private static void DragWorld(GameObject go, Vector2 delta, int button)
         {
             MoveTo(go);
             if (!FocusAtMouse()) return;
             var start = Input.mousePosition;
-            Input.SetMouseButton(0, true);
+            Input.SetMouseButton(button, true);
             RunFrames(1);
             for (int i = 1; i <= DragSteps; i++)
             {
                 Input.mousePosition = start + (Vector3)(delta * ((float)i / DragSteps));
                 RunFrames(1);
             }
-            Input.SetMouseButton(0, false);
+            Input.SetMouseButton(button, false);
             RunFrames(1);
         }
 
@@ -286,7 +288,10 @@ namespace UnityEngine.PlayerLoop
             }
         }
 
-        /// <summary>Prints the active hierarchy under the path (or every root), one object a line.</summary>
+        /// <summary>
+        /// Prints the active hierarchy under the path (or every root, then the cursor and where the
+        /// mouse is), one object a line.
+        /// </summary>
         private static void List(string path, TextWriter output)
         {
             var text = new StringBuilder();
@@ -294,6 +299,9 @@ namespace UnityEngine.PlayerLoop
             {
                 foreach (var root in Engine.RootTransforms.ToArray())
                     if (!root.isDestroyed && root.gameObject.activeSelf) List(root, 0, text);
+                var m = Input.mousePosition;
+                text.Append("cursor: ").Append(Cursor.texture != null ? Cursor.texture.name : "default")
+                    .Append(" (").Append(Format(m.x)).Append(", ").Append(Format(m.y)).AppendLine(")");
             }
             else
             {

@@ -1,6 +1,6 @@
 // Stand-in for the TextMeshPro package (TMPro): TMP_Dropdown, a list of options and the chosen
 // index, reported to onValueChanged when it changes; and TMP_InputField, a text a player edits
-// while the field is interactable.
+// while the field is interactable, reported to onEndEdit when the editing ends.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -69,8 +69,20 @@ namespace TMPro
 
     public class TMP_InputField : Selectable
     {
+        [Serializable]
+        public class SubmitEvent : UnityEvent<string>
+        {
+        }
+
         [SerializeField] private string m_Text = "";
+        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
         private bool _editing;
+
+        public SubmitEvent onEndEdit
+        {
+            get => m_OnEndEdit;
+            set => m_OnEndEdit = value;
+        }
 
         public string text
         {
@@ -81,7 +93,13 @@ namespace TMPro
         /// <summary>Takes the keyboard focus, when interactable.</summary>
         public void ActivateInputField() => _editing = interactable && isActiveAndEnabled;
 
-        public void DeactivateInputField() => _editing = false;
+        /// <summary>Ends the editing (as losing the focus does) and reports the text.</summary>
+        public void DeactivateInputField()
+        {
+            if (!_editing) return;
+            _editing = false;
+            m_OnEndEdit.Invoke(m_Text);
+        }
 
         internal override string Describe() =>
             "input=" + TextLine.Describe(m_Text) + (_editing ? " editing" : "") + Lock;
