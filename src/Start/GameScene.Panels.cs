@@ -90,8 +90,10 @@ public static partial class GameScene
             ("scaleBigButton", Get<Button>(menu, "ScaleBig")), ("scaleSmallButton", Get<Button>(menu, "ScaleSmall")),
             ("minSizeButton", Get<Button>(menu, "MinSize")));
         BlankSprites(woodBoxUI, "nonTopSprite", "nonTopPressSprite", "topSprite", "topPressSprite", "unMuteSprite",
-            "unMutePressSprite", "muteSprite", "mutePressSprite", "unWallpaperSprite", "unWallpaperPressedSprite",
-            "wallpaperSprite", "wallpaperPressSprite");
+            "unMutePressSprite", "muteSprite", "mutePressSprite", "unWallpaperPressedSprite", "wallpaperSprite",
+            "wallpaperPressSprite");
+        // The window starts in its small mode: the wallpaper button shows so until the mode changes.
+        Set(woodBoxUI, ("unWallpaperSprite", Get<Image>(menu, "Wallpaper").sprite = BlankSprite("unWallpaperSprite")));
         Set(garden.transform.Find("WoodBox").GetComponent<WoodBox>(), ("woodBoxUI", woodBoxUI));
 
         BuildCredits();
