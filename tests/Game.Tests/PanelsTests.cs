@@ -43,7 +43,7 @@ public class PanelsTests : GameTest
         Assert.Contains("TipText", Do("wait 2.5", "ls Game/Canvas/Tips"));
         Assert.DoesNotContain("TipText", Do("wait 0.6", "ls Game/Canvas/Tips"));
 
-        string closable = Do("click " + Settings + "/DesktopWallPaperButton", "wait 5", "ls Game/Canvas/Tips");
+        string closable = Do("click " + Settings + "/DesktopWallPaperButton", "wait 3.5", "ls Game/Canvas/Tips");
         Assert.Contains(Text(12), closable);
         Assert.Contains("CloseBtn", closable);
         Assert.DoesNotContain("TipText", Do("click Game/Canvas/Tips/T/CloseBtn", "ls Game/Canvas/Tips"));
@@ -53,7 +53,7 @@ public class PanelsTests : GameTest
     public void AFullGardenRefusesTheEggWithTheMushroomArrowsAndItsNeverShowAgainIsSavedAndHonoured()
     {
         OpenBox();
-        for (int i = 0; i < 3; i++) Do("hold " + Get1Egg + " 1.1", "wait 0.5");
+        for (int i = 0; i < 3; i++) Do("hold " + Get1Egg + " 1.1", "wait 0.2");
         Assert.Contains("6/6", Do("ls Game/Canvas/GameUI/MushroomNums"));
 
         string refused = Do("hold " + Get1Egg + " 1.1", "ls Game/Canvas/ErrorArrowTip", "ls Game/Canvas/ErrorArrow2");
