@@ -1,8 +1,9 @@
 /* Stand-in for the Windows desktop (user32.dll), built into libuser32.so beside the exe.
  *
- * It keeps a small table of windows on one 1920x1080 monitor: the desktop shell (Progman holding
- * SHELLDLL_DefView and its SysListView32 icon view), the taskbar (Shell_TrayWnd, 40 px at the
- * bottom), the game's own window and the windows the game creates. Each window has a class, a
+ * It keeps a small table of windows on two 1920x1080 monitors side by side (the primary at the
+ * origin, the second to its right): the desktop shell (Progman holding SHELLDLL_DefView and its
+ * SysListView32 icon view, across both), the taskbar (Shell_TrayWnd, 40 px at the bottom of the
+ * primary), the game's own window and the windows the game creates. Each window has a class, a
  * title, a parent, an owner, styles (GWL_STYLE / GWL_EXSTYLE, WS_EX_TOPMOST for top-most), a
  * rectangle (relative to its parent), visibility and a minimized flag. The shell follows the
  * Windows 11 24H2 layout: message 0x052C sent to Progman spawns the wallpaper WorkerW as a child
@@ -25,7 +26,8 @@ typedef int (*MONITORENUMPROC)(void *, void *, RECT *, intptr_t);
 
 #define MAXWIN 64
 #define HANDLE_BASE 0x100
-#define MONITOR_HANDLE ((void *)0x10001)
+#define MONITOR_HANDLE ((void *)0x10001) /* the primary; the second is MONITOR_HANDLE + 1 */
+#define MONITORS 2
 #define DESKTOP_HANDLE ((HWND)0x10010)
 #define SCREEN_W 1920
 #define SCREEN_H 1080
@@ -86,9 +88,9 @@ static void start(void)
     memset(wins, 0, sizeof wins);
     gameWindow = workerW = -1;
     wallpaper[0] = 0;
-    progman = add("Progman", "Program Manager", -1, WS_POPUP | WS_VISIBLE, 0, 0, 0, SCREEN_W, SCREEN_H);
-    defView = add("SHELLDLL_DefView", "", progman, WS_CHILD | WS_VISIBLE, 0, 0, 0, SCREEN_W, SCREEN_H);
-    add("SysListView32", "FolderView", defView, WS_CHILD | WS_VISIBLE, 0, 0, 0, SCREEN_W, SCREEN_H);
+    progman = add("Progman", "Program Manager", -1, WS_POPUP | WS_VISIBLE, 0, 0, 0, MONITORS * SCREEN_W, SCREEN_H);
+    defView = add("SHELLDLL_DefView", "", progman, WS_CHILD | WS_VISIBLE, 0, 0, 0, MONITORS * SCREEN_W, SCREEN_H);
+    add("SysListView32", "FolderView", defView, WS_CHILD | WS_VISIBLE, 0, 0, 0, MONITORS * SCREEN_W, SCREEN_H);
     add("Shell_TrayWnd", "", -1, WS_POPUP | WS_VISIBLE, WS_EX_TOPMOST | WS_EX_TOOLWINDOW,
         0, SCREEN_H - TASKBAR_H, SCREEN_W, TASKBAR_H);
     foreground = progman;
@@ -244,7 +246,7 @@ intptr_t SendMessageTimeout(HWND h, unsigned msg, intptr_t wParam, intptr_t lPar
     if (i < 0) return 0;
     if (i == progman && msg == 0x052C && workerW < 0) {
         /* Spawn the wallpaper WorkerW behind the icons: a child of Progman after SHELLDLL_DefView. */
-        workerW = add("WorkerW", "", progman, WS_CHILD | WS_VISIBLE, 0, 0, 0, SCREEN_W, SCREEN_H);
+        workerW = add("WorkerW", "", progman, WS_CHILD | WS_VISIBLE, 0, 0, 0, MONITORS * SCREEN_W, SCREEN_H);
     }
     if (result) *result = 0;
     return 1;
@@ -252,24 +254,31 @@ intptr_t SendMessageTimeout(HWND h, unsigned msg, intptr_t wParam, intptr_t lPar
 
 void *MonitorFromWindow(HWND h, unsigned flags)
 {
-    /* One monitor: every window lies on it; flag 0 (MONITOR_DEFAULTTONULL) gives none for no window. */
-    return (idx(h) >= 0 || flags) ? MONITOR_HANDLE : 0;
+    /* The monitor holding the window's centre (the nearest one); flag 0 (MONITOR_DEFAULTTONULL)
+     * gives none for no window, the others the primary. */
+    RECT r;
+    if (!GetWindowRect(h, &r)) return flags ? MONITOR_HANDLE : 0;
+    int m = (r.left + r.right) / 2 / SCREEN_W;
+    return (char *)MONITOR_HANDLE + (m < 0 ? 0 : m >= MONITORS ? MONITORS - 1 : m);
 }
 
 int GetMonitorInfo(void *monitor, MONITORINFO *info)
 {
     start();
-    if (monitor != MONITOR_HANDLE || info->cbSize < (int)sizeof(MONITORINFO)) return 0;
-    info->rcMonitor = (RECT){0, 0, SCREEN_W, SCREEN_H};
-    info->rcWork = (RECT){0, 0, SCREEN_W, SCREEN_H - TASKBAR_H};
-    info->dwFlags = 1; /* MONITORINFOF_PRIMARY */
+    intptr_t m = (char *)monitor - (char *)MONITOR_HANDLE;
+    if (m < 0 || m >= MONITORS || info->cbSize < (int)sizeof(MONITORINFO)) return 0;
+    info->rcMonitor = (RECT){m * SCREEN_W, 0, (m + 1) * SCREEN_W, SCREEN_H};
+    info->rcWork = (RECT){m * SCREEN_W, 0, (m + 1) * SCREEN_W, SCREEN_H - (m ? 0 : TASKBAR_H)};
+    info->dwFlags = !m; /* MONITORINFOF_PRIMARY */
     return 1;
 }
 
 int EnumDisplayMonitors(void *hdc, RECT *clip, MONITORENUMPROC proc, intptr_t data)
 {
-    RECT r = {0, 0, SCREEN_W, SCREEN_H};
-    proc(MONITOR_HANDLE, hdc, &r, data);
+    for (int m = 0; m < MONITORS; m++) {
+        RECT r = {m * SCREEN_W, 0, (m + 1) * SCREEN_W, SCREEN_H};
+        if (!proc((char *)MONITOR_HANDLE + m, hdc, &r, data)) return 0;
+    }
     return 1;
 }
 

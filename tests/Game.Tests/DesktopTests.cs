@@ -5,9 +5,11 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
+using System.Collections.Generic;
 using Steamworks;
 using SteamSDK;
 using UnityEngine;
+using UnityEngine.PlayerLoop;
 using Xunit;
 
 /// <summary>
@@ -73,8 +75,41 @@ public class DesktopTests : GameTest
         icon.ContextMenu.MenuItems.Cast<System.Windows.Forms.MenuItem>().Single(m => m.Text == item).PerformClick();
     }
 
-    private static int Unlocks(string log, string achievement) =>
-        Regex.Matches(log, "Steam: achievement unlocked " + achievement + "\\b").Count;
+    /// <summary>How often Steam unlocked the achievement so far.</summary>
+    private int Unlocks(string achievement) =>
+        Regex.Matches(Log.ToString(), "Steam: achievement unlocked " + achievement + "\\b").Count;
+
+    private static int Stat(string name)
+    {
+        SteamUserStats.GetStat(name, out int value);
+        return value;
+    }
+
+    /// <summary>Sets the count an achievement asks for (its asset's requiredNum, scene data).</summary>
+    private static void Needs(string achievement, int count) =>
+        ((List<SteamAchievementDataSO>)typeof(SteamAchievementManager).GetField("achievements", BindingFlags.Instance | BindingFlags.NonPublic)
+            .GetValue(SteamAchievementManager.Instance)).Single(a => a.achievementData.AchievementID == achievement).requiredNum = count;
+
+    /// <summary>The typed-command path of a scene object.</summary>
+    private static string PathOf(Component part)
+    {
+        string path = part.name;
+        for (var t = part.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+        return path;
+    }
+
+    /// <summary>Quits and starts again on the same save, on a Steam account that owns the add-on.</summary>
+    private void RestartOwning(uint addOn)
+    {
+        Do("quit");
+        Player.Reset();
+        SteamStandIn.Reset();
+        SteamStandIn.MarkAddOnOwned(addOn);
+        GameScene.Build();
+        Do("wait 0");
+    }
+
+    private const uint Dlc0AppId = 1000010;
 
     [Fact]
     public void OnTopFromTheWoodBoxSettingsAndTrayIsSetOnTheWindowSavedAndRestored()
@@ -137,10 +172,9 @@ public class DesktopTests : GameTest
         Assert.Contains("WallPaper(Clone)", fullScreen);
         Assert.Contains("playing", fullScreen);
 
-        string back = Do("click Game/Canvas/WoodBoxUI/Wallpaper", "wait 3", "ls Game/World/Garden", "ls Game/Late/Weather");
+        Assert.DoesNotContain("WallPaper(Clone)", Do("click Game/Canvas/WoodBoxUI/Wallpaper", "ls Game/World/Garden/Wallpaper"));
         Assert.Equal(WallPaperType.None, WindowController.Instance.currentWallPaperType);
-        Assert.DoesNotContain("WallPaper(Clone)", back);
-        Assert.DoesNotContain("playing", back);
+        Assert.DoesNotContain("playing", Do("wait 3", "ls Game/Late/Weather"));
 
         Do("click Game/Canvas/GameUI/SettingPage/DesktopWallPaperButton", "wait 0.5");
         Assert.False(WeatherEffectController.Instance.CanPlayWeather());
@@ -199,5 +233,195 @@ public class DesktopTests : GameTest
         Assert.True(File.Exists(save));
         Do("wait 1");
         Assert.Null(UnityEngine.Object.FindObjectOfType<GameManager>());
+    }
+
+    /// <summary>Runs Game.exe as a second process on this test's HOME; returns what it printed and logged.</summary>
+    private string SecondStart()
+    {
+        var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Game.exe") + "\"")
+        {
+            UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+        };
+        start.EnvironmentVariables["HOME"] = Home;
+        using (var game = Process.Start(start))
+        {
+            var log = game.StandardError.ReadToEndAsync();
+            game.StandardInput.WriteLine("ls Game/Steam");
+            game.StandardInput.Close();
+            string printed = game.StandardOutput.ReadToEnd();
+            Assert.True(game.WaitForExit(60000));
+            return printed + log.Result;
+        }
+    }
+
+    [Fact]
+    public void ASecondStartWhileOneRunsIsRefused()
+    {
+        string save = Path.Combine(Application.persistentDataPath, "GameData.json");
+        string saved = File.Exists(save) ? File.ReadAllText(save) : null;
+
+        string second = SecondStart();
+        Assert.Contains("Another instance of the game is already running", second);
+        Assert.DoesNotContain("Steam (0, 0)", second);
+        Assert.Equal(saved, File.Exists(save) ? File.ReadAllText(save) : null);
+
+        Do("quit");
+        Assert.Contains("Steam (0, 0)", SecondStart());
+    }
+
+    [Fact]
+    public void TheWishlistButtonOpensTheStorePageInTheOverlay()
+    {
+        Do("click Game/Canvas/Announcement/Close", "click Game/Canvas/WishListStore/WishList");
+        Assert.Equal(new[] { "overlay store page 480 k_EOverlayToStoreFlag_None" }, SteamStandIn.Requests);
+
+        Assert.Contains("WishListStore", Do("ls Game/Canvas"));
+        Assert.DoesNotContain("WishListStore", Do("click Game/Canvas/WishListStore/Close", "ls Game/Canvas"));
+    }
+
+    [Fact]
+    public void ChangeDisplayMovesTheWindowToTheOtherMonitorsCentreAndWallpaperModeFollowsIt()
+    {
+        OpenSettings();
+        Do("set Game/Canvas/GameUI/SettingPage/ChangeDisplay Display 2", "wait 0.5");
+        RECT window = Rect(GameWindow);
+        Assert.Equal((1920, 0, 1920, 1080), (window.Left, window.Top, window.Width, window.Height));
+        Assert.True(HasExStyle(GameWindow, WS_EX_TOPMOST));
+
+        Do("click Game/Canvas/GameUI/SettingPage/DesktopWallPaperButton", "wait 0.5");
+        RECT second = Rect(SecondWindowCreate.secondWindowHandle);
+        Assert.Equal((1920, 0, 1920, 1080), (second.Left, second.Top, second.Width, second.Height));
+
+        Do("click Game/Canvas/GameUI/SettingPage/DesktopWallPaperButton", "set Game/Canvas/GameUI/SettingPage/ChangeDisplay Display 1", "wait 0.5");
+        Assert.Equal(0, Rect(GameWindow).Left);
+    }
+
+    [Fact]
+    public void AModeChangeWaitsForTheWallpaperToMountAndFullScreenTakesOverFromWallpaper()
+    {
+        OpenSettings();
+        Do("click Game/Canvas/GameUI/SettingPage/DesktopWallPaperButton", "click Game/Canvas/GameUI/SettingPage/DesktopWallPaperButton");
+        Assert.Equal(WallPaperType.Wallpaper, WindowController.Instance.currentWallPaperType);
+        Do("wait 0.5");
+        IntPtr second = SecondWindowCreate.secondWindowHandle;
+        Assert.NotEqual(IntPtr.Zero, second);
+
+        Do("click Game/Canvas/WoodBoxUI/Wallpaper");
+        Assert.Equal(WallPaperType.BorderlessFullScreen, WindowController.Instance.currentWallPaperType);
+        Assert.Equal(IntPtr.Zero, SecondWindowCreate.secondWindowHandle);
+        Assert.Equal(0, GetWindowLong(second, GWL_EXSTYLE));
+    }
+
+    [Fact]
+    public void AnAddOnCountsOnlyWhenSteamSaysItIsOwned()
+    {
+        var library = SaveManager.Instance.gameData.LibraryMushroomDataDic;
+        Assert.True(GameManager.Instance.CheckIsBoughtDLC(DLCGroup.DLC1));
+        Assert.False(GameManager.Instance.CheckIsBoughtDLC(DLCGroup.DLC0));
+        Assert.Contains("MUSHROOM_Dlc_1", library.Keys);
+        Assert.DoesNotContain("MUSHROOM_Dlc_0", library.Keys);
+
+        // Add-on mushrooms drawn from the garden's random picks (the debug keys) come only from DLC1.
+        Do("click Game/Canvas/Announcement/Close");
+        for (int i = 0; i < 3; i++) Do("key LeftControl+CapsLock+LeftShift+LeftAlt+Alpha5", "wait 0.5");
+        string garden = Do("ls Game/World/Garden/Mushrooms");
+        Assert.Contains("sprite=MUSHROOM_Dlc_1", garden);
+        Assert.DoesNotContain("MUSHROOM_Dlc_0", garden);
+
+        RestartOwning(Dlc0AppId);
+        Assert.True(GameManager.Instance.CheckIsBoughtDLC(DLCGroup.DLC0));
+        Assert.Contains("MUSHROOM_Dlc_0", SaveManager.Instance.gameData.LibraryMushroomDataDic.Keys);
+    }
+
+    [Fact]
+    public void WateringAndOpeningAMoundReachSteamWhenTheirCountIsMetOnce()
+    {
+        Needs("Achievement_Open_Mound_Count", 1);
+        Needs("Achievement_Watering_Count", 2);
+        Do("click Game/Canvas/Announcement/Close");
+        for (int i = 0; i < 8; i++) Do("click Game/World/Garden/Mushrooms/MushRoom_001", "wait 0.5");
+        Assert.Equal(1, Unlocks("Achievement_Open_Mound_Count"));
+        Assert.Equal(1, Stat("OpenMoundCountNew"));
+        Assert.Equal(0, Unlocks("Achievement_Watering_Count"));
+
+        Do("click Game/World/Garden/WoodBox", "click Game/Canvas/GameUI/Water", "hold Game/World/Garden/Ground 3.5");
+        Assert.Equal(1, Unlocks("Achievement_Watering_Count"));
+        Assert.Equal(3, Stat("WateringCountNew"));
+    }
+
+    [Fact]
+    public void TheLegendaryEffectReachesSteamWhenItsCountIsMetOnce()
+    {
+        Needs("Achievement_Legendary_Mushroom_Effect_Count", 2);
+        Do("click Game/Canvas/Announcement/Close", "key LeftControl+CapsLock+LeftShift+LeftAlt+Alpha4", "wait 1");
+        string legendary = "click " + PathOf(Garden.Instance.currentMushrooms.Last());
+
+        Do(legendary, "wait 0.5");
+        Assert.Equal(0, Unlocks("Achievement_Legendary_Mushroom_Effect_Count"));
+        Do(legendary, "wait 0.5", legendary);
+        Assert.Equal(1, Unlocks("Achievement_Legendary_Mushroom_Effect_Count"));
+        Assert.Equal(3, Stat("LegendaryMushroomEffectCountNew"));
+    }
+
+    [Fact]
+    public void PlacingMushroomsOnAnOrnamentReachesSteamWhenItsCountIsMet()
+    {
+        // The new garden has two mushrooms on its fence; one goes down to the ground and back.
+        Needs("Achievement_Ornament_Mushroom_Count", 2);
+        Do("click Game/Canvas/Announcement/Close",
+            "rhold Game/World/Garden/ORNAMENT_Fence(Clone)/Mushrooms/MushRoom_002 0.7", "mouse 1200 200", "click");
+        Assert.Equal(1, Stat("OrnamentMushroomCountNew"));
+        Assert.Equal(0, Unlocks("Achievement_Ornament_Mushroom_Count"));
+
+        Do("rhold Game/World/Garden/Mushrooms/MushRoom_002 0.7", "mouse 1500 300", "click");
+        Assert.Equal(1, Unlocks("Achievement_Ornament_Mushroom_Count"));
+        Assert.Equal(2, Stat("OrnamentMushroomCountNew"));
+    }
+
+    [Fact]
+    public void CollectingAddOnMushroomsForTheLibraryReachesSteamWhenItsCountIsMet()
+    {
+        // A save whose mature fence mushroom is of the DLC0 add-on, on an account that owns it.
+        Needs("Achievement_Library_Mushroom_Count", 1);
+        var garden = SaveManager.Instance.gameData.GardenDataDic[SaveManager.Instance.gameData.currentGarden];
+        garden.currentMushrooms[Garden.Instance.currentMushrooms.Single(m => m.name == "MushRoom_002").guid].mushroomID = "MUSHROOM_Dlc_0";
+        RestartOwning(Dlc0AppId);
+        Needs("Achievement_Library_Mushroom_Count", 1);
+
+        string addOnMushroom = PathOf(Garden.Instance.currentMushrooms.Single(m => m.mushRoomSO.objectID == "MUSHROOM_Dlc_0"));
+        Do("click Game/Canvas/Announcement/Close", "rclick " + addOnMushroom, "wait 0.5", "click Game/Canvas/StatusBar/Collect");
+        Assert.Equal(1, SaveManager.Instance.gameData.LibraryMushroomDataDic["MUSHROOM_Dlc_0"].nums);
+        Assert.Equal(1, Unlocks("Achievement_Library_Mushroom_Count"));
+        Assert.Equal(1, Stat("LibraryMushroomCountNew"));
+    }
+
+    [Fact]
+    public void FindingTheCreditsDollReachesSteamOnce()
+    {
+        OpenSettings();
+        Do("click Game/Canvas/GameUI/SettingPage/DevelopmentButton", "click Game/Canvas/Credits/Credits1", "wait 1",
+            "click Game/Canvas/Credits/Credits2", "wait 1", "click Game/Canvas/Credits/Credits1");
+        Assert.Equal(1, Unlocks("Achievement_Find_Doll"));
+        Assert.Equal(1, Stat("IsFoundDollNew"));
+    }
+
+    [Fact]
+    public void AnimalClicksReachSteamWhenTheirCountIsMetOnce()
+    {
+        Needs("Achievement_Animal_Click_Count", 2);
+        AnimalBase animal = null;
+        for (int i = 0; i < 150 && animal == null; i++)
+        {
+            Do("wait 1");
+            animal = AnimalManager.Instance.GetComponentsInChildren<AnimalBase>().FirstOrDefault();
+        }
+
+        Assert.NotNull(animal);
+        animal.name = "Clicked";
+        Do("click Game/World/Animals/Clicked", "wait 0.2");
+        Assert.Equal(0, Unlocks("Achievement_Animal_Click_Count"));
+        Do("click Game/World/Animals/Clicked", "wait 0.2", "click Game/World/Animals/Clicked");
+        Assert.Equal(1, Unlocks("Achievement_Animal_Click_Count"));
+        Assert.Equal(3, Stat("AnimalClickCountNew"));
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.CoreModule): the screen, displays and cursor of a
-// player window on one 1920x1080 display: Screen (and UnityEngine.Device.Screen, the same
+// player window on a 1920x1080 display: Screen (and UnityEngine.Device.Screen, the same
 // screen), Display, Cursor (keeps the cursor texture set last).
 namespace UnityEngine
 {
@@ -34,8 +34,8 @@ namespace UnityEngine
 
     public partial class Display
     {
-        /// <summary>The connected displays: this machine has one.</summary>
-        public static Display[] displays { get; } = { new Display() };
+        /// <summary>The connected displays: this machine has two (the desktop stand-in's monitors).</summary>
+        public static Display[] displays { get; } = { new Display(), new Display() };
 
         private Display()
         {
