@@ -1,0 +1,275 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using StateMachineSystem;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The visiting animals: arrival on the timer, landing and leaving, clicks and drags, mushrooms
+/// and coins, the creature panel, garden changes and the day and night tint.
+/// </summary>
+public class AnimalTests : GameTest
+{
+    private static AnimalBase[] Animals() => AnimalManager.Instance.GetComponentsInChildren<AnimalBase>();
+
+    private static float Ground => WoodBox.Instance.MainGround.GetGroundHeight();
+
+    private static Transform Fence => Garden.Instance.transform.Find("ORNAMENT_Fence(Clone)");
+
+    private static float Alpha(AnimalBase animal) => animal.GetComponent<SpriteRenderer>().color.a;
+
+    /// <summary>Waits in steps until an animal matches, at most the seconds given.</summary>
+    private AnimalBase WaitFor(Func<AnimalBase, bool> match, float seconds, float step = 1f)
+    {
+        for (float t = 0f; t < seconds; t += step)
+        {
+            Do("wait " + step.ToString(CultureInfo.InvariantCulture));
+            var animal = Animals().FirstOrDefault(match);
+            if (animal != null) return animal;
+        }
+
+        return null;
+    }
+
+    private bool WaitUntil(Func<bool> done, float seconds, float step = 1f)
+    {
+        for (float t = 0f; t < seconds; t += step)
+        {
+            Do("wait " + step.ToString(CultureInfo.InvariantCulture));
+            if (done()) return true;
+        }
+
+        return false;
+    }
+
+    /// <summary>The animal's path for the typed commands (clones of a kind share a name, so it gets its own).</summary>
+    private static string PathOf(AnimalBase animal)
+    {
+        if (!animal.name.StartsWith("Picked")) animal.name = "Picked" + animal.GetInstanceID();
+        return "Game/World/Animals/" + animal.name;
+    }
+
+    /// <summary>Drags the animal (from its body's centre) so that it ends with its foot at the world point.</summary>
+    private string DragTo(AnimalBase animal, Vector3 foot)
+    {
+        var cam = Camera.main;
+        Vector3 from = cam.WorldToScreenPoint(animal.transform.position), to = cam.WorldToScreenPoint(foot);
+        return Do(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2}", PathOf(animal), to.x - from.x, to.y - from.y));
+    }
+
+    /// <summary>No coin (drawn above the animals) lies on the animal, so a click reaches it.</summary>
+    private static bool Clear(AnimalBase animal) =>
+        Garden.Instance.currentCoins.All(coin => Vector2.Distance(coin.transform.position, animal.transform.position) > 0.6f);
+
+    /// <summary>Opens the creature panel from the settings page of the wood box.</summary>
+    private void OpenPanel() =>
+        Do("click Game/World/Garden/WoodBox", "wait 2", "click Game/Canvas/GameUI/Setting", "wait 1",
+            "click Game/Canvas/GameUI/SettingPage/AnimalButton");
+
+    /// <summary>Leaves only the given kinds on in the creature panel (a toggle on turns its kind off).</summary>
+    private void Only(params AnimalType[] kinds)
+    {
+        OpenPanel();
+        foreach (var kind in new[] { AnimalType.Butterfly, AnimalType.Bird, AnimalType.Bee, AnimalType.Frog })
+            Do($"set Game/Canvas/AnimalPanel/Toggle{(int)kind + 1} {(kinds.Contains(kind) ? "off" : "on")}");
+        Do("click Game/Canvas/AnimalPanel/Close", "click Game/Canvas/GameUI/Close", "wait 1");
+    }
+
+    /// <summary>The landing areas of the fence of the given type, in world space.</summary>
+    private static bool OnFenceArea(Vector3 position, AnimalStayPoint.StayPointType type)
+    {
+        var point = Fence.GetComponent<AnimalStayPoint>();
+        Vector3 local = point.transform.InverseTransformPoint(position);
+        return point.stayRectAreas.Any(area => area.pointType == type && Mathf.Abs(local.x - area.rect.center.x) <= area.rect.width / 2f + 0.2f &&
+                                                 Mathf.Abs(local.y - area.rect.center.y) <= area.rect.height / 2f + 0.2f);
+    }
+
+    [Fact]
+    public void AnimalsArriveOnTheTimerFadeInLandOnTheFenceAndLeave()
+    {
+        Do("wait 55");
+        Assert.Empty(Animals());
+
+        var first = WaitFor(a => true, 70f, 0.5f);
+        Assert.NotNull(first);
+        float arrived = Time.time;
+        Assert.True(Alpha(first) < 1f, "fades in");
+        float lift = first.transform.position.y - Ground;
+        if (first.animalType == AnimalType.Butterfly) Assert.InRange(lift, 0.4f, 1.6f);
+        else Assert.InRange(lift, -0.01f, 0.6f);
+        Do("wait 1");
+        Assert.Equal(1f, Alpha(first), 2);
+
+        // A flyer lands on the fence: a bird on its top, the insects inside it.
+        var perched = WaitFor(a => a.StateMachine.currentStateType == StateType.Stay, 600f);
+        Assert.NotNull(perched);
+        Assert.True(OnFenceArea(perched.transform.position,
+            perched.animalType == AnimalType.Bird ? AnimalStayPoint.StayPointType.Top : AnimalStayPoint.StayPointType.Inside));
+
+        // Each kind within its cap; the first one leaves (fades out, back to the pool) after 60 to 120 s.
+        while (first.gameObject.activeSelf && Time.time - arrived < 700f)
+        {
+            Do("wait 1");
+            foreach (var kind in Animals().GroupBy(a => a.animalType))
+                Assert.True(kind.Count() <= (kind.Key == AnimalType.Frog ? 1 : kind.Key == AnimalType.Bird ? 2 : 3), kind.Key + " over its cap");
+        }
+
+        Assert.InRange(Time.time - arrived, 59f, 123f);
+    }
+
+    [Fact]
+    public void AClickTurnsAFlyerAroundSendsAPerchedOneOffAndMakesTheFrogJumpWithItsSound()
+    {
+        Only(AnimalType.Butterfly, AnimalType.Frog);
+        var flyer = WaitFor(a => a.StateMachine.currentStateType == StateType.Stay && Clear(a), 900f);
+        Assert.NotNull(flyer);
+        string path = PathOf(flyer);
+        Do("click " + path);
+        Assert.Equal(StateType.Walk, flyer.StateMachine.currentStateType);
+        Do("wait 0.2");
+        bool facing = flyer.GetComponent<SpriteRenderer>().flipX;
+        Do("click " + path, "wait 0.2");
+        Assert.Equal(StateType.Walk, flyer.StateMachine.currentStateType);
+        Assert.NotEqual(facing, flyer.GetComponent<SpriteRenderer>().flipX);
+
+        var frog = WaitFor(a => a.animalType == AnimalType.Frog && a.StateMachine.currentStateType == StateType.Idle, 900f);
+        Assert.NotNull(frog);
+        Do("click " + PathOf(frog));
+        Assert.Equal(StateType.Interact_Enter, frog.StateMachine.currentStateType);
+        Do("wait 0.3");
+        Assert.True(frog.transform.position.y > Ground + 0.3f, "jumps");
+        // A click in the middle of a jump does not start another one from there.
+        Do("click " + PathOf(frog));
+        Assert.Equal(Ground, frog.StateMachine.Blackboard.flyInitialPosition.y, 3);
+        Assert.Matches("audio=FrogInteractEnter2? playing", Do("wait 0.2", "ls Game/Late"));
+        Assert.Equal(4, PlayerPrefs.GetInt("AnimalClickCountNew"));
+    }
+
+    [Fact]
+    public void ADraggedFlyerStaysWhereDroppedOnAnObjectElseFliesOnAndTheDroppedFrogFallsToTheGround()
+    {
+        Only(AnimalType.Butterfly, AnimalType.Frog);
+        var flyer = WaitFor(a => a.StateMachine.currentStateType == StateType.Stay && Clear(a), 900f);
+        Assert.NotNull(flyer);
+        var box = WoodBox.Instance.transform.position + new Vector3(0.2f, 0.2f);
+        DragTo(flyer, box);
+        Do("wait 1");
+        Assert.Equal(StateType.Stay, flyer.StateMachine.currentStateType);
+        Assert.Equal(box.x, flyer.transform.position.x, 1);
+        Assert.True(flyer.IsInObject);
+
+        // In the open air it flies on, and while flying it cannot be dragged.
+        var air = new Vector3(-3f, Ground + 3f);
+        DragTo(flyer, air);
+        Assert.Equal(StateType.Walk, flyer.StateMachine.currentStateType);
+        DragTo(flyer, air + new Vector3(-3f, 0f));
+        Assert.True(Vector3.Distance(flyer.transform.position, air + new Vector3(-3f, 0f)) > 1f);
+
+        var frog = WaitFor(a => a.animalType == AnimalType.Frog && a.StateMachine.currentStateType == StateType.Idle, 900f);
+        Assert.NotNull(frog);
+        DragTo(frog, new Vector3(-8f, Ground + 2f));
+        Assert.True(frog.transform.position.y > Ground + 1.5f);
+        Do("wait 1.5");
+        Assert.Equal(Ground, frog.transform.position.y, 2);
+        Assert.Equal(-8f, frog.transform.position.x, 1);
+    }
+
+    [Fact]
+    public void ABeeOrBirdFlyingIntoAMushroomMakesItReleaseItsCoins()
+    {
+        Only(AnimalType.Bird, AnimalType.Bee);
+        var mushrooms = Fence.GetComponentsInChildren<MushRoom>();
+        for (float t = 0f; t < 1200f; t += 0.5f)
+        {
+            var held = mushrooms.Select(m => m._currentCoin).ToArray();
+            int coins = Garden.Instance.currentCoins.Count;
+            Do("wait 0.5");
+            var shaken = mushrooms.Where((m, i) => held[i] > 0 && m._currentCoin == 0).ToArray();
+            if (shaken.Length == 0) continue;
+
+            Assert.True(Garden.Instance.currentCoins.Count > coins, "coins released");
+            var flyers = Animals().Where(a => a.animalType == AnimalType.Bird || a.animalType == AnimalType.Bee);
+            Assert.Contains(flyers, a => shaken.Any(m => Vector2.Distance(m.transform.position, a.transform.position) < 0.8f));
+            return;
+        }
+
+        Assert.Fail("no mushroom was shaken");
+    }
+
+    [Fact]
+    public void TheFrogTouchingACoinCollectsIt()
+    {
+        Only(AnimalType.Frog);
+        var frog = WaitFor(a => a.StateMachine.currentStateType == StateType.Idle, 900f);
+        Assert.NotNull(frog);
+        var mushroom = Fence.GetComponentsInChildren<MushRoom>().First(m => m._currentCoin > 0);
+        // The player's click releases the coins; the frog hops aside at once, taking the mouse away from them.
+        Do($"click Game/World/Garden/{Fence.name}/Mushrooms/{mushroom.name}");
+        var aside = new Vector3(mushroom.transform.position.x - 4f, Ground);
+        DragTo(frog, aside);
+        Do("wait 1.5");
+        var coin = Garden.Instance.currentCoins.First(c => !c.moneyText.enabled);
+        int before = GameManager.Instance.coins;
+
+        Assert.True(WaitUntil(() => frog.StateMachine.currentStateType == StateType.Idle, 5f, 0.2f));
+        DragTo(frog, coin.transform.position + new Vector3(0f, 1.2f));
+        Do("wait 1");
+        Assert.True(coin.moneyText.enabled, "collected");
+        Assert.True(GameManager.Instance.coins >= before + coin.coinNums);
+        Vector3 mouse = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        Assert.True(Vector2.Distance(mouse, coin.transform.position) > 1f, "not by the mouse");
+    }
+
+    [Fact]
+    public void TheCreaturePanelTurnsAKindOffItsAnimalsFadeOutNoneComeAndItIsRestored()
+    {
+        OpenPanel();
+        string panel = Do("ls Game/Canvas/AnimalPanel");
+        Assert.Contains("Toggle1 (960, 540): toggle=on", panel);
+        Assert.Contains("Toggle6 (960, 540): toggle=off", panel);
+        Do("click Game/Canvas/AnimalPanel/Close", "click Game/Canvas/GameUI/Close");
+
+        // The frog alone, then off too: it fades out and nothing comes any more.
+        Only(AnimalType.Frog);
+        var frog = WaitFor(a => true, 130f);
+        Assert.Equal(AnimalType.Frog, frog.animalType);
+        OpenPanel();
+        Do("set Game/Canvas/AnimalPanel/Toggle6 on", "wait 0.5");
+        Assert.InRange(Alpha(frog), 0.01f, 0.99f);
+        Do("wait 0.7");
+        Assert.False(frog.gameObject.activeSelf);
+        Do("click Game/Canvas/AnimalPanel/Close", "click Game/Canvas/GameUI/Close", "wait 300");
+        Assert.Empty(Animals());
+
+        Restart();
+        Assert.False(AnimalManager.Instance.IsAnimalTypeEnabled(AnimalType.Frog));
+        OpenPanel();
+        Assert.Contains("Toggle6 (960, 540): toggle=on", Do("ls Game/Canvas/AnimalPanel"));
+        Do("set Game/Canvas/AnimalPanel/Toggle6 off", "click Game/Canvas/AnimalPanel/Close", "click Game/Canvas/GameUI/Close");
+        Assert.Equal(AnimalType.Frog, WaitFor(a => true, 130f).animalType);
+    }
+
+    [Fact]
+    public void NightTintsTheAnimalsAndChangingGardenRemovesThem()
+    {
+        Only(AnimalType.Butterfly, AnimalType.Frog);
+        Assert.NotNull(WaitFor(a => true, 130f));
+        Do("click Game/World/Garden/WoodBox", "wait 2", "click Game/Canvas/GameUI/Setting", "wait 1",
+            "click Game/Canvas/GameUI/SettingPage/TimeChangeButton", "wait 3");
+        Color night = Garden.Instance.gardenMaskColor;
+        Assert.NotEqual(Color.white, night);
+        WaitUntil(() => Animals().Length >= 2, 400f);
+        var animals = Animals();
+        Assert.All(animals, a => Assert.Equal(night.b, a.GetComponent<SpriteRenderer>().color.b, 3));
+
+        // Into the second garden (bought first): every animal leaves with a fade.
+        GameManager.Instance.AddCoin(300);
+        Do("click Game/Canvas/GameUI/Gardens", "wait 1", "click Game/Canvas/GameUI/GardensPage/GardenList/Content/Garden1/BuyGardenButton",
+            "wait 1", "click Game/Canvas/GameUI/GardensPage/GardenList/Content/Garden1/BoughtGarden/EnterGarden", "wait 0.5");
+        Assert.Equal("GARDEN_2", SaveManager.Instance.gameData.currentGarden);
+        Assert.All(animals, a => Assert.True(Alpha(a) < 1f));
+        Do("wait 1");
+        Assert.Empty(Animals());
+    }
+}
