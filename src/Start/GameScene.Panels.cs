@@ -183,9 +183,11 @@ public static partial class GameScene
     private static RectTransform BuildGuideVideo()
     {
         var guide = Child(late, "GuideVideo", typeof(VideoPlayer));
-        var panel = UI(canvas, "GuideVideo");
+        // The panel's controller sits on its parent, so a drag on the panel reaches it and moves the panel.
+        var holder = UI(canvas, "GuideVideoUI");
+        var panel = UI(holder, "GuideVideo");
         Parts(panel, "Description_TextMeshProUGUI", "Next_Button", "Previous_Button");
-        var ui = guide.AddComponent<GuideVideoUIController>();
+        var ui = holder.AddComponent<GuideVideoUIController>();
         ui.VideoCanvas = panel;
         ui.VideoDescriptionText = Get<TextMeshProUGUI>(panel, "Description");
         var controller = guide.AddComponent<GuideVideoController>();

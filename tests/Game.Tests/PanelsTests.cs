@@ -138,20 +138,21 @@ public class PanelsTests : GameTest
     }
 
     [Fact]
-    public void TheGuideVideoPlaysTheCurrentClipWithItsDescriptionWrapsAroundAndHidesOnFocusLoss()
+    public void TheGuideVideoPlaysTheCurrentClipWithItsDescriptionWrapsAroundDragsAndHidesOnFocusLoss()
     {
         OpenSettings();
-        string shown = Do("click " + Settings + "/GuideButton", "ls Game/Canvas/GuideVideo", "ls Game/Late/GuideVideo");
+        string shown = Do("click " + Settings + "/GuideButton", "ls Game/Canvas/GuideVideoUI/GuideVideo", "ls Game/Late/GuideVideo");
         Assert.Contains(Text(400), shown);
         Assert.Contains("video=Guide1 playing", shown);
 
-        string previous = Do("click Game/Canvas/GuideVideo/Previous", "ls Game/Canvas/GuideVideo", "ls Game/Late/GuideVideo");
+        string previous = Do("click Game/Canvas/GuideVideoUI/GuideVideo/Previous", "ls Game/Canvas/GuideVideoUI/GuideVideo", "ls Game/Late/GuideVideo");
         Assert.Contains(Text(402), previous);
         Assert.Contains("video=Guide3 playing", previous);
-        Assert.Contains("video=Guide1 playing", Do("click Game/Canvas/GuideVideo/Next", "ls Game/Late/GuideVideo"));
+        Assert.Contains("video=Guide1 playing", Do("click Game/Canvas/GuideVideoUI/GuideVideo/Next", "ls Game/Late/GuideVideo"));
+        Assert.Contains("GuideVideo (1060, 490)", Do("drag Game/Canvas/GuideVideoUI/GuideVideo 100 -50", "ls Game/Canvas/GuideVideoUI"));
 
-        Assert.Contains("(inactive)", Do("mouse -5 -5", "click", "ls Game/Canvas/GuideVideo"));
-        Assert.Contains(Text(400), Do("click " + Settings + "/GuideButton", "ls Game/Canvas/GuideVideo"));
+        Assert.Contains("(inactive)", Do("mouse -5 -5", "click", "ls Game/Canvas/GuideVideoUI/GuideVideo"));
+        Assert.Contains(Text(400), Do("click " + Settings + "/GuideButton", "ls Game/Canvas/GuideVideoUI/GuideVideo"));
         Assert.DoesNotContain("playing", Do("click " + Settings + "/GuideButton", "ls Game/Late/GuideVideo"));
     }
 
