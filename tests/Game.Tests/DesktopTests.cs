@@ -1,11 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
-using System.Collections.Generic;
 using Steamworks;
 using SteamSDK;
 using UnityEngine;
@@ -22,6 +22,7 @@ public class DesktopTests : GameTest
     private const int WS_EX_TOPMOST = 0x8;
     private const int WS_EX_TRANSPARENT = 0x20;
     private const int WS_EX_TOOLWINDOW = 0x80;
+    private const uint Dlc0AppId = 1000010;
 
     [DllImport("user32.dll")]
     private static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
@@ -66,14 +67,17 @@ public class DesktopTests : GameTest
         Do("click Game/Canvas/GameUI/Setting");
     }
 
+    private static System.Windows.Forms.NotifyIcon TrayIcon() => (System.Windows.Forms.NotifyIcon)typeof(UnityContextMenu)
+        .GetField("notifyIcon", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(UnityEngine.Object.FindObjectOfType<UnityContextMenu>());
+
     /// <summary>Clicks an item of the tray icon's menu, as the shell does.</summary>
-    private static void Tray(string item)
-    {
-        var icon = (System.Windows.Forms.NotifyIcon)typeof(UnityContextMenu)
-            .GetField("notifyIcon", BindingFlags.Instance | BindingFlags.NonPublic)
-            .GetValue(UnityEngine.Object.FindObjectOfType<UnityContextMenu>());
-        icon.ContextMenu.MenuItems.Cast<System.Windows.Forms.MenuItem>().Single(m => m.Text == item).PerformClick();
-    }
+    private static void Tray(string item) =>
+        TrayIcon().ContextMenu.MenuItems.Cast<System.Windows.Forms.MenuItem>().Single(m => m.Text == item).PerformClick();
+
+    /// <summary>Double-clicks the tray icon, as the shell reports it.</summary>
+    private static void TrayDoubleClick() =>
+        typeof(System.Windows.Forms.NotifyIcon).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(TrayIcon(), new object[] { EventArgs.Empty });
 
     /// <summary>How often Steam unlocked the achievement so far.</summary>
     private int Unlocks(string achievement) =>
@@ -108,8 +112,6 @@ public class DesktopTests : GameTest
         GameScene.Build();
         Do("wait 0");
     }
-
-    private const uint Dlc0AppId = 1000010;
 
     [Fact]
     public void OnTopFromTheWoodBoxSettingsAndTrayIsSetOnTheWindowSavedAndRestored()
@@ -210,14 +212,14 @@ public class DesktopTests : GameTest
     }
 
     [Fact]
-    public void WithoutATaskbarIconMinimizeHidesTheWindowAndTheTrayShowsItAgain()
+    public void WithoutATaskbarIconMinimizeHidesTheWindowAndADoubleClickOnTheTrayIconBringsItBack()
     {
         OpenSettings();
         Do("set Game/Canvas/GameUI/SettingPage/ShowTaskbarIconToggle off", "click Game/Canvas/WoodBoxUI/MinSize");
         Assert.False(IsWindowVisible(GameWindow));
         Assert.False(IsIconic(GameWindow));
 
-        Tray("恢复最小化");
+        TrayDoubleClick();
         Assert.True(IsWindowVisible(GameWindow));
         Assert.Equal(GameWindow, GetActiveWindow());
     }
@@ -382,14 +384,13 @@ public class DesktopTests : GameTest
     public void CollectingAddOnMushroomsForTheLibraryReachesSteamWhenItsCountIsMet()
     {
         // A save whose mature fence mushroom is of the DLC0 add-on, on an account that owns it.
-        Needs("Achievement_Library_Mushroom_Count", 1);
         var garden = SaveManager.Instance.gameData.GardenDataDic[SaveManager.Instance.gameData.currentGarden];
         garden.currentMushrooms[Garden.Instance.currentMushrooms.Single(m => m.name == "MushRoom_002").guid].mushroomID = "MUSHROOM_Dlc_0";
         RestartOwning(Dlc0AppId);
         Needs("Achievement_Library_Mushroom_Count", 1);
 
         string addOnMushroom = PathOf(Garden.Instance.currentMushrooms.Single(m => m.mushRoomSO.objectID == "MUSHROOM_Dlc_0"));
-        Do("click Game/Canvas/Announcement/Close", "rclick " + addOnMushroom, "wait 0.5", "click Game/Canvas/StatusBar/Collect");
+        Do("rclick " + addOnMushroom, "wait 0.5", "click Game/Canvas/StatusBar/Collect");
         Assert.Equal(1, SaveManager.Instance.gameData.LibraryMushroomDataDic["MUSHROOM_Dlc_0"].nums);
         Assert.Equal(1, Unlocks("Achievement_Library_Mushroom_Count"));
         Assert.Equal(1, Stat("LibraryMushroomCountNew"));
