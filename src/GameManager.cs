@@ -451,8 +451,8 @@ public class GameManager : MonoSingleton<GameManager>
         int num = 0;
         foreach (var item in MonoSingleton<SaveManager>.Instance.gameData.LibraryMushroomDataDic)
         {
-            // Adds up the held counts of DLC0 entries only.
-            if (item.Value.dlcGroup == DLCGroup.DLC0)
+            // Adds up the held counts of the normal mushrooms (no add-on group, or DLC0).
+            if (item.Value.dlcGroup is DLCGroup.None or DLCGroup.DLC0)
             {
                 num += item.Value.nums;
             }

@@ -260,7 +260,7 @@ public static partial class GameScene
         MushroomCard(ItemList(page.transform.Find("mushroomList").gameObject, "Card", "MushRoomCard_Image",
             "MushRoomCard_Button", "MushRoomCard_Animator", "nums_TextMeshProUGUI", "nums_Image", "nums_Animator",
             "mushroomImage_Image", "hasLightIcon_Image", "new_UINew", "new_Animator", "Info_Button", "Info_Animator",
-            "Sell_Button", "Sell_Animator", "Lock_Button", "Lock_Image"));
+            "Sell_Button", "Sell_Animator"));
         // The shelves under the cards, one for each row of five.
         ItemList(page.transform.Find("BarList").gameObject, "Bar", "Shelf_Image");
         var mushroomsPage = page.AddComponent<MushroomsPage>();
@@ -296,7 +296,7 @@ public static partial class GameScene
             ("statusBarConfigs", configs), ("disableVector3", new Vector3(-10000f, -10000f, 0f)),
             ("normal_sprite", BlankSprite("NormalBG")), ("rarity_sprite", BlankSprite("RarityBG")),
             ("epic_sprite", BlankSprite("EpicBG")), ("legendary_sprite", BlankSprite("LegendaryBG")),
-            ("mushroomCollector", bar.transform.Find("Collect").gameObject),
+            ("mushroomCollector", gameUI.transform.Find("CollectAllMushroom").gameObject),
             ("mushroomCollectAll", gameUI.transform.Find("CollectAllMushroom").gameObject),
             ("mushroomUI", mushroomUI), ("mushroomInfoPage", Get<MushroomInfoPage>(canvas, "MushroomInfoPage")));
         Get<Slider>(bar, "WaterProgress").maxValue = 100f;
@@ -351,8 +351,10 @@ public static partial class GameScene
         card.informationButtonAnimator = Get<Animator>(item, "Info");
         card.sellButton = Get<Button>(item, "Sell");
         card.sellButtonAnimator = Get<Animator>(item, "Sell");
-        card.lockButton = Get<Button>(item, "Lock");
-        card.lockButtonImage = Get<Image>(item, "Lock");
+        // The sell lock shows while the pointer is on the card, so it sits on the card.
+        Parts(card.gameObject, "Lock_Button", "Lock_Image");
+        card.lockButton = Get<Button>(card, "Lock");
+        card.lockButtonImage = Get<Image>(card, "Lock");
         // Its named parts too (serialized, so a card drawn while the page is hidden has them before its Awake).
         card.mushroomcard_image = Get<Image>(item, "MushRoomCard");
         card.mushroomcard_button = Get<Button>(item, "MushRoomCard");
@@ -400,7 +402,7 @@ public static partial class GameScene
             Mushroom("MUSHROOM_Level3_30", 1005, MushRoomRarity.Epic, null,
                 Interact<AnimInteractBoolPlayTime>(InteractEnum.Base,
                     ("controller", GardenAnimator("Wave", new string[0], new[] { "interact" })), ("playTime", 2f)),
-                Interact<BoolLoopParticle>(InteractEnum.Particle, ("mushroomParticleSystem", InteractParticles("SporeStream")),
+                Interact<BoolLoopParticle>(InteractEnum.Particle, ("mushroomParticleSystem", InteractParticles("SporeStream", loop: true)),
                     ("offsetPos", new Vector3(0f, 0.6f, 0f)))),
             Mushroom("MUSHROOM_Level3_31", 1006, MushRoomRarity.Epic, so => so.mushroomAttributeTypes = MushroomAttributeTypes.Light,
                 Interact<AnimationNonInteract>(InteractEnum.Base, ("controller", GardenAnimator("Glow", new string[0]))),
@@ -493,13 +495,13 @@ public static partial class GameScene
         return Set(interact, fields);
     }
 
-    /// <summary>A particle prefab of a click effect (a one-shot burst; with a controller, an animated one).</summary>
-    private static ParticleSystem InteractParticles(string name, RuntimeAnimatorController controller = null)
+    /// <summary>A particle prefab of a click effect (a one-second burst or a stream; with a controller, an animated one).</summary>
+    private static ParticleSystem InteractParticles(string name, RuntimeAnimatorController controller = null, bool loop = false)
     {
         var particles = Child(prefabs, name, typeof(SpriteRenderer)).AddComponent<ParticleSystem>();
         var main = particles.main;
         main.playOnAwake = false;
-        main.loop = false;
+        main.loop = loop;
         main.duration = 1f;
         if (controller != null) particles.gameObject.AddComponent<Animator>().runtimeAnimatorController = controller;
         return particles;

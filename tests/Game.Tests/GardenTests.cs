@@ -212,4 +212,241 @@ public class GardenTests : GameTest
         Assert.DoesNotContain("Sell (", bar);
         Assert.DoesNotContain("InfoBtn (", bar);
     }
+
+    [Fact]
+    public void ARightHoldDragsMushroomsTheWoodBoxAndOrnamentsAndTheirPlacesAreSaved()
+    {
+        var seedling = Mushroom("MushRoom_003");
+        var mound = Mushroom("MushRoom_001");
+        var fence = Garden.currentOrnaments.Values.Single();
+
+        // A mushroom: off the fence onto the ground, flipped with R.
+        Do("rhold " + PathOf(seedling) + " 0.7");
+        Assert.True(seedling.dragObjectController._canMove);
+        Assert.True(MonoSingleton<GameManager>.Instance.IsDragging);
+        Do(MouseAt(-3f, -2f), "wait 0.1", "key R", "click");
+        Assert.False(seedling.dragObjectController._canMove);
+        Assert.False(MonoSingleton<GameManager>.Instance.IsDragging);
+        Assert.Equal(new Vector2(-3f, -4.46f), (Vector2)seedling.transform.position);
+        Assert.Equal("Game/World/Garden/Mushrooms/" + seedling.name, PathOf(seedling));
+        Assert.True(seedling.dragObjectController.IsFlipped());
+        Assert.True(CurrentGarden.currentMushrooms[seedling.guid].isFlip);
+        Assert.Null(CurrentGarden.currentMushrooms[seedling.guid].parentOrnamentID);
+
+        // A right click while dragging puts it back.
+        Do("rhold " + PathOf(seedling) + " 0.7", MouseAt(2f, -2f), "wait 0.1", "rclick Game/World/Garden/Ground");
+        Assert.Equal(-3f, seedling.transform.position.x, 2);
+
+        // The wood box and the fence (with the mushroom left on it).
+        Do("rhold Game/World/Garden/WoodBox 0.7", MouseAt(-6f, -2f), "wait 0.1", "click");
+        Assert.Equal(-6f, MonoSingleton<WoodBox>.Instance.transform.position.x, 2);
+        Do("rhold " + PathOf(fence) + " 0.7", MouseAt(2f, -2f), "wait 0.1", "click");
+        Assert.Equal(2f, fence.transform.position.x, 2);
+        // A mushroom dropped above the fence lands on it.
+        Do("rhold " + PathOf(seedling) + " 0.7", MouseAt(2.2f, -2f), "wait 0.1", "click");
+        Assert.Equal(fence.mushroomParent, seedling.transform.parent);
+        Assert.Equal(fence.guid, CurrentGarden.currentMushrooms[seedling.guid].parentOrnamentID);
+        float onFence = seedling.transform.position.y;
+        Assert.True(onFence > -4f);
+
+        string guid = seedling.guid;
+        Restart();
+        Assert.Equal(-6f, MonoSingleton<WoodBox>.Instance.transform.position.x, 2);
+        Assert.Equal(2f, Garden.currentOrnaments.Values.Single().transform.position.x, 2);
+        var loaded = Garden.currentMushrooms.Single(m => m.guid == guid);
+        Assert.Equal(2.2f, loaded.transform.position.x, 2);
+        Assert.Equal(onFence, loaded.transform.position.y, 2);
+        Assert.True(loaded.dragObjectController.IsFlipped());
+        Assert.Equal(Garden.currentOrnaments.Values.Single().mushroomParent, loaded.transform.parent);
+        Assert.Equal(-1.5f, Garden.currentMushrooms.Single(m => m.guid == mound.guid).transform.position.x, 2);
+    }
+
+    private const string Cards = "Game/Canvas/GameUI/MushroomsPage/mushroomList/Content/";
+
+    [Fact]
+    public void TheCatalogueShowsEveryMushroomSellsLocksAndPlacesOneWithThePlaceTool()
+    {
+        Data.LibraryMushroomDataDic["MUSHROOM_Level3_30"].nums = 2;
+        int coins = MonoSingleton<GameManager>.Instance.coins;
+
+        string page = Do("click Game/World/Garden/WoodBox", "click Game/Canvas/GameUI/MushroomList", "ls Game/Canvas/GameUI/MushroomsPage");
+        // A card for each mushroom on offer (the add-on one that is not owned stays out), on shelves of five.
+        Assert.Equal(12, page.Split('\n').Count(line => line.TrimStart().StartsWith("Card")));
+        Assert.Contains("Bar2 (", page);
+        Assert.Contains("text=\"Green Moss\"", Do("ls " + Cards + "Card4"));
+        Assert.Contains("nums (960, 540): text=\"2\"", Do("ls " + Cards + "Card4"));
+        Assert.Contains("text=\"???\"", Do("ls " + Cards + "Card0"));
+        Assert.DoesNotContain("nums (", Do("ls " + Cards + "Card0"));
+
+        // Its page.
+        string info = Do("click " + Cards + "Card4/MushRoomCard", "ls Game/Canvas/MushroomInfoPage");
+        Assert.Contains("Name (960, 540): text=\"Green Moss\"", info);
+        Assert.Contains("Image3 (960, 540): image=MUSHROOM_Level3_30", info);
+
+        // Locked, it does not sell; unlocked, one sells for the mature price.
+        Do("hover " + Cards + "Card4/MushRoomCard", "click " + Cards + "Card4/MushRoomCard/Lock", "click " + Cards + "Card4/Sell");
+        Assert.Equal(2, Data.LibraryMushroomDataDic["MUSHROOM_Level3_30"].nums);
+        Do("hover " + Cards + "Card4/MushRoomCard", "click " + Cards + "Card4/MushRoomCard/Lock", "click " + Cards + "Card4/Sell");
+        Assert.Equal(1, Data.LibraryMushroomDataDic["MUSHROOM_Level3_30"].nums);
+        Assert.Equal(coins + 90, MonoSingleton<GameManager>.Instance.coins);
+
+        // The last one goes into the garden with the place tool (a mature one, where the mouse points).
+        Do("click " + Cards + "Card4/Info");
+        Assert.Contains("Count (0, 0): text=\"1\"", Do("ls Game/World/MushroomPlaceTool"));
+        Do(MouseAt(-4f, -2f), "wait 0.1", "click");
+        var placed = Garden.currentMushrooms.Last();
+        Assert.Equal("MUSHROOM_Level3_30", placed.mushRoomSO.objectID);
+        Assert.Equal(MushroomGrowthType.Mature, placed.growthType);
+        Assert.Equal(-4f, placed.transform.position.x, 2);
+        Assert.Equal(4, Garden.currentMushroom);
+        Assert.Equal(0, Data.LibraryMushroomDataDic["MUSHROOM_Level3_30"].nums);
+        Assert.Equal("MushroomPlaceTool (inactive)", Do("ls Game/World/MushroomPlaceTool").Trim());
+        Assert.True(CurrentGarden.currentMushrooms.ContainsKey(placed.guid));
+    }
+
+    [Fact]
+    public void TheShovelCollectsTheMatureOneClickedAndCollectAllComesAfterTwoAreCollected()
+    {
+        var names = Plant(MushroomGrowthType.Mature, ("MUSHROOM_Level1_1", -4f), ("MUSHROOM_Level1_2", -6f), ("MUSHROOM_Level2_41", 2f));
+        var starter = Garden.currentMushrooms.Single(m => m.mushRoomSO.objectID == "MUSHROOM_Level3_30");
+        var seedling = Garden.currentMushrooms.Single(m => m.mushRoomSO.objectID == "MUSHROOM_Level2_40");
+        Assert.DoesNotContain("CollectAllMushroom", Do("click Game/World/Garden/WoodBox", "ls Game/Canvas/GameUI"));
+
+        // Collect mode: the shovel follows the mouse; a click on a growing one does nothing, on a mature one collects it.
+        Do("click Game/Canvas/GameUI/CollectModeButton");
+        Assert.True(MonoSingleton<GameManager>.Instance.isInCollectMode);
+        Assert.Contains("ShovelCursor", Do("ls Game/World"));
+        Do("click " + PathOf(seedling));
+        Assert.Contains(seedling, Garden.currentMushrooms);
+        Do("click " + PathOf(starter));
+        Assert.DoesNotContain(starter, Garden.currentMushrooms);
+        Assert.Equal(1, Data.LibraryMushroomDataDic["MUSHROOM_Level3_30"].nums);
+        Do("rclick Game/World/Garden/Ground");
+        Assert.False(MonoSingleton<GameManager>.Instance.isInCollectMode);
+        Assert.DoesNotContain("ShovelCursor", Do("ls Game/World"));
+        Do("click " + PathOf(Mushroom(names[0])));
+        Assert.Contains(Mushroom(names[0]), Garden.currentMushrooms);
+
+        // A second one collected (from the status bar) unlocks collect all, which takes every mature one.
+        Do("rclick " + PathOf(Mushroom(names[2])), "click Game/Canvas/StatusBar/Collect");
+        Assert.True(Data.isUnlockedMushroomCollector);
+        Assert.Contains("CollectAllMushroom", Do("click Game/World/Garden/WoodBox", "ls Game/Canvas/GameUI"));
+        Do("hold Game/Canvas/GameUI/CollectAllMushroom 1.2");
+        Assert.Equal(new[] { "MUSHROOM_Level2_40", "MUSHROOM_Level4_7" },
+            Garden.currentMushrooms.Select(m => m.mushRoomSO.objectID).OrderBy(id => id));
+        Assert.Equal(1, Data.LibraryMushroomDataDic["MUSHROOM_Level1_1"].nums);
+        Assert.Equal(1, Data.LibraryMushroomDataDic["MUSHROOM_Level1_2"].nums);
+        Assert.Equal(2, CurrentGarden.currentMushrooms.Count);
+
+        // It stays unlocked after a restart.
+        Restart();
+        Assert.Contains("CollectAllMushroom", Do("click Game/World/Garden/WoodBox", "ls Game/Canvas/GameUI"));
+    }
+
+    private string Ls(MushRoom mushroom, string child = "") => Do("ls " + PathOf(mushroom) + child);
+
+    [Fact]
+    public void EachKindOfClickEffectDoesItsPart()
+    {
+        var m = Plant(MushroomGrowthType.Mature, ("MUSHROOM_Level1_1", -8.5f), ("MUSHROOM_Level1_2", -7.5f),
+                ("MUSHROOM_Level2_40", -6.5f), ("MUSHROOM_Level2_41", -5.5f), ("MUSHROOM_Level3_30", -4.5f),
+                ("MUSHROOM_Level3_31", -3.5f), ("MUSHROOM_Level3_37", -2.5f), ("MUSHROOM_Level4_7", 1.2f),
+                ("MUSHROOM_Level4_10", 2.2f), ("MUSHROOM_Level4_11", 7f), ("MUSHROOM_Level4_14", 8f))
+            .Select(Mushroom).ToArray();
+        // A mushroom takes its first interaction a second (its interval) into the game.
+        Do("wait 1");
+        var nod = m[2].mushRoomSprite.GetComponent<Animator>();
+        float played = nod.GetCurrentAnimatorStateInfo(0).normalizedTime;
+        Assert.True(played > 0.3f);
+        Assert.Contains("Bubble(Clone) (inactive)", Do("ls Game/World/Garden/Bubble(Clone)"));
+
+        string Click(int i, string child = "") => Do("click " + PathOf(m[i]), "ls " + PathOf(m[i]) + child);
+
+        // Animations: a trigger, a bool, the clip played again, a second clip, a bool for a while, the big one's click.
+        Assert.Contains("animator interact", Click(0, "/Sprite"));
+        Assert.Contains("audio=RadioNoise playing", Do("ls Game/Late"));
+        Assert.Contains("animator interact", Click(1, "/Sprite"));
+        Click(2);
+        Assert.True(nod.GetCurrentAnimatorStateInfo(0).normalizedTime < played);
+        Assert.Contains("animator InteractClip", Click(3, "/Sprite"));
+        Assert.Contains("animator interact", Click(4, "/Sprite"));
+        Assert.Contains("animator Click", Click(10, "/Sprite"));
+        // Particles: once, looping, with an animation.
+        Assert.Contains("playing", Ls(m[3], "/SporePuff(Clone)"));
+        Assert.Contains("playing", Ls(m[4], "/SporeStream(Clone)"));
+        Assert.Contains("animator interact", Click(7, "/Sprite"));
+        Assert.Contains("playing", Ls(m[7], "/Sprite/BurstSpores(Clone)"));
+        Assert.Matches("light=5$", Do("wait 0.4", "ls " + PathOf(m[7]) + "/Light").Trim());
+        Assert.Contains("animator interact", Click(8, "/StarSpores(Clone)"));
+        // Things made: thrown out, a bubble shown, clouds one after another.
+        Click(6);
+        Assert.Contains("DropThings(Clone)", Do("ls Game/World/Garden"));
+        Click(9);
+        Assert.DoesNotContain("inactive", Do("ls Game/World/Garden/Bubble(Clone)"));
+        Click(5);
+        Do("wait 0.7");
+        Assert.True(Do("ls Game/World/Garden").Split('\n').Count(line => line.TrimStart().StartsWith("Cloud(Clone)")) >= 2);
+        // Lights: turned on by a click; on for a while, then off.
+        Assert.Matches("light=5$", Ls(m[5], "/Light").Trim());
+        Do("wait 1");
+        Assert.Contains("(off)", Ls(m[7], "/Light"));
+        Assert.Matches("light=5$", Ls(m[5], "/Light").Trim());
+
+        // Clicked again: the bool and the light go back, the bubble goes away, the bool-for-a-while ended by itself.
+        Assert.Contains("animator Idle", Ls(m[4], "/Sprite"));
+        Do("click " + PathOf(m[1]), "click " + PathOf(m[5]), "click " + PathOf(m[9]), "click " + PathOf(m[4]), "wait 0.7");
+        Assert.Contains("animator Idle", Ls(m[1], "/Sprite"));
+        Assert.Contains("(off)", Ls(m[5], "/Light"));
+        Assert.Contains("Bubble(Clone) (inactive)", Do("ls Game/World/Garden/Bubble(Clone)"));
+        Assert.False(m[4].GetComponentInChildren<ParticleSystem>().isEmitting);
+    }
+
+    [Fact]
+    public void TheAutoInteractTimerRunsTheClickEffects()
+    {
+        var m = Plant(MushroomGrowthType.Mature, ("MUSHROOM_Level1_2", -7.5f), ("MUSHROOM_Level4_11", 7f)).Select(Mushroom).ToArray();
+
+        // The first one comes 20 to 40 s after the load (the mushroom data's interval), untouched.
+        for (int i = 0; i < 42 && m.Any(x => x._mushroomInteract._lastInteractTime == 0f); i++) Do("wait 1");
+
+        Assert.True(m.All(x => x._mushroomInteract._lastInteractTime > 0f));
+        Assert.Contains("animator interact", Ls(m[0], "/Sprite"));
+        Assert.DoesNotContain("inactive", Do("ls Game/World/Garden/Bubble(Clone)"));
+    }
+
+    private const string Chord = "key LeftControl+CapsLock+LeftShift+LeftAlt+Alpha";
+
+    [Fact]
+    public void TheDebugChordSpawnsAMushroomOfEachRarityAndTheCrowdingLetterComesAt18()
+    {
+        Garden.maxMushroom = 30;
+        var rarities = new[] { MushRoomRarity.Normal, MushRoomRarity.Rarity, MushRoomRarity.Epic, MushRoomRarity.Legendary, MushRoomRarity.Dlc };
+        for (int key = 1; key <= 5; key++)
+        {
+            Do(Chord + key);
+            var spawned = Garden.currentMushrooms.Last();
+            Assert.Equal(rarities[key - 1], spawned.mushRoomSO.rarity);
+            Assert.Equal(MushroomGrowthType.Mature, spawned.growthType);
+            Assert.True(spawned.isNewFromEgg);
+        }
+
+        Assert.Equal(8, Garden.currentMushroom);
+        Assert.Equal(DLCGroup.DLC1, Garden.currentMushrooms.Last().mushRoomSO.dlcGroup);
+
+        while (Garden.currentMushroom < 18) Do(Chord + "1");
+        Assert.Contains("Letter (inactive)", Do("ls Game/Canvas/LetterMessage/Letter"));
+        Do(Chord + "2");
+        Assert.Equal(19, Garden.currentMushroom);
+        Assert.DoesNotContain("inactive", Do("ls Game/Canvas/LetterMessage/Letter"));
+        Assert.Contains(Text(55), Do("click Game/Canvas/LetterMessage/Letter", "ls Game/Canvas/Tips/T"));
+    }
+
+    [Fact]
+    public void TheDebugChordStopsAtTheGardensCapacity()
+    {
+        for (int i = 0; i < 5; i++) Do(Chord + "3");
+
+        Assert.Equal(Garden.maxMushroom, Garden.currentMushroom);
+        Assert.Equal(6, Garden.currentMushroom);
+    }
 }
