@@ -33,17 +33,18 @@ public static partial class GameScene
     {
         var mixer = new AudioMixer("BGM", "SFX", "WhiteNoise");
         Set(late.AddComponent<AudioManager>(), ("mixer", mixer),
-            ("bgmAudios", new[] { Sound("Track1", 120f, true), Sound("Track2", 150f, true) }),
-            ("sfxAudios", SoundNames.Select(name => Sound(name, 1f)).Concat(WhiteNoiseNames.Select(name => Sound(name, 10f, true))).ToArray()));
+            ("bgmAudios", new[] { Sound("Track1", 20f, true), Sound("Track2", 30f, true) }),
+            ("sfxAudios", SoundNames.Select(name => Sound(name, 1f)).Concat(WhiteNoiseNames.Select(name => Sound(name, 60f, true))).ToArray()));
 
         var effects = Child(garden.gameObject, "SceneEffects");
         var sceneEffects = effects.AddComponent<SceneEffectController>();
         Set(sceneEffects, ("effectsParent", effects.transform), ("sceneEffectGroup", new List<SceneEffectGroup>
         {
-            new SceneEffectGroup { effectEnum = EffectEnum.Firefly },
+            new SceneEffectGroup { effectEnum = EffectEnum.Firefly, isOnlyPlayAtNight = true },
             new SceneEffectGroup { effectEnum = EffectEnum.Tyndall },
         }));
         garden.SceneEffectController = sceneEffects;
+        sceneEffectData = SceneEffects();
 
         var weather = Child(late, "Weather");
         var controller = weather.AddComponent<WeatherEffectController>();
@@ -66,7 +67,9 @@ public static partial class GameScene
         {
             var row = UI(whiteNoisePanel, name);
             Parts(row, "Toggle_Toggle", "Volume_Slider");
-            row.transform.Find("Volume").GetComponent<Slider>().maxValue = 10f;
+            var volume = row.transform.Find("Volume").GetComponent<Slider>();
+            volume.maxValue = 10f;
+            volume.value = 10f;
             return new WhiteNoiseUIController.WhiteNoiseItem
             {
                 audioName = name, toggle = row.GetComponentInChildren<Toggle>(true), volumeSlider = row.GetComponentInChildren<Slider>(true),
@@ -75,12 +78,60 @@ public static partial class GameScene
         Parts(whiteNoisePanel, "Master_Slider");
         var master = whiteNoisePanel.transform.Find("Master").GetComponent<Slider>();
         master.maxValue = 10f;
+        master.value = 10f;
         var whiteNoiseUI = whiteNoisePanel.AddComponent<WhiteNoiseUIController>();
         whiteNoiseUI.whiteNoiseItems = items;
         whiteNoiseUI.masterVolumeSlider = master;
         Set(Child(late, "WhiteNoiseManager").AddComponent<WhiteNoiseManager>(), ("mixer", mixer),
             ("whiteNoiseUIController", whiteNoiseUI),
-            ("whiteNoiseAudios", WhiteNoiseNames.Select(name => BlankClip(name, 10f)).ToArray()));
+            ("whiteNoiseAudios", WhiteNoiseNames.Select(name => BlankClip(name, 60f)).ToArray()));
+    }
+
+    /// <summary>
+    /// The scenes' light effects: the fireflies (night only), a Tyndall beam and the Tyndall circle, each
+    /// a prefab that Garden.ChangeScene places under the scene effects.
+    /// </summary>
+    private static SceneEffectData[] SceneEffects()
+    {
+        ParticleSystem Particles(GameObject parent)
+        {
+            var particles = Child(parent, "Particles").AddComponent<ParticleSystem>();
+            var main = particles.main;
+            main.playOnAwake = false;
+            return particles;
+        }
+
+        var fireflies = Child(prefabs, "FlyFires");
+        var flyFires = fireflies.AddComponent<FlyFires>();
+        flyFires.effectEnum = EffectEnum.Firefly;
+        flyFires.fireflyParticles = Particles(fireflies);
+
+        var beam = Child(prefabs, "Tyndall", typeof(SpriteRenderer));
+        beam.GetComponent<SpriteRenderer>().color = Color.clear;
+        var tyndall = beam.AddComponent<Tyndall>();
+        Set(tyndall, ("effectEnum", EffectEnum.Tyndall), ("tyndallSprite", BlankSprite("Tyndall", 256, 1024)),
+            ("moveSpeed", 0.1f), ("moveRange", 1f), ("minShowDuration", 2f), ("maxShowDuration", 4f));
+
+        var circle = Child(prefabs, "TyndallCircle");
+        var tyndallCircle = circle.AddComponent<TyndallCircle>();
+        tyndallCircle.effectEnum = EffectEnum.Tyndall;
+        tyndallCircle.tyndallCircleParticles = Particles(circle);
+
+        SceneEffectData Data(GameObject prefab, Vector2 position, bool night)
+        {
+            var data = ScriptableObject.CreateInstance<SceneEffectData>();
+            data.name = prefab.name;
+            data.effectPrefab = prefab;
+            data.localPosition = position;
+            data.isOnlyPlayAtNight = night;
+            return data;
+        }
+
+        return new[]
+        {
+            Data(fireflies, new Vector2(0f, 1f), true), Data(beam, new Vector2(-3f, 4f), false),
+            Data(circle, new Vector2(-3f, 2f), false),
+        };
     }
 
     /// <summary>A sound entry: a blank clip of the given length under its name.</summary>
@@ -97,7 +148,9 @@ public static partial class GameScene
             Parts(row, weather + "_Icon_Button", weather + "_OnceButton_Button", weather + "_StartAndStopButton_Button",
                 weather + "_RandomValueButton_Button", weather + "_Slider_Slider", weather + "_Text_TextMeshProUGUI");
             foreach (var button in row.GetComponentsInChildren<Button>(true)) ToggleSprites(button.gameObject);
-            row.GetComponentInChildren<Slider>(true).maxValue = 10f;
+            var slider = row.GetComponentInChildren<Slider>(true);
+            slider.maxValue = 10f;
+            slider.minValue = 1f;
             return row.GetComponent<UIReferenceComponent>();
         }).ToArray();
         Button EffectButton(string name)
