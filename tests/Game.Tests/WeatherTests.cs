@@ -186,6 +186,20 @@ public class WeatherTests : GameTest
     }
 
     [Fact]
+    public void RainStillFallingAfterARestartKeepsWatering()
+    {
+        OpenWeatherPanel();
+        Do("click " + Panel + "Rain/Rain_StartAndStopButton");
+        Restart();
+
+        var grown = Garden.Instance.currentMushrooms.Where(m => m.growthType != MushroomGrowthType.Mound).ToList();
+        foreach (var mushroom in grown) mushroom.currentWater = 20f;
+        Do("wait 2");
+        Assert.Equal(new[] { EffectEnum.Rain }, Playing());
+        Assert.All(grown, m => Assert.True(m.currentWater > 20f));
+    }
+
+    [Fact]
     public void SceneEffectsStartOnTheirTimersPlayAndCoolDownAndFirefliesWaitForTheNight()
     {
         var tyndall = Effects.sceneEffectGroup.Single(g => g.effectEnum == EffectEnum.Tyndall);
