@@ -99,6 +99,8 @@ namespace UnityEngine
             Bodies.RemoveAll(b => b.isDestroyed);
             float dt = Time.fixedDeltaTime;
             var entered = new List<(Collider2D, Collider2D)>();
+            // The live solid colliders and their bodies, taken once: no script runs while bodies move.
+            List<(Collider2D c, Rigidbody2D body)> solids = null;
             foreach (var body in Bodies.ToArray())
             {
                 if (!body.simulated || !body.gameObject.activeInHierarchy || body.bodyType == RigidbodyType2D.Static) continue;
@@ -113,7 +115,7 @@ namespace UnityEngine
                 var delta = body.linearVelocity * dt;
                 if (delta.sqrMagnitude == 0f) continue;
                 if (body.bodyType == RigidbodyType2D.Kinematic) body.transform.position += (Vector3)delta;
-                else Move(body, delta, entered);
+                else Move(body, delta, entered, solids ??= Colliders.Where(c => c.Live && !c.isTrigger).Select(c => (c, c.Body)).ToList());
             }
 
             Contacts.RemoveWhere(p => !p.Item1.Live || !p.Item2.Live ||
@@ -127,9 +129,10 @@ namespace UnityEngine
         }
 
         /// <summary>Moves a dynamic body by delta, stopping it where it first touches a solid collider.</summary>
-        private static void Move(Rigidbody2D body, Vector2 delta, List<(Collider2D, Collider2D)> entered)
+        private static void Move(Rigidbody2D body, Vector2 delta, List<(Collider2D, Collider2D)> entered,
+            List<(Collider2D c, Rigidbody2D body)> solids)
         {
-            var own = BodyColliders(body, true);
+            var own = solids.Where(s => s.body == body).Select(s => s.c).ToList();
             var t = body.transform;
             Vector3 start = t.position;
             if (own.Count == 0)
@@ -137,9 +140,16 @@ namespace UnityEngine
                 t.position = start + (Vector3)delta;
                 return;
             }
-            // Colliders the body already overlaps do not stop it (it can move out of them).
+            // Colliders the body already overlaps do not stop it (it can move out of them), nor can
+            // those whose bounds lie off its path (the box its own bounds sweep over, with a skin).
             var shapes = own.Select(c => c.WorldShape()).ToList();
-            var others = Colliders.Where(c => c.Live && !c.isTrigger && c.Body != body)
+            var skin = Vector2.one * ContactSkin;
+            var path = Shape2D.Polygon(shapes.SelectMany(s =>
+            {
+                s.GetBounds(out var min, out var max);
+                return new[] { min - skin, max + skin, min + delta - skin, max + delta + skin };
+            }).ToArray(), true);
+            var others = solids.Where(o => o.body != body && !o.c.WorldShape().BoundsApart(path)).Select(o => o.c)
                 .Where(c => { var s = c.WorldShape(); return shapes.All(o => Shape2D.Distance(o, s) > 0f); })
                 .ToList();
 
@@ -183,7 +193,9 @@ namespace UnityEngine
 
         private static void UpdateTriggers()
         {
-            var live = Colliders.Where(c => c.Live).Select(c =>
+            // Each pair needs a non-static body on one side: with none awake, no pair touches now.
+            bool awake = Bodies.Any(b => !b.isDestroyed && b.simulated && !IsStatic(b) && b.gameObject.activeInHierarchy);
+            var live = Colliders.Where(c => awake && c.Live).Select(c =>
             {
                 var body = c.Body;
                 return (c, body: (object)body, moving: !IsStatic(body), trigger: c.isTrigger);

@@ -42,6 +42,14 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The two shapes' bounding boxes do not meet (so the shapes do not touch).</summary>
+        internal bool BoundsApart(Shape2D other)
+        {
+            GetBounds(out var min, out var max);
+            other.GetBounds(out var oMin, out var oMax);
+            return max.x < oMin.x || oMax.x < min.x || max.y < oMin.y || oMax.y < min.y;
+        }
+
         /// <summary>The point lies inside the area (or, for an edge chain, on a segment).</summary>
         internal bool Contains(Vector2 p)
         {
