@@ -381,19 +381,18 @@ public class DesktopTests : GameTest
     }
 
     [Fact]
-    public void CollectingAddOnMushroomsForTheLibraryReachesSteamWhenItsCountIsMet()
+    public void CollectingMushroomsForTheLibraryReachesSteamWhenItsCountIsMet()
     {
-        // A save whose mature fence mushroom is of the DLC0 add-on, on an account that owns it.
-        var garden = SaveManager.Instance.gameData.GardenDataDic[SaveManager.Instance.gameData.currentGarden];
-        garden.currentMushrooms[Garden.Instance.currentMushrooms.Single(m => m.name == "MushRoom_002").guid].mushroomID = "MUSHROOM_Dlc_0";
-        RestartOwning(Dlc0AppId);
-        Needs("Achievement_Library_Mushroom_Count", 1);
-
-        string addOnMushroom = PathOf(Garden.Instance.currentMushrooms.Single(m => m.mushRoomSO.objectID == "MUSHROOM_Dlc_0"));
-        Do("rclick " + addOnMushroom, "wait 0.5", "click Game/Canvas/StatusBar/Collect");
-        Assert.Equal(1, SaveManager.Instance.gameData.LibraryMushroomDataDic["MUSHROOM_Dlc_0"].nums);
-        Assert.Equal(1, Unlocks("Achievement_Library_Mushroom_Count"));
+        Needs("Achievement_Library_Mushroom_Count", 2);
+        Do("click Game/Canvas/Announcement/Close",
+            "rclick Game/World/Garden/ORNAMENT_Fence(Clone)/Mushrooms/MushRoom_002", "wait 0.5", "click Game/Canvas/StatusBar/Collect");
         Assert.Equal(1, Stat("LibraryMushroomCountNew"));
+        Assert.Equal(0, Unlocks("Achievement_Library_Mushroom_Count"));
+
+        Do("key LeftControl+CapsLock+LeftShift+LeftAlt+Alpha1", "wait 1");
+        Do("rclick " + PathOf(Garden.Instance.currentMushrooms.Last()), "wait 0.5", "click Game/Canvas/StatusBar/Collect");
+        Assert.Equal(1, Unlocks("Achievement_Library_Mushroom_Count"));
+        Assert.Equal(2, Stat("LibraryMushroomCountNew"));
     }
 
     [Fact]
