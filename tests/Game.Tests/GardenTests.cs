@@ -65,6 +65,8 @@ public class GardenTests : GameTest
         Do("wait 2");
         Assert.Equal(4, Garden.currentMushroom);
         Assert.Equal(MushroomGrowthType.Mound, Garden.currentMushrooms.Last().growthType);
+        Do("wait 10");
+        Assert.Equal(5, Garden.currentMushroom);
 
         // Each click may arm the mound (the fifth surely does); the click after that opens it.
         var mound = Mushroom("MushRoom_001");
@@ -112,17 +114,28 @@ public class GardenTests : GameTest
         Assert.Equal(MushroomGrowthType.Mature, mushroom.growthType);
         Assert.Contains("sprite=MUSHROOM_Level1_1_2", Do("ls " + PathOf(mushroom)));
         Assert.Equal(MushroomGrowthType.Mature, CurrentGarden.currentMushrooms[mushroom.guid].growthType);
+        // A kind first grown to maturity is new in the catalogue: the wood box says so and opens on it.
+        Assert.True(Data.LibraryMushroomDataDic["MUSHROOM_Level1_1"].isUnLocked);
+        Do("click Game/World/Garden/WoodBox/BoxNew", "wait 0.1");
+        Assert.Contains("MushroomsPage (", Do("ls Game/Canvas/GameUI"));
+        Do("click Game/Canvas/GameUI/Close");
 
         // Full store (15 for a mature one), then no more coins come by themselves.
         Do("wait 8");
         Speed(mushroom, 25f, 1000f);
         Assert.Equal(15, mushroom._currentCoin);
-        Do("wait 11");
+        for (int i = 0; i < 12 && Garden.currentCoins.Count > 0; i++) Do("wait 1");
         int coins = MonoSingleton<GameManager>.Instance.coins;
 
         Do("click " + PathOf(mushroom));
         Assert.Equal(0, mushroom._currentCoin);
         Assert.NotEmpty(Garden.currentCoins);
+        // Those the mouse passes (after their first second) are collected at once; the rest after 10 s.
+        var coin = Garden.currentCoins.Last();
+        Do("mouse 100 1000", "wait 1.2");
+        Assert.Equal(coins, MonoSingleton<GameManager>.Instance.coins);
+        Do("hover " + PathOf(coin), "wait 0.1");
+        Assert.True(MonoSingleton<GameManager>.Instance.coins >= coins + coin.coinNums);
         Do("wait 12");
         Assert.Empty(Garden.currentCoins);
         Assert.Equal(coins + 15, MonoSingleton<GameManager>.Instance.coins);
@@ -173,6 +186,11 @@ public class GardenTests : GameTest
         Assert.Contains("text=\"20\"", bar);
         Assert.Contains("WaterProgress", bar);
         Assert.DoesNotContain("Collect (", bar);
+        // Its page, in the catalogue of the opened wood box.
+        Assert.Contains("Name (960, 540): text=\"" + Text(1003), Do("click Game/Canvas/StatusBar/InfoBtn", "ls Game/Canvas/MushroomInfoPage"));
+        Assert.Contains("MushroomsPage (", Do("ls Game/Canvas/GameUI"));
+        Assert.False(BarShown);
+        Do("click Game/Canvas/GameUI/Close", "rclick " + PathOf(seedling));
 
         // Grab: the mushroom follows the mouse until a right click puts it back.
         Do("click Game/Canvas/StatusBar/Grab");
@@ -448,5 +466,55 @@ public class GardenTests : GameTest
 
         Assert.Equal(Garden.maxMushroom, Garden.currentMushroom);
         Assert.Equal(6, Garden.currentMushroom);
+    }
+
+    [Fact]
+    public void ARightClickPutsTheBottleAwayWithoutWatering()
+    {
+        var seedling = Mushroom("MushRoom_003");
+        Do("click Game/World/Garden/WoodBox", "click Game/Canvas/GameUI/Water", "hold Game/World/Water/Bottle 1");
+        Do("rclick Game/World/Water/Bottle", "hold Game/World/Water/Bottle 3");
+
+        Assert.DoesNotContain("Bottle", Do("ls Game/World/Water"));
+        Assert.True(seedling.currentWater < 1f);
+    }
+
+    [Fact]
+    public void ADryMushroomGrowsAtHalfSpeed()
+    {
+        var wet = Mushroom(Plant(MushroomGrowthType.Seedling, ("MUSHROOM_Level2_40", -4f))[0]);
+        var dry = Mushroom("MushRoom_003");
+        Speed(wet, 10f, 1000f);
+        float wetStart = wet.currentGrowth, dryStart = dry.currentGrowth;
+
+        Do("wait 2");
+
+        Assert.Equal(20f, wet.currentGrowth - wetStart, 0);
+        Assert.Equal(10f, dry.currentGrowth - dryStart, 0);
+    }
+
+    [Fact]
+    public void APlaceTakenByAnotherMushroomRefusesTheDrop()
+    {
+        var names = Plant(MushroomGrowthType.Seedling, ("MUSHROOM_Level1_1", -4f), ("MUSHROOM_Level1_2", -2.5f));
+        var moving = Mushroom(names[1]);
+
+        Do("rhold " + PathOf(moving) + " 0.7", MouseAt(-4f, -2f), "wait 0.1", "click");
+
+        Assert.True(moving.dragObjectController._canMove);
+        Assert.Equal(MonoSingleton<DragInputManager>.Instance.canNotPlaceColor, MonoSingleton<DragInputManager>.Instance.targetObjectSpriteRenderer.color);
+        Do(MouseAt(-6f, -2f), "wait 0.1", "click");
+        Assert.False(moving.dragObjectController._canMove);
+        Assert.Equal(-6f, CurrentGarden.currentMushrooms[moving.guid].positionX, 2);
+    }
+
+    [Fact]
+    public void PlacingFromTheCatalogueWithNoneLeftShowsTheTipAndNoTool()
+    {
+        Do("click Game/World/Garden/WoodBox", "click Game/Canvas/GameUI/MushroomList", "click " + Cards + "Card4/Info");
+
+        Assert.False(MonoSingleton<MushroomPlaceTool>.Instance._canMove);
+        Assert.Contains(Text(53), Do("wait 1", "ls Game/Canvas/Tips/T"));
+        Assert.Contains("GameUI (", Do("ls Game/Canvas/GameUI"));
     }
 }
