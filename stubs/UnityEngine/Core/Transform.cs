@@ -7,17 +7,40 @@ namespace UnityEngine
 {
     public partial class Transform : Component, IEnumerable
     {
-        internal Transform parentInternal;
         internal readonly List<Transform> children = new List<Transform>();
+        private Transform _parent;
         private Vector3 _localPosition;
         private Quaternion _localRotation = Quaternion.identity;
         private Vector3 _localScale = Vector3.one;
+
+        /// <summary>Ticks at every change of a local TRS or parent, so world-space caches can tell when they are stale.</summary>
+        private static long _clock;
+        private long _stamp;
+
+        internal Transform parentInternal
+        {
+            get => _parent;
+            set { _parent = value; _stamp = ++_clock; }
+        }
+
+        /// <summary>The latest change on the way to the root: it grows whenever the world TRS may have changed.</summary>
+        internal long WorldStamp
+        {
+            get
+            {
+                long stamp = _stamp;
+                for (var t = _parent; (object)t != null; t = t._parent)
+                    if (t._stamp > stamp) stamp = t._stamp;
+                return stamp;
+            }
+        }
 
         internal virtual void CopyFrom(Transform other)
         {
             _localPosition = other._localPosition;
             _localRotation = other._localRotation;
             _localScale = other._localScale;
+            _stamp = ++_clock;
             parentInternal = other.parentInternal;
             children.AddRange(other.children);
             foreach (var child in children) child.parentInternal = this;
@@ -28,31 +51,31 @@ namespace UnityEngine
         public Vector3 localPosition
         {
             get => _localPosition;
-            set => _localPosition = value;
+            set { _localPosition = value; _stamp = ++_clock; }
         }
 
         public Quaternion localRotation
         {
             get => _localRotation;
-            set => _localRotation = value;
+            set { _localRotation = value; _stamp = ++_clock; }
         }
 
         public Vector3 localScale
         {
             get => _localScale;
-            set => _localScale = value;
+            set { _localScale = value; _stamp = ++_clock; }
         }
 
         public Vector3 position
         {
             get => parentInternal == null ? _localPosition : parentInternal.TransformPoint(_localPosition);
-            set => _localPosition = parentInternal == null ? value : parentInternal.InverseTransformPoint(value);
+            set { _localPosition = parentInternal == null ? value : parentInternal.InverseTransformPoint(value); _stamp = ++_clock; }
         }
 
         public Quaternion rotation
         {
             get => parentInternal == null ? _localRotation : parentInternal.rotation * _localRotation;
-            set => _localRotation = parentInternal == null ? value : Quaternion.Inverse(parentInternal.rotation) * value;
+            set { _localRotation = parentInternal == null ? value : Quaternion.Inverse(parentInternal.rotation) * value; _stamp = ++_clock; }
         }
 
         public Vector3 eulerAngles
@@ -64,7 +87,7 @@ namespace UnityEngine
         public Vector3 localEulerAngles
         {
             get => _localRotation.eulerAngles;
-            set => _localRotation = Quaternion.Euler(value);
+            set { _localRotation = Quaternion.Euler(value); _stamp = ++_clock; }
         }
 
         public Vector3 lossyScale => parentInternal == null ? _localScale : Vector3.Scale(parentInternal.lossyScale, _localScale);
@@ -99,7 +122,7 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) => position += rotation * translation;
 
-        public void Rotate(Vector3 eulers) => _localRotation = _localRotation * Quaternion.Euler(eulers);
+        public void Rotate(Vector3 eulers) => localRotation = _localRotation * Quaternion.Euler(eulers);
 
         public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
 
@@ -144,7 +167,7 @@ namespace UnityEngine
                 position = pos;
                 rotation = rot;
                 var ps = p == null ? Vector3.one : p.lossyScale;
-                _localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+                localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
 
             bool nowActive = go.activeInHierarchy;

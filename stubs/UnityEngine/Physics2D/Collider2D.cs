@@ -26,17 +26,48 @@ namespace UnityEngine
         }
 
         /// <summary>The Rigidbody2D the collider moves with: on its object or a parent.</summary>
-        internal Rigidbody2D Body => gameObject.GetComponentInParent<Rigidbody2D>(true);
+        internal Rigidbody2D Body => FindBody(false, out _);
 
         /// <summary>Takes part in physics: enabled, on an active object, and its body (if any) simulated.</summary>
         internal bool Live
         {
             get
             {
-                if (isDestroyed || !enabled || gameObject == null || !gameObject.activeInHierarchy) return false;
-                var body = Body;
-                return body == null || body.simulated;
+                if (isDestroyed || !enabled || gameObject == null) return false;
+                var body = FindBody(true, out bool active);
+                return active && (body == null || body.simulated);
             }
+        }
+
+        /// <summary>
+        /// One walk up the parents for both GetComponentInParent&lt;Rigidbody2D&gt;(true) and, when
+        /// asked, activeInHierarchy (the walk then goes on to the root, or stops at an inactive object).
+        /// </summary>
+        private Rigidbody2D FindBody(bool checkActive, out bool active)
+        {
+            Rigidbody2D body = null;
+            active = true;
+            for (var t = transform; t != null; t = t.parentInternal)
+            {
+                var go = t.gameObject;
+                if (checkActive && !go.activeSelf)
+                {
+                    active = false;
+                    break;
+                }
+                if ((object)body != null)
+                {
+                    if (checkActive) continue;
+                    break;
+                }
+                foreach (var c in go.components)
+                    if (!c.isDestroyed && c is Rigidbody2D rb)
+                    {
+                        body = rb;
+                        break;
+                    }
+            }
+            return body;
         }
 
         /// <summary>The world-space box around the shape, at the object's z with no depth.</summary>
@@ -72,7 +103,32 @@ namespace UnityEngine
             }
         }
 
-        internal abstract Shape2D WorldShape();
+        private Shape2D _shape;
+        private long _shapeStamp;
+        private Vector2 _shapeOffset, _shapeSize;
+        private Vector2[] _shapePoints;
+
+        /// <summary>
+        /// The shape in world space. It is kept until a transform on the way to the root or a field of
+        /// the shape changes, so static colliders are not rebuilt at every physics step and query.
+        /// </summary>
+        internal Shape2D WorldShape()
+        {
+            long stamp = transform.WorldStamp;
+            var (size, points) = ShapeFields;
+            if (_shape == null || stamp != _shapeStamp || points != _shapePoints || size.x != _shapeSize.x ||
+                size.y != _shapeSize.y || m_Offset.x != _shapeOffset.x || m_Offset.y != _shapeOffset.y)
+            {
+                _shape = BuildShape();
+                (_shapeStamp, _shapeOffset, _shapeSize, _shapePoints) = (stamp, m_Offset, size, points);
+            }
+            return _shape;
+        }
+
+        /// <summary>The shape's own fields (a size or radius, or the points), which the cached shape was built from.</summary>
+        private protected abstract (Vector2 size, Vector2[] points) ShapeFields { get; }
+
+        private protected abstract Shape2D BuildShape();
 
         protected Vector2 ToWorld(Vector2 local)
         {
@@ -93,7 +149,9 @@ namespace UnityEngine
             set => m_Size = value;
         }
 
-        internal override Shape2D WorldShape()
+        private protected override (Vector2 size, Vector2[] points) ShapeFields => (m_Size, null);
+
+        private protected override Shape2D BuildShape()
         {
             float x = m_Size.x / 2f, y = m_Size.y / 2f;
             return Shape2D.Polygon(ToWorld(new[] { new Vector2(-x, -y), new Vector2(x, -y), new Vector2(x, y), new Vector2(-x, y) }), true);
@@ -111,7 +169,9 @@ namespace UnityEngine
             set => m_Points = (Vector2[])value.Clone();
         }
 
-        internal override Shape2D WorldShape() => Shape2D.Polygon(ToWorld(m_Points), false);
+        private protected override (Vector2 size, Vector2[] points) ShapeFields => (Vector2.zero, m_Points);
+
+        private protected override Shape2D BuildShape() => Shape2D.Polygon(ToWorld(m_Points), false);
     }
 
     public partial class PolygonCollider2D : Collider2D
@@ -126,7 +186,9 @@ namespace UnityEngine
             set => m_Points = (Vector2[])value.Clone();
         }
 
-        internal override Shape2D WorldShape() => Shape2D.Polygon(ToWorld(m_Points), true);
+        private protected override (Vector2 size, Vector2[] points) ShapeFields => (Vector2.zero, m_Points);
+
+        private protected override Shape2D BuildShape() => Shape2D.Polygon(ToWorld(m_Points), true);
     }
 
     public partial class CircleCollider2D : Collider2D
@@ -139,7 +201,9 @@ namespace UnityEngine
             set => m_Radius = value;
         }
 
-        internal override Shape2D WorldShape()
+        private protected override (Vector2 size, Vector2[] points) ShapeFields => (new Vector2(m_Radius, 0f), null);
+
+        private protected override Shape2D BuildShape()
         {
             var s = transform.lossyScale;
             return Shape2D.Circle(ToWorld(Vector2.zero), m_Radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y)));
