@@ -325,6 +325,10 @@ public static partial class GameScene
             Set(info, (icon, Get<Image>(page, icon)));
         BlankSprites(info, "normalSprite", "raritySprite", "epicSprite", "legendarySprite");
         Set(info, ("normalColor", Color.white), ("rarityColor", Color.cyan), ("epicColor", Color.red), ("legendaryColor", Color.yellow));
+        // Pointing at the icons shows what they mean.
+        var iconHelp = UI(page, "IconDescription", typeof(Image));
+        iconHelp.SetActive(false);
+        Set(UI(page, "Icons", typeof(Image)).AddComponent<MushroomIconPageTrigger>(), ("mushroomIconDescriptionPage", iconHelp));
         page.SetActive(false);
         return info;
     }

@@ -300,6 +300,7 @@ public class GardenTests : GameTest
         string info = Do("click " + Cards + "Card4/MushRoomCard", "ls Game/Canvas/MushroomInfoPage");
         Assert.Contains("Name (960, 540): text=\"Green Moss\"", info);
         Assert.Contains("Image3 (960, 540): image=MUSHROOM_Level3_30", info);
+        Assert.Contains("IconDescription (", Do("hover Game/Canvas/MushroomInfoPage/Icons", "ls Game/Canvas/MushroomInfoPage"));
 
         // Locked, it does not sell; unlocked, one sells for the mature price.
         Do("hover " + Cards + "Card4/MushRoomCard", "click " + Cards + "Card4/MushRoomCard/Lock", "click " + Cards + "Card4/Sell");
