@@ -158,7 +158,8 @@ public class MushroomInfoPage : MonoBehaviour
 
     private void RefreshMushroomInfoOnLanguageChange(Z.Core.Localization.LocalizationManager.ELanguageType languageType)
     {
-        // Only the description is reloaded on a language change; the name keeps its old language.
+        mushroomNameText.text =
+            MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(_currentMushroomNameID);
         mushroomInfoText.text =
             MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(_currentMushroomNameID+100000).Replace("\"","");
     }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -14,7 +13,6 @@ public class SaveManager : MonoSingleton<SaveManager>
 {
     private const string SaveFileName = "GameData.json";
     internal const string BackupExtension = ".bak";
-    private const int MaxBackups = 10;
 
     /// <summary>Null until Start has loaded it.</summary>
     [HideInInspector] public GameData gameData;
@@ -50,17 +48,13 @@ public class SaveManager : MonoSingleton<SaveManager>
     }
 
     /// <summary>
-    /// Copies the save file to "GameData.json.yyyyMMdd_HHmmss_fff.bak" beside it and keeps only the
-    /// newest MaxBackups copies. Does nothing before the first save.
+    /// Copies the save file to "GameData.json.yyyyMMdd_HHmmss_fff.bak" beside it. Does nothing
+    /// before the first save.
     /// </summary>
     public static void BackupFile()
     {
         if (!File.Exists(CurrentSavePath)) return;
         File.Copy(CurrentSavePath, CurrentSavePath + "." + DateTime.Now.ToString("yyyyMMdd_HHmmss_fff") + BackupExtension, true);
-        foreach (var old in StorageSystem.GetAvailableBackups().Skip(MaxBackups))
-        {
-            File.Delete(old);
-        }
     }
 
     private void OnApplicationQuit()
