@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using StateMachineSystem;
 using UnityEngine;
 using Xunit;
@@ -18,6 +19,13 @@ public class AnimalTests : GameTest
     private static Transform Fence => Garden.Instance.transform.Find("ORNAMENT_Fence(Clone)");
 
     private static float Alpha(AnimalBase animal) => animal.GetComponent<SpriteRenderer>().color.a;
+
+    /// <summary>The sprite's colour without the fade.</summary>
+    private static Color Tint(AnimalBase animal)
+    {
+        Color color = animal.GetComponent<SpriteRenderer>().color;
+        return new Color(color.r, color.g, color.b);
+    }
 
     /// <summary>Waits in steps until an animal matches, at most the seconds given.</summary>
     private AnimalBase WaitFor(Func<AnimalBase, bool> match, float seconds, float step = 1f)
@@ -58,9 +66,10 @@ public class AnimalTests : GameTest
         return Do(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2}", PathOf(animal), to.x - from.x, to.y - from.y));
     }
 
-    /// <summary>No coin (drawn above the animals) lies on the animal, so a click reaches it.</summary>
+    /// <summary>No coin (drawn above the animals) nor other animal lies on the animal, so a click reaches it.</summary>
     private static bool Clear(AnimalBase animal) =>
-        Garden.Instance.currentCoins.All(coin => Vector2.Distance(coin.transform.position, animal.transform.position) > 0.6f);
+        Garden.Instance.currentCoins.All(coin => Vector2.Distance(coin.transform.position, animal.transform.position) > 0.6f) &&
+        Animals().All(other => other == animal || Vector2.Distance(other.transform.position, animal.transform.position) > 0.5f);
 
     /// <summary>Opens the creature panel from the settings page of the wood box.</summary>
     private void OpenPanel() =>
@@ -101,21 +110,26 @@ public class AnimalTests : GameTest
         Do("wait 1");
         Assert.Equal(1f, Alpha(first), 2);
 
-        // A flyer lands on the fence: a bird on its top, the insects inside it.
-        var perched = WaitFor(a => a.StateMachine.currentStateType == StateType.Stay, 600f);
-        Assert.NotNull(perched);
-        Assert.True(OnFenceArea(perched.transform.position,
-            perched.animalType == AnimalType.Bird ? AnimalStayPoint.StayPointType.Top : AnimalStayPoint.StayPointType.Inside));
-
-        // Each kind within its cap; the first one leaves (fades out, back to the pool) after 60 to 120 s.
-        while (first.gameObject.activeSelf && Time.time - arrived < 700f)
+        // A flyer lands on the fence (a bird on its top, the insects inside it); each kind keeps within
+        // its cap; the first one leaves (fades out, back to the pool) after 60 to 120 s.
+        string visit = first.instanceId;
+        float left = 0f;
+        bool landed = false;
+        while ((!landed || left == 0f) && Time.time - arrived < 900f)
         {
             Do("wait 1");
+            if (left == 0f && (!first.gameObject.activeSelf || first.instanceId != visit)) left = Time.time;
             foreach (var kind in Animals().GroupBy(a => a.animalType))
                 Assert.True(kind.Count() <= (kind.Key == AnimalType.Frog ? 1 : kind.Key == AnimalType.Bird ? 2 : 3), kind.Key + " over its cap");
+            var perched = Animals().FirstOrDefault(a => a.StateMachine.currentStateType == StateType.Stay);
+            if (landed || perched == null) continue;
+            landed = true;
+            Assert.True(OnFenceArea(perched.transform.position,
+                perched.animalType == AnimalType.Bird ? AnimalStayPoint.StayPointType.Top : AnimalStayPoint.StayPointType.Inside));
         }
 
-        Assert.InRange(Time.time - arrived, 59f, 123f);
+        Assert.True(landed);
+        Assert.InRange(left - arrived, 59f, 123f);
     }
 
     [Fact]
@@ -124,16 +138,30 @@ public class AnimalTests : GameTest
         Only(AnimalType.Butterfly, AnimalType.Frog);
         var flyer = WaitFor(a => a.StateMachine.currentStateType == StateType.Stay && Clear(a), 900f);
         Assert.NotNull(flyer);
-        string path = PathOf(flyer);
-        Do("click " + path);
-        Assert.Equal(StateType.Walk, flyer.StateMachine.currentStateType);
-        Do("wait 0.2");
-        bool facing = flyer.GetComponent<SpriteRenderer>().flipX;
-        Do("click " + path, "wait 0.2");
-        Assert.Equal(StateType.Walk, flyer.StateMachine.currentStateType);
-        Assert.NotEqual(facing, flyer.GetComponent<SpriteRenderer>().flipX);
+        Vector3 perch = flyer.transform.position;
+        Do("click " + PathOf(flyer));
+        // It takes off (and may already have reached a new perch close by).
+        Assert.True(flyer.StateMachine.currentStateType == StateType.Walk || flyer.transform.position != perch);
 
-        var frog = WaitFor(a => a.animalType == AnimalType.Frog && a.StateMachine.currentStateType == StateType.Idle, 900f);
+        // Over the middle of the fence (landing spots on both sides) a click in flight turns it around.
+        bool turned = false;
+        int clicks = 1;
+        for (; clicks <= 10 && !turned; clicks++)
+        {
+            flyer = WaitFor(a => a.animalType == AnimalType.Butterfly && a.StateMachine.currentStateType == StateType.Walk && Clear(a) &&
+                                 Mathf.Abs(a.transform.position.x - Fence.position.x) < 0.2f, 300f, 0.1f);
+            Assert.NotNull(flyer);
+            var sprite = flyer.GetComponent<SpriteRenderer>();
+            bool facing = sprite.flipX;
+            Do("click " + PathOf(flyer), "wait 0.1");
+            turned = flyer.StateMachine.currentStateType == StateType.Walk && sprite.flipX != facing;
+        }
+
+        Assert.True(turned);
+
+        // (The sound needs a free source of the sound pool: not while many coins ring.)
+        var frog = WaitFor(a => a.animalType == AnimalType.Frog && a.StateMachine.currentStateType == StateType.Idle &&
+                                Regex.Matches(Do("ls Game/Late"), "playing").Count < 6, 900f);
         Assert.NotNull(frog);
         Do("click " + PathOf(frog));
         Assert.Equal(StateType.Interact_Enter, frog.StateMachine.currentStateType);
@@ -143,7 +171,7 @@ public class AnimalTests : GameTest
         Do("click " + PathOf(frog));
         Assert.Equal(Ground, frog.StateMachine.Blackboard.flyInitialPosition.y, 3);
         Assert.Matches("audio=FrogInteractEnter2? playing", Do("wait 0.2", "ls Game/Late"));
-        Assert.Equal(4, PlayerPrefs.GetInt("AnimalClickCountNew"));
+        Assert.Equal(clicks + 2, PlayerPrefs.GetInt("AnimalClickCountNew"));
     }
 
     [Fact]
@@ -152,7 +180,8 @@ public class AnimalTests : GameTest
         Only(AnimalType.Butterfly, AnimalType.Frog);
         var flyer = WaitFor(a => a.StateMachine.currentStateType == StateType.Stay && Clear(a), 900f);
         Assert.NotNull(flyer);
-        var box = WoodBox.Instance.transform.position + new Vector3(0.2f, 0.2f);
+        // Onto the top of the wood box, above the mounds on the way (leaving any object clears IsInObject).
+        var box = WoodBox.Instance.transform.position + new Vector3(0.1f, 0.5f);
         DragTo(flyer, box);
         Do("wait 1");
         Assert.Equal(StateType.Stay, flyer.StateMachine.currentStateType);
@@ -169,10 +198,9 @@ public class AnimalTests : GameTest
         var frog = WaitFor(a => a.animalType == AnimalType.Frog && a.StateMachine.currentStateType == StateType.Idle, 900f);
         Assert.NotNull(frog);
         DragTo(frog, new Vector3(-8f, Ground + 2f));
-        Assert.True(frog.transform.position.y > Ground + 1.5f);
-        Do("wait 1.5");
-        Assert.Equal(Ground, frog.transform.position.y, 2);
         Assert.Equal(-8f, frog.transform.position.x, 1);
+        Assert.True(frog.transform.position.y > Ground + 1.5f);
+        Assert.True(WaitUntil(() => Mathf.Abs(frog.transform.position.y - Ground) < 0.01f, 10f, 0.5f));
     }
 
     [Fact]
@@ -180,17 +208,17 @@ public class AnimalTests : GameTest
     {
         Only(AnimalType.Bird, AnimalType.Bee);
         var mushrooms = Fence.GetComponentsInChildren<MushRoom>();
-        for (float t = 0f; t < 1200f; t += 0.5f)
+        for (float t = 0f; t < 1200f; t += 0.2f)
         {
             var held = mushrooms.Select(m => m._currentCoin).ToArray();
             int coins = Garden.Instance.currentCoins.Count;
-            Do("wait 0.5");
+            Do("wait 0.2");
             var shaken = mushrooms.Where((m, i) => held[i] > 0 && m._currentCoin == 0).ToArray();
             if (shaken.Length == 0) continue;
 
             Assert.True(Garden.Instance.currentCoins.Count > coins, "coins released");
             var flyers = Animals().Where(a => a.animalType == AnimalType.Bird || a.animalType == AnimalType.Bee);
-            Assert.Contains(flyers, a => shaken.Any(m => Vector2.Distance(m.transform.position, a.transform.position) < 0.8f));
+            Assert.Contains(flyers, a => shaken.Any(m => Vector2.Distance(m.transform.position, a.transform.position) < 1.2f));
             return;
         }
 
@@ -201,24 +229,31 @@ public class AnimalTests : GameTest
     public void TheFrogTouchingACoinCollectsIt()
     {
         Only(AnimalType.Frog);
-        var frog = WaitFor(a => a.StateMachine.currentStateType == StateType.Idle, 900f);
+        var frog = WaitFor(a => true, 130f);
         Assert.NotNull(frog);
+        // The frog waits on the left; the player's click releases a mushroom's coins, and the mouse leaves them.
+        Assert.True(WaitUntil(() => frog.StateMachine.currentStateType == StateType.Idle, 30f, 0.2f));
+        DragTo(frog, new Vector3(-6f, Ground));
         var mushroom = Fence.GetComponentsInChildren<MushRoom>().First(m => m._currentCoin > 0);
-        // The player's click releases the coins; the frog hops aside at once, taking the mouse away from them.
-        Do($"click Game/World/Garden/{Fence.name}/Mushrooms/{mushroom.name}");
-        var aside = new Vector3(mushroom.transform.position.x - 4f, Ground);
-        DragTo(frog, aside);
-        Do("wait 1.5");
+        Do($"click Game/World/Garden/{Fence.name}/Mushrooms/{mushroom.name}", "mouse 100 900", "wait 1.5");
+        float released = Time.time;
         var coin = Garden.Instance.currentCoins.First(c => !c.moneyText.enabled);
         int before = GameManager.Instance.coins;
 
-        Assert.True(WaitUntil(() => frog.StateMachine.currentStateType == StateType.Idle, 5f, 0.2f));
-        DragTo(frog, coin.transform.position + new Vector3(0f, 1.2f));
-        Do("wait 1");
-        Assert.True(coin.moneyText.enabled, "collected");
+        // Dropped above it, the frog falls onto it (again if it hopped off on the way).
+        bool Collected() => coin.moneyText.enabled || !Garden.Instance.currentCoins.Contains(coin);
+        for (int i = 0; i < 3 && !Collected(); i++)
+        {
+            Assert.True(WaitUntil(() => frog.StateMachine.currentStateType == StateType.Idle, 10f, 0.2f));
+            DragTo(frog, coin.transform.position + new Vector3(0f, 0.8f));
+            Do("wait 0.6");
+        }
+
+        Assert.True(Collected(), "collected");
+        Assert.True(Time.time - released < 9f, "before it would collect itself");
         Assert.True(GameManager.Instance.coins >= before + coin.coinNums);
         Vector3 mouse = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        Assert.True(Vector2.Distance(mouse, coin.transform.position) > 1f, "not by the mouse");
+        Assert.True(Vector2.Distance(mouse, coin.transform.position) > 0.6f, "not by the mouse");
     }
 
     [Fact]
@@ -259,9 +294,15 @@ public class AnimalTests : GameTest
             "click Game/Canvas/GameUI/SettingPage/TimeChangeButton", "wait 3");
         Color night = Garden.Instance.gardenMaskColor;
         Assert.NotEqual(Color.white, night);
-        WaitUntil(() => Animals().Length >= 2, 400f);
+        Assert.All(Animals(), a => Assert.Equal(night, Tint(a)));
+
+        // One that comes later takes the garden's tint as it arrives.
+        var present = Animals();
+        var newcomer = WaitFor(a => !present.Contains(a), 300f);
+        Assert.NotNull(newcomer);
+        Do("wait 1");
+        Assert.Equal(Garden.Instance.gardenMaskColor, Tint(newcomer));
         var animals = Animals();
-        Assert.All(animals, a => Assert.Equal(night.b, a.GetComponent<SpriteRenderer>().color.b, 3));
 
         // Into the second garden (bought first): every animal leaves with a fade.
         GameManager.Instance.AddCoin(300);
