@@ -312,5 +312,19 @@ public class AnimalTests : GameTest
         Assert.All(animals, a => Assert.True(Alpha(a) < 1f));
         Do("wait 1");
         Assert.Empty(Animals());
+
+        // No ornament there to land on: a butterfly flies on in the open air, from spot to spot.
+        var flyer = WaitFor(a => a.animalType == AnimalType.Butterfly, 900f);
+        Assert.NotNull(flyer);
+        float lowest = float.MaxValue, highest = float.MinValue;
+        for (int i = 0; i < 30 && flyer.gameObject.activeSelf; i++)
+        {
+            Do("wait 1");
+            Assert.Equal(StateType.Walk, flyer.StateMachine.currentStateType);
+            lowest = Mathf.Min(lowest, flyer.transform.position.x);
+            highest = Mathf.Max(highest, flyer.transform.position.x);
+        }
+
+        Assert.True(highest - lowest > 2f);
     }
 }
