@@ -85,7 +85,7 @@ public class AnimalTests : GameTest
         Do("click Game/Canvas/AnimalPanel/Close", "click Game/Canvas/GameUI/Close", "wait 1");
     }
 
-    /// <summary>The landing areas of the fence of the given type, in world space.</summary>
+    /// <summary>Whether a world position lies in one of the fence's landing areas of the given type.</summary>
     private static bool OnFenceArea(Vector3 position, AnimalStayPoint.StayPointType type)
     {
         var point = Fence.GetComponent<AnimalStayPoint>();
