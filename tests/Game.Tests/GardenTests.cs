@@ -9,8 +9,6 @@ using Xunit;
 /// </summary>
 public class GardenTests : GameTest
 {
-    private const string Fence = "Game/World/Garden/ORNAMENT_Fence(Clone)";
-
     private static Garden Garden => MonoSingleton<Garden>.Instance;
     private static GameData Data => MonoSingleton<SaveManager>.Instance.gameData;
     private static GardenData CurrentGarden => Data.GardenDataDic[Data.currentGarden];

@@ -40,8 +40,7 @@ namespace UnityEngine
         IfNot = 2,
         Greater = 3,
         Less = 4,
-        Equals = 6,
-        NotEqual = 7
+        Equals = 6
     }
 
     internal sealed class AnimatorCondition

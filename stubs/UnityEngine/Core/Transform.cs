@@ -84,15 +84,8 @@ namespace UnityEngine
             set => rotation = Quaternion.Euler(value);
         }
 
-        public Vector3 localEulerAngles
-        {
-            get => _localRotation.eulerAngles;
-            set { _localRotation = Quaternion.Euler(value); _stamp = ++_clock; }
-        }
-
         public Vector3 lossyScale => parentInternal == null ? _localScale : Vector3.Scale(parentInternal.lossyScale, _localScale);
 
-        public Vector3 right => rotation * Vector3.right;
         public Vector3 up
         {
             get => rotation * Vector3.up;
@@ -130,16 +123,6 @@ namespace UnityEngine
         {
             get => parentInternal;
             set => SetParent(value, true);
-        }
-
-        public Transform root
-        {
-            get
-            {
-                var t = this;
-                while (t.parentInternal != null) t = t.parentInternal;
-                return t;
-            }
         }
 
         public int childCount => children.Count;
@@ -190,24 +173,11 @@ namespace UnityEngine
 
         private List<Transform> Siblings => parentInternal != null ? parentInternal.children : Engine.RootTransforms;
 
-        public int GetSiblingIndex() => Siblings.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             var list = Siblings;
             list.Remove(this);
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
-        }
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public bool IsChildOf(Transform p)
-        {
-            for (var t = this; t != null; t = t.parentInternal)
-                if (t == p) return true;
-            return false;
         }
 
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.InputLegacyModule): Input, the keyboard and mouse as
 // the typed commands press them, and KeyCode with the keys the game reads. A press or release is
-// seen by GetKeyDown/GetKeyUp and GetMouseButtonDown/Up during the next frame that runs.
+// seen by GetKeyDown and GetMouseButtonDown/Up during the next frame that runs.
 namespace UnityEngine
 {
     public enum KeyCode
@@ -45,7 +45,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => KeyHeld[(int)key];
         public static bool GetKeyDown(KeyCode key) => KeyDownFrame[(int)key] == Time.frameCount;
-        public static bool GetKeyUp(KeyCode key) => KeyUpFrame[(int)key] == Time.frameCount;
 
         public static bool GetMouseButton(int button) => ButtonHeld[button];
         public static bool GetMouseButtonDown(int button) => ButtonDownFrame[button] == Time.frameCount;

@@ -88,11 +88,6 @@ namespace UnityEngine
 
         public static void SetFloat(string key, float value) => Set(key, value);
 
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            Prefs.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-
-        public static bool HasKey(string key) => Prefs.ContainsKey(key);
-
         public static void DeleteKey(string key)
         {
             if (Prefs.Remove(key)) Save();

@@ -37,12 +37,6 @@ namespace UnityEngine
     {
         [SerializeField] private int m_Mask;
 
-        public int value
-        {
-            get => m_Mask;
-            set => m_Mask = value;
-        }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
@@ -54,12 +48,6 @@ namespace UnityEngine
             for (int i = 0; i < names.Length && i < 32; i++)
                 if (names[i] == layerName) return i;
             return -1;
-        }
-
-        public static string LayerToName(int layer)
-        {
-            var names = ProjectSettings.layers;
-            return layer >= 0 && layer < names.Length && layer < 32 ? names[layer] ?? "" : "";
         }
 
         /// <summary>The mask of the named layers; unknown names add nothing.</summary>
@@ -75,14 +63,12 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A sorting layer: its unique id (0 for "Default"), name, and value = its order.</summary>
+    /// <summary>A sorting layer: its unique id (0 for "Default").</summary>
     public partial struct SortingLayer
     {
         private int m_Id;
 
         public int id => m_Id;
-        public string name => IDToName(m_Id);
-        public int value => GetLayerValueFromID(m_Id);
 
         public static SortingLayer[] layers
         {

@@ -44,7 +44,6 @@ namespace UnityEngine
 
     public enum CursorMode
     {
-        Auto = 0,
         ForceSoftware = 1,
     }
 
