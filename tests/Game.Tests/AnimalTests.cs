@@ -24,7 +24,7 @@ public class AnimalTests : GameTest
     private static Color Tint(AnimalBase animal)
     {
         Color color = animal.GetComponent<SpriteRenderer>().color;
-        return new Color(color.r, color.g, color.b);
+        return new Color(color.r, color.g, color.b, 1f);
     }
 
     /// <summary>Waits in steps until an animal matches, at most the seconds given.</summary>
@@ -181,7 +181,7 @@ public class AnimalTests : GameTest
         var flyer = WaitFor(a => a.StateMachine.currentStateType == StateType.Stay && Clear(a), 900f);
         Assert.NotNull(flyer);
         // Onto the top of the wood box, above the mounds on the way (leaving any object clears IsInObject).
-        var box = WoodBox.Instance.transform.position + new Vector3(0.1f, 0.5f);
+        var box = WoodBox.Instance.transform.position + new Vector3(0.1f, 0.5f, 0f);
         DragTo(flyer, box);
         Do("wait 1");
         Assert.Equal(StateType.Stay, flyer.StateMachine.currentStateType);
@@ -189,15 +189,15 @@ public class AnimalTests : GameTest
         Assert.True(flyer.IsInObject);
 
         // In the open air it flies on, and while flying it cannot be dragged.
-        var air = new Vector3(-3f, Ground + 3f);
+        var air = new Vector3(-3f, Ground + 3f, 0f);
         DragTo(flyer, air);
         Assert.Equal(StateType.Walk, flyer.StateMachine.currentStateType);
-        DragTo(flyer, air + new Vector3(-3f, 0f));
-        Assert.True(Vector3.Distance(flyer.transform.position, air + new Vector3(-3f, 0f)) > 1f);
+        DragTo(flyer, air + new Vector3(-3f, 0f, 0f));
+        Assert.True(Vector3.Distance(flyer.transform.position, air + new Vector3(-3f, 0f, 0f)) > 1f);
 
         var frog = WaitFor(a => a.animalType == AnimalType.Frog && a.StateMachine.currentStateType == StateType.Idle, 900f);
         Assert.NotNull(frog);
-        DragTo(frog, new Vector3(-8f, Ground + 2f));
+        DragTo(frog, new Vector3(-8f, Ground + 2f, 0f));
         Assert.Equal(-8f, frog.transform.position.x, 1);
         Assert.True(frog.transform.position.y > Ground + 1.5f);
         Assert.True(WaitUntil(() => Mathf.Abs(frog.transform.position.y - Ground) < 0.01f, 10f, 0.5f));
@@ -233,7 +233,7 @@ public class AnimalTests : GameTest
         Assert.NotNull(frog);
         // The frog waits on the left; the player's click releases a mushroom's coins, and the mouse leaves them.
         Assert.True(WaitUntil(() => frog.StateMachine.currentStateType == StateType.Idle, 30f, 0.2f));
-        DragTo(frog, new Vector3(-6f, Ground));
+        DragTo(frog, new Vector3(-6f, Ground, 0f));
         var mushroom = Fence.GetComponentsInChildren<MushRoom>().First(m => m._currentCoin > 0);
         Do($"click Game/World/Garden/{Fence.name}/Mushrooms/{mushroom.name}", "mouse 100 900", "wait 1.5");
         float released = Time.time;
@@ -245,7 +245,7 @@ public class AnimalTests : GameTest
         for (int i = 0; i < 3 && !Collected(); i++)
         {
             Assert.True(WaitUntil(() => frog.StateMachine.currentStateType == StateType.Idle, 10f, 0.2f));
-            DragTo(frog, coin.transform.position + new Vector3(0f, 0.8f));
+            DragTo(frog, coin.transform.position + new Vector3(0f, 0.8f, 0f));
             Do("wait 0.6");
         }
 
