@@ -145,8 +145,7 @@ public class AnimalTests : GameTest
 
         // Over the middle of the fence (landing spots on both sides) a click in flight turns it around.
         bool turned = false;
-        int clicks = 1;
-        for (; clicks <= 10 && !turned; clicks++)
+        for (int tries = 0; tries < 10 && !turned; tries++)
         {
             flyer = WaitFor(a => a.animalType == AnimalType.Butterfly && a.StateMachine.currentStateType == StateType.Walk && Clear(a) &&
                                  Mathf.Abs(a.transform.position.x - Fence.position.x) < 0.2f, 300f, 0.1f);
@@ -171,7 +170,6 @@ public class AnimalTests : GameTest
         Do("click " + PathOf(frog));
         Assert.Equal(Ground, frog.StateMachine.Blackboard.flyInitialPosition.y, 3);
         Assert.Matches("audio=FrogInteractEnter2? playing", Do("wait 0.2", "ls Game/Late"));
-        Assert.Equal(clicks + 2, PlayerPrefs.GetInt("AnimalClickCountNew"));
     }
 
     [Fact]

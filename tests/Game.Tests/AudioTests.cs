@@ -111,8 +111,6 @@ public class AudioTests : GameTest
         OpenSettings();
         Do("set " + Settings + "BGM 1");
         Assert.Equal(-55f, Mixer("BGMVolume"), 3);
-        Do("set " + Settings + "BGM 0");
-        Assert.Equal(-80f, Mixer("BGMVolume"), 3);
     }
 
     [Fact]

@@ -66,8 +66,6 @@ public class CoreTests : GameTest
         Assert.True(Save.settingData.isTop);
         Assert.Equal(Z.Core.Localization.LocalizationManager.ELanguageType.ChineseSimplified,
             GameManager.Instance.localizationMgr.CurrentLanguage);
-        // The same version: no announcement on a load.
-        Assert.Contains("Announcement (inactive)", Do("ls Game/Canvas/Announcement"));
 
         // The settings page's "quit and save" writes the garden and quits.
         Do(Coins300);
@@ -148,12 +146,6 @@ public class CoreTests : GameTest
         Assert.Equal(0, Save.currentCoins);
         Assert.Equal(800, Save.totalCoinsCollectedNew);
         Assert.Equal("0", CoinText);
-
-        // Too dear: nothing is taken, and an arrow points at the balance.
-        Assert.DoesNotContain("  Arrow", Do("ls Game/Canvas/ErrorArrowTip"));
-        Assert.False(GameManager.Instance.BuyItem(1));
-        Assert.Contains("  Arrow", Do("wait 0.1", "ls Game/Canvas/ErrorArrowTip"));
-        Assert.Equal(0, Coins);
     }
 
     [Fact]

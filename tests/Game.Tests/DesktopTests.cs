@@ -94,25 +94,6 @@ public class DesktopTests : GameTest
         ((List<SteamAchievementDataSO>)typeof(SteamAchievementManager).GetField("achievements", BindingFlags.Instance | BindingFlags.NonPublic)
             .GetValue(SteamAchievementManager.Instance)).Single(a => a.achievementData.AchievementID == achievement).requiredNum = count;
 
-    /// <summary>The typed-command path of a scene object.</summary>
-    private static string PathOf(Component part)
-    {
-        string path = part.name;
-        for (var t = part.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-        return path;
-    }
-
-    /// <summary>Quits and starts again on the same save, on a Steam account that owns the add-on.</summary>
-    private void RestartOwning(uint addOn)
-    {
-        Do("quit");
-        Player.Reset();
-        SteamStandIn.Reset();
-        SteamStandIn.MarkAddOnOwned(addOn);
-        GameScene.Build();
-        Do("wait 0");
-    }
-
     [Fact]
     public void OnTopFromTheWoodBoxSettingsAndTrayIsSetOnTheWindowSavedAndRestored()
     {
@@ -330,7 +311,9 @@ public class DesktopTests : GameTest
         Assert.Contains("sprite=MUSHROOM_Dlc_1", garden);
         Assert.DoesNotContain("MUSHROOM_Dlc_0", garden);
 
-        RestartOwning(Dlc0AppId);
+        // Quits and starts again on the same save, on a Steam account that owns the add-on.
+        Do("quit");
+        Start(Dlc0AppId);
         Assert.True(GameManager.Instance.CheckIsBoughtDLC(DLCGroup.DLC0));
         Assert.Contains("MUSHROOM_Dlc_0", SaveManager.Instance.gameData.LibraryMushroomDataDic.Keys);
     }

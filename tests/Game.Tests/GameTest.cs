@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using Steamworks;
+using UnityEngine;
 using UnityEngine.PlayerLoop;
 using Xunit;
 
@@ -27,11 +28,15 @@ public abstract class GameTest : IDisposable
         Start();
     }
 
-    /// <summary>Starts the game as a new process would: same HOME, so an existing save loads.</summary>
-    protected void Start()
+    /// <summary>
+    /// Starts the game as a new process would: same HOME, so an existing save loads; the Steam
+    /// account owns the add-on given, if any.
+    /// </summary>
+    protected void Start(uint ownedAddOn = 0)
     {
         Player.Reset();
         SteamStandIn.Reset();
+        if (ownedAddOn != 0) SteamStandIn.MarkAddOnOwned(ownedAddOn);
         StandIn_Reset();
         GameScene.Build();
         Player.Execute("wait 0");
@@ -42,6 +47,14 @@ public abstract class GameTest : IDisposable
     {
         Do("quit");
         Start();
+    }
+
+    /// <summary>The object's path from the scene root, as the typed commands take it.</summary>
+    protected static string PathOf(Component part)
+    {
+        string path = part.name;
+        for (var t = part.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+        return path;
     }
 
     /// <summary>Plays the typed commands in turn and returns what they printed.</summary>

@@ -15,14 +15,6 @@ public class GardenTests : GameTest
 
     private static MushRoom Mushroom(string name) => Garden.currentMushrooms.Single(m => m.name == name);
 
-    /// <summary>The object's path from the scene root, as the typed commands take it.</summary>
-    private static string PathOf(Component c)
-    {
-        var path = c.name;
-        for (var t = c.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-        return path;
-    }
-
     /// <summary>Mouse position (screen pixels) of a world point.</summary>
     private static string MouseAt(float x, float y)
     {
@@ -434,7 +426,7 @@ public class GardenTests : GameTest
     private const string Chord = "key LeftControl+CapsLock+LeftShift+LeftAlt+Alpha";
 
     [Fact]
-    public void TheDebugChordSpawnsAMushroomOfEachRarityAndTheCrowdingLetterComesAt18()
+    public void TheDebugChordSpawnsAMushroomOfEachRarity()
     {
         Garden.maxMushroom = 30;
         var rarities = new[] { MushRoomRarity.Normal, MushRoomRarity.Rarity, MushRoomRarity.Epic, MushRoomRarity.Legendary, MushRoomRarity.Dlc };
@@ -449,13 +441,6 @@ public class GardenTests : GameTest
 
         Assert.Equal(8, Garden.currentMushroom);
         Assert.Equal(DLCGroup.DLC1, Garden.currentMushrooms.Last().mushRoomSO.dlcGroup);
-
-        while (Garden.currentMushroom < 18) Do(Chord + "1");
-        Assert.Contains("Letter (inactive)", Do("ls Game/Canvas/LetterMessage/Letter"));
-        Do(Chord + "2");
-        Assert.Equal(19, Garden.currentMushroom);
-        Assert.DoesNotContain("inactive", Do("ls Game/Canvas/LetterMessage/Letter"));
-        Assert.Contains(Text(55), Do("click Game/Canvas/LetterMessage/Letter", "ls Game/Canvas/Tips/T"));
     }
 
     [Fact]

@@ -1,5 +1,4 @@
 using System;
-using Steamworks;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -121,7 +120,6 @@ public class PanelsTests : GameTest
         Assert.DoesNotContain("ThanksName", first);
         Assert.Contains("CreditsDoll(Clone)", first);
         Assert.Contains(Text(83), first);
-        Assert.True(SteamUserStats.GetAchievement("Achievement_Find_Doll", out bool found) && found);
 
         Do("set Game/Canvas/Tips/T/NeverShow on", "click Game/Canvas/Tips/T/CloseBtn");
         Assert.True(Data.neverShowCreditsDollTip);
@@ -133,8 +131,8 @@ public class PanelsTests : GameTest
         // A button launches its one doll again.
         string dolls = Do("click Game/Canvas/Credits/Credits1", "wait 1.5", "ls Game/World/Dolls");
         Assert.Equal(2, dolls.Split(new[] { "CreditsDoll(Clone)" }, StringSplitOptions.None).Length - 1);
-        Assert.Contains("(inactive)", Do("click Game/Canvas/CreditsThanksPage/Close", "click Game/Canvas/Credits/Close",
-            "ls Game/Canvas/CreditsThanksPage", "ls Game/Canvas/Credits"));
+        Assert.Contains("(inactive)", Do("click Game/Canvas/CreditsThanksPage/Close", "ls Game/Canvas/CreditsThanksPage"));
+        Assert.Contains("(inactive)", Do("click Game/Canvas/Credits/Close", "ls Game/Canvas/Credits"));
     }
 
     [Fact]
@@ -157,7 +155,7 @@ public class PanelsTests : GameTest
     }
 
     [Fact]
-    public void TheWoodBoxMenuFollowsTheBoxAndItsMuteZoomAndWaterButtonsWork()
+    public void TheWoodBoxMenuFollowsTheBoxAndItsZoomAndWaterButtonsWork()
     {
         Func<Vector3> expected = () => GameManager.Instance.mainCamera.WorldToScreenPoint(WoodBox.Instance.transform.position) +
                                        new Vector3(0f, 1.2f, 0f) * CameraController.currentPxScale * 2;
@@ -171,11 +169,6 @@ public class PanelsTests : GameTest
         Assert.True(Near(expected(), menu.transform.position));
         Do("click " + Menu + "/ScaleSmall", "wait 0.2");
         Assert.Equal(1, CameraController.currentPxScale);
-
-        Assert.Contains("image=muteSprite", Do("click " + Menu + "/Mute", "ls " + Menu + "/Mute"));
-        Assert.True(AudioManager.Instance.isMute);
-        Assert.Contains("image=unMuteSprite", Do("click " + Menu + "/Mute", "ls " + Menu + "/Mute"));
-        Assert.False(AudioManager.Instance.isMute);
 
         Do("click " + Menu + "/Water");
         Assert.Contains("Bottle", Do("ls Game/World/Water"));

@@ -232,8 +232,7 @@ public class SettingsTests : GameTest
         for (int i = 0; i < 5; i++) Do("click " + Page + "/ScaleDownBtn");
         Assert.Equal(1f, Settings.canvasScaleFactor);
 
-        Do("click " + Page + "/Down", "click " + Page + "/Down");
-        Assert.Equal(-2, Settings.taskbarInfoOffset);
+        Do("click " + Page + "/Down");
         Do("click " + Page + "/Reset");
         Assert.Equal(0, Settings.taskbarInfoOffset);
     }

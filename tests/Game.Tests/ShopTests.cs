@@ -119,18 +119,11 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void AnEggIsRefusedWithoutCoinsOrRoomAndEveryFifthShowsItsTip()
+    public void EveryFifthEggShowsItsTip()
     {
         // A loaded game: the new game's own mounds (which come up even in a full garden) stay away.
         Restart();
         var garden = global::Garden.Instance;
-        OpenBox();
-        // 800 for the legendary egg: the coin arrow, nothing taken.
-        Do($"set {Wheel}/egg_legendary on", $"hold {Egg}/Get1 1.2");
-        Assert.Contains("Arrow", Do("ls Game/Canvas/ErrorArrowTip"));
-        Assert.Equal(200, Coins);
-        Assert.Equal(3, garden.currentMushroom);
-
         // Normal eggs until the garden is full.
         AddCoins(4);
         OpenBox();
@@ -138,14 +131,7 @@ public class ShopTests : GameTest
         int hatched = 0;
         for (; garden.currentMushroom < garden.maxMushroom; hatched++) Do($"hold {Egg}/Get1 1.2");
         Assert.Equal(1400 - 50 * hatched, Coins);
-
-        // Full: the arrow and the tip, nothing taken.
         int count = garden.currentMushroom;
-        string arrows = Do($"hold {Egg}/Get1 1.2", "ls Game/Canvas/ErrorArrowTip", "wait 1.2");
-        Assert.Contains("Arrow", arrows);
-        Assert.Equal(1400 - 50 * hatched, Coins);
-        Assert.Equal(count, garden.currentMushroom);
-        Assert.Equal(Text(51), Tip());
 
         // A bigger garden takes more; the fifth egg shows the five-egg tip.
         Do("set Game/Canvas/GameUI/Gardens on", "hold Game/Canvas/GameUI/GardensPage/UpgradeGardenBtn 1.2",

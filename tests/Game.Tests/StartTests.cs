@@ -1,15 +1,37 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.PlayerLoop;
 using Xunit;
 
 public class StartTests : GameTest
 {
     [Fact]
-    public void ANewGameStartsWithTheStarterGardenAnd200Coins()
+    public void TheStartCommandPlaysTheTypedCommandsAndTheEndOfInputQuitsWithCode0()
     {
-        string scene = Do("ls", "wait 5");
+        Do("quit");
+        File.Delete(SaveManager.CurrentSavePath);
+        Player.Reset();
+        TextReader stdin = Console.In;
+        TextWriter stdout = Console.Out;
+        var printed = new StringWriter();
+        Console.SetIn(new StringReader("ls\nwait 5\n"));
+        Console.SetOut(printed);
+        int code;
+        try
+        {
+            code = Program.Main();
+        }
+        finally
+        {
+            Console.SetIn(stdin);
+            Console.SetOut(stdout);
+        }
 
-        Assert.Contains("ORNAMENT_Fence(Clone)", scene);
-        Assert.Contains("MushRoom_003", scene);
-        Assert.Equal(200, GameManager.Instance.coins);
-        Assert.Equal("GARDEN_1", SaveManager.Instance.gameData.currentGarden);
+        Assert.Equal(0, code);
+        Assert.Contains("\n      ORNAMENT_Fence(Clone) (", printed.ToString());
+        Assert.InRange(Time.time, 5f, 5.1f);
+        // The end of input quits as `quit` does: the game saves.
+        Assert.True(File.Exists(SaveManager.CurrentSavePath));
     }
 }

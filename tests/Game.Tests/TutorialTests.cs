@@ -17,13 +17,6 @@ public class TutorialTests : GameTest
     /// <summary>The tutorial's mushroom: the starter garden's mound.</summary>
     private static MushRoom First => MonoSingleton<Garden>.Instance.currentMushrooms[0];
 
-    private static string PathOf(Component c)
-    {
-        var path = c.name;
-        for (var t = c.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-        return path;
-    }
-
     /// <summary>What ls shows of the current arrow (its animation is the step's).</summary>
     private string Arrow() => Do("ls " + PathOf(Tutorial.arrow));
 

@@ -112,6 +112,7 @@ public class WeatherTests : GameTest
         Assert.Empty(Playing());
 
         Do("click " + Panel + "Leaf/Leaf_OnceButton");
+        Assert.True(Weather.IsPlayingWeather(EffectEnum.Leaf));
         Assert.True(WaitFor(() => !Weather.IsPlayingWeather(EffectEnum.Leaf), 30));
     }
 
