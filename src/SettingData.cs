@@ -9,7 +9,7 @@ using Z.Core.Localization;
 [Serializable]
 public class SettingData
 {
-    // Volumes in dB (-30..6), mute and the music's loop mode
+    // Volumes in dB (-80..6), mute and the music's loop mode
     public float bgmVolume;
     public float sfxVolume;
     public bool isMute;

@@ -28,9 +28,10 @@ public class ShovelCursor : MonoBehaviour
 
         foreach (var mushroom in MonoSingleton<Garden>.Instance.currentMushrooms)
         {
-            if (!MonoSingleton<DragInputManager>.Instance.IsMouseOverThisObject(mushroom.gameObject)) continue;
+            if (mushroom.growthType != MushroomGrowthType.Mature ||
+                !MonoSingleton<DragInputManager>.Instance.IsMouseOverThisObject(mushroom.gameObject)) continue;
 
-            // Only a mature mushroom is collected; it leaves the garden list, so the loop stops here.
+            // The collected mushroom leaves the garden list, so the loop stops here.
             mushroom.CollectMatureMushroom();
             return;
         }

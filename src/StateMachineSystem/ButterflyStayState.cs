@@ -71,7 +71,6 @@ namespace StateMachineSystem
                 return;
             }
 
-            stateMachine.SetCurrentCollidedObject(collision.gameObject);
             stateMachine.Current.IsInObject = true;
         }
 

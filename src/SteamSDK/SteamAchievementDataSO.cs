@@ -21,7 +21,9 @@ namespace SteamSDK
 
         public abstract float GetRunTimeValue();
 
-        public abstract void OnReset();
+        public virtual void OnReset()
+        {
+        }
 
         /// <summary>
         /// Takes the unlocked state Steam holds for this achievement.
@@ -66,7 +68,6 @@ namespace SteamSDK
         {
             achievementData.IsAchieved = true;
             SteamUserStats.SetAchievement(achievementData.AchievementID);
-            SteamUserStats.StoreStats();
             Debug.Log("Steam成就达成: " + achievementData.AchievementID);
         }
     }

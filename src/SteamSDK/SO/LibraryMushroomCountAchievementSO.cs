@@ -30,9 +30,5 @@ namespace SteamSDK.SO
         {
             return MonoSingleton<GameManager>.Instance.currentLibraryNormalMushroomTotalNums;
         }
-
-        public override void OnReset()
-        {
-        }
     }
 }

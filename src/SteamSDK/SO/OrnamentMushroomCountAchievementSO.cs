@@ -39,9 +39,5 @@ namespace SteamSDK.SO
 
             return count;
         }
-
-        public override void OnReset()
-        {
-        }
     }
 }

@@ -14,8 +14,6 @@ namespace Z.UI
     {
         [SerializeField] private UIReferenceComponent itemTemplate;
         [SerializeField] private ScrollRect scrollRect;
-        [Tooltip("Items per row")]
-        [SerializeField] private int columns = 1;
 
         public UnityEvent<int, UIReferenceComponent> onItemRender = new UnityEvent<int, UIReferenceComponent>();
 
@@ -62,14 +60,13 @@ namespace Z.UI
 
         /// <summary>
         /// Scrolls over duration seconds until the top of the view lies offset pixels below the top
-        /// of the row holding the item (a negative offset leaves a margin above it).
+        /// of the item (a negative offset leaves a margin above it).
         /// </summary>
         public void ScrollTo(int index, float duration, int offset)
         {
             float rowHeight = ((RectTransform)itemTemplate.transform).sizeDelta.y;
-            float rows = Mathf.Ceil(_numItems / (float)columns);
-            float scrollable = rows * rowHeight - ((RectTransform)scrollRect.transform).rect.height;
-            float top = index / columns * rowHeight + offset;
+            float scrollable = _numItems * rowHeight - ((RectTransform)scrollRect.transform).rect.height;
+            float top = index * rowHeight + offset;
             _scrollFrom = scrollRect.verticalNormalizedPosition;
             _scrollTo = scrollable > 0 ? Mathf.Clamp01(1f - top / scrollable) : 1f;
             _scrollDuration = duration;
