@@ -39,7 +39,7 @@ namespace Steamworks
         /// <summary>The base game's app id: 480, Valve's public test app, as in steam_appid.txt during development.</summary>
         public const uint AppId = 480;
 
-        public static bool Running { get; internal set; }
+        internal static bool Running { get; set; }
 
         internal static readonly HashSet<uint> OwnedAddOns = new HashSet<uint>();
 

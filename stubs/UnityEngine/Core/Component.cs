@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine.CoreModule): Component, Behaviour and MonoBehaviour.
-// Script messages (Awake, Start, Update, ...) are found by name as Unity finds them, private or
-// public, in the script's class or its base classes.
+// Stand-in for the Unity engine (UnityEngine.CoreModule): Component, Behaviour and MonoBehaviour:
+// the owning GameObject, component lookups, the enabled state. The script messages they receive
+// (Awake, Start, Update, ...) are found and called by Engine.cs.
 using System;
 using System.Collections.Generic;
 

@@ -32,9 +32,6 @@ namespace UnityEngine
         /// <summary>Clears the static state of a subsystem when the engine is reset.</summary>
         internal static event Action Resetting;
 
-        /// <summary>Errors thrown by scripts during the lifecycle, logged as Unity logs them.</summary>
-        internal static readonly List<Exception> Errors = new List<Exception>();
-
         internal static void AddRoot(GameObject go)
         {
             if (!RootTransforms.Contains(go.transform)) RootTransforms.Add(go.transform);
@@ -92,11 +89,8 @@ namespace UnityEngine
             return null;
         }
 
-        internal static void LogError(Exception e)
-        {
-            Errors.Add(e);
-            Debug.LogException(e);
-        }
+        /// <summary>An error thrown by a script during the lifecycle, logged as Unity logs it.</summary>
+        internal static void LogError(Exception e) => Debug.LogException(e);
 
         private static void Run(Action action)
         {
@@ -307,7 +301,6 @@ namespace UnityEngine
             Behaviours.Clear();
             PendingStart.Clear();
             PendingDestroy.Clear();
-            Errors.Clear();
             Time.time = Time.fixedTime = 0f;
             _time = _fixedTime = 0d;
             Time.frameCount = 0;

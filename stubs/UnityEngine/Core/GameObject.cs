@@ -11,23 +11,12 @@ namespace UnityEngine
         private bool _activeSelf = true;
         private Transform _transform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
-        public GameObject(string name) : this(name, Type.EmptyTypes)
-        {
-        }
-
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
-            bool rect = Array.Exists(components, t => typeof(RectTransform).IsAssignableFrom(t));
-            _transform = rect ? new RectTransform() : new Transform();
+            _transform = new Transform();
             AttachComponent(_transform);
             Engine.AddRoot(this);
-            foreach (var type in components)
-                if (!typeof(Transform).IsAssignableFrom(type)) AddComponent(type);
         }
 
         /// <summary>Used by the cloner: a bare object whose transform is set afterwards.</summary>
@@ -96,8 +85,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(componentType, true);
             AttachComponent(c);
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             if (activeInHierarchy) Engine.ComponentAdded(c);
             return c;
         }

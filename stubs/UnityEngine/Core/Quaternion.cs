@@ -51,7 +51,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap(ex * RadToDeg), Wrap(ey * RadToDeg), Wrap(ez * RadToDeg));
             }
-            set => this = Euler(value);
         }
 
         private const float RadToDeg = (float)(180.0 / Math.PI);

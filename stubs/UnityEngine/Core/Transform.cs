@@ -78,11 +78,7 @@ namespace UnityEngine
             set { _localRotation = parentInternal == null ? value : Quaternion.Inverse(parentInternal.rotation) * value; _stamp = ++_clock; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Vector3 lossyScale => parentInternal == null ? _localScale : Vector3.Scale(parentInternal.lossyScale, _localScale);
 
@@ -119,11 +115,7 @@ namespace UnityEngine
 
         public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
 
-        public Transform parent
-        {
-            get => parentInternal;
-            set => SetParent(value, true);
-        }
+        public Transform parent => parentInternal;
 
         public int childCount => children.Count;
 

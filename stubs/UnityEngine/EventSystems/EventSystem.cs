@@ -27,8 +27,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         private static readonly List<EventSystem> Systems = new List<EventSystem>();
-        /// <summary>The selected object (Selectable.Select).</summary>
-        internal GameObject selected;
 
         static EventSystem() => Engine.Resetting += Systems.Clear;
 

@@ -24,7 +24,6 @@ namespace UnityEngine
         private const int KeySlots = 512;
         private static readonly bool[] KeyHeld = new bool[KeySlots];
         private static readonly int[] KeyDownFrame = new int[KeySlots];
-        private static readonly int[] KeyUpFrame = new int[KeySlots];
         private static readonly bool[] ButtonHeld = new bool[3];
         private static readonly int[] ButtonDownFrame = new int[3];
         private static readonly int[] ButtonUpFrame = new int[3];
@@ -57,7 +56,6 @@ namespace UnityEngine
             if (KeyHeld[k] == down) return;
             KeyHeld[k] = down;
             if (down) KeyDownFrame[k] = Time.frameCount + 1;
-            else KeyUpFrame[k] = Time.frameCount + 1;
         }
 
         /// <summary>Presses or releases a mouse button (0 left, 1 right, 2 middle); the next frame sees it.</summary>
@@ -81,7 +79,7 @@ namespace UnityEngine
             for (int i = 0; i < KeySlots; i++)
             {
                 KeyHeld[i] = false;
-                KeyDownFrame[i] = KeyUpFrame[i] = -1;
+                KeyDownFrame[i] = -1;
             }
             for (int i = 0; i < ButtonHeld.Length; i++)
             {

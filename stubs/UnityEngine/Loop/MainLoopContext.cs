@@ -16,7 +16,6 @@ namespace UnityEngine
         internal static readonly MainLoopContext Instance = new MainLoopContext();
         private static readonly Queue<(SendOrPostCallback callback, object state)> Queue =
             new Queue<(SendOrPostCallback, object)>();
-        private static Thread _mainThread;
 
         static MainLoopContext()
         {
@@ -32,37 +31,12 @@ namespace UnityEngine
         internal static void Install()
         {
             if (Current == Instance) return;
-            _mainThread = Thread.CurrentThread;
             SetSynchronizationContext(Instance);
         }
 
         public override void Post(SendOrPostCallback d, object state)
         {
             lock (Queue) Queue.Enqueue((d, state));
-        }
-
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            if (Thread.CurrentThread == _mainThread)
-            {
-                d(state);
-                return;
-            }
-            using (var doneEvent = new ManualResetEventSlim())
-            {
-                Post(s =>
-                {
-                    try
-                    {
-                        d(s);
-                    }
-                    finally
-                    {
-                        doneEvent.Set();
-                    }
-                }, state);
-                doneEvent.Wait();
-            }
         }
 
         public override SynchronizationContext CreateCopy() => this;

@@ -23,7 +23,10 @@ namespace UnityEngine
             };
         }
 
-        /// <summary>Hooks the messages into the frame (called once by the player).</summary>
+        /// <summary>
+        /// Hooks the messages into the frame: calling it runs the static constructor, once; the
+        /// player calls it on every Execute.
+        /// </summary>
         internal static void Install()
         {
         }

@@ -12,8 +12,7 @@ namespace UnityEngine
 {
     public enum ParticleSystemStopBehavior
     {
-        StopEmittingAndClear,
-        StopEmitting
+        StopEmitting = 1
     }
 
     [RequireComponent(typeof(ParticleSystemRenderer))]
@@ -54,9 +53,10 @@ namespace UnityEngine
         /// <summary>Playback position in seconds within the current cycle.</summary>
         public float time => _time;
 
-        public void Play(bool withChildren = true)
+        /// <summary>Plays this system and the ones under it (src never passes withChildren = false).</summary>
+        public void Play()
         {
-            foreach (var ps in Family(withChildren))
+            foreach (var ps in Family)
             {
                 if (!ps.isActiveAndEnabled) continue;
                 if (ps._paused) ps._paused = false;
@@ -64,34 +64,40 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// Stops emitting in this system and the ones under it; live particles run out (src passes
+        /// only withChildren = true and StopEmitting).
+        /// </summary>
         public void Stop(bool withChildren = true,
             ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
         {
-            foreach (var ps in Family(withChildren))
+            foreach (var ps in Family)
             {
                 ps._emitting = ps._paused = false;
                 ps._time = 0f;
-                if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) ps._particles.Clear();
                 if (ps._particles.Count == 0) ps._playing = false;
             }
         }
 
-        public void Clear(bool withChildren = true)
+        public void Clear()
         {
-            foreach (var ps in Family(withChildren))
+            foreach (var ps in Family)
             {
                 ps._particles.Clear();
                 if (!ps._emitting) ps._playing = false;
             }
         }
 
-        /// <summary>Fast-forwards by t seconds (from the start when restart is set), then pauses, as in Unity.</summary>
+        /// <summary>
+        /// Fast-forwards this system and the ones under it by t seconds from the start, then pauses,
+        /// as in Unity (src passes only withChildren = true and restart = true).
+        /// </summary>
         public void Simulate(float t, bool withChildren, bool restart)
         {
-            foreach (var ps in Family(withChildren))
+            foreach (var ps in Family)
             {
                 if (!ps.isActiveAndEnabled) continue;
-                if (restart || !ps._playing) ps.Restart();
+                ps.Restart();
                 for (float left = t; left > 0f; left -= Time.FrameLength)
                     ps.Step(left < Time.FrameLength ? left : Time.FrameLength);
                 ps._paused = true;
@@ -113,8 +119,7 @@ namespace UnityEngine
             for (int i = 0; i < size && i < particles.Length; i++) _particles.Add(particles[i]);
         }
 
-        private IEnumerable<ParticleSystem> Family(bool withChildren) =>
-            withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
+        private ParticleSystem[] Family => GetComponentsInChildren<ParticleSystem>();
 
         private void Restart()
         {

@@ -3,7 +3,7 @@
 // it at once, as Unity's defaults have it), RaycastHit2D, and the fixed-step simulation: bodies move
 // under velocity and gravity, a dynamic body stops on the first solid collider it runs into
 // (OnCollisionEnter2D), and OnTriggerEnter2D/OnTriggerExit2D go between overlapping colliders when
-// one of them is a trigger and one side has a non-static Rigidbody2D.
+// one of them is a trigger and one side has a Rigidbody2D.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,7 +47,7 @@ namespace UnityEngine
             float best = float.PositiveInfinity;
             foreach (var c in Queried(layerMask))
             {
-                if (!c.WorldShape().Raycast(origin, dir, distance, out float d, out _) || d >= best) continue;
+                if (!c.WorldShape().Raycast(origin, dir, distance, out float d) || d >= best) continue;
                 best = d;
                 hit = new RaycastHit2D { collider = c, point = origin + dir * d };
             }
@@ -87,8 +87,6 @@ namespace UnityEngine
         internal static List<Collider2D> BodyColliders(Rigidbody2D body, bool solidOnly) =>
             Colliders.Where(c => c.Live && (!solidOnly || !c.isTrigger) && c.Body == body).ToList();
 
-        private static bool IsStatic(Rigidbody2D body) => body == null || body.bodyType == RigidbodyType2D.Static;
-
         private static (Collider2D, Collider2D) Key(Collider2D a, Collider2D b) =>
             a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
 
@@ -103,14 +101,10 @@ namespace UnityEngine
             List<(Collider2D c, Rigidbody2D body)> solids = null;
             foreach (var body in Bodies.ToArray())
             {
-                if (!body.simulated || !body.gameObject.activeInHierarchy || body.bodyType == RigidbodyType2D.Static) continue;
+                if (!body.simulated || !body.gameObject.activeInHierarchy) continue;
                 if (body.bodyType == RigidbodyType2D.Dynamic)
-                {
                     body.linearVelocity += (Gravity * body.gravityScale + body.pendingForce) * dt;
-                    if (body.pendingTorque != 0f) body.angularVelocity += body.pendingTorque / body.Inertia() * (180f / (float)Math.PI) * dt;
-                }
                 body.pendingForce = Vector2.zero;
-                body.pendingTorque = 0f;
                 if (body.angularVelocity != 0f) body.transform.Rotate(0f, 0f, body.angularVelocity * dt);
                 var delta = body.linearVelocity * dt;
                 if (delta.sqrMagnitude == 0f) continue;
@@ -193,12 +187,12 @@ namespace UnityEngine
 
         private static void UpdateTriggers()
         {
-            // Each pair needs a non-static body on one side: with none awake, no pair touches now.
-            bool awake = Bodies.Any(b => !b.isDestroyed && b.simulated && !IsStatic(b) && b.gameObject.activeInHierarchy);
+            // Each pair needs a body on one side: with none awake, no pair touches now.
+            bool awake = Bodies.Any(b => !b.isDestroyed && b.simulated && b.gameObject.activeInHierarchy);
             var live = Colliders.Where(c => awake && c.Live).Select(c =>
             {
                 var body = c.Body;
-                return (c, body: (object)body, moving: !IsStatic(body), trigger: c.isTrigger);
+                return (c, body: (object)body, moving: body != null, trigger: c.isTrigger);
             }).ToList();
             var shapes = new (Shape2D shape, Vector2 min, Vector2 max)[live.Count];
 
@@ -214,7 +208,7 @@ namespace UnityEngine
             }
 
             var now = new HashSet<(Collider2D, Collider2D)>();
-            // Each pair needs a non-static body on one side: pair every moving collider with the rest.
+            // Each pair needs a body on one side: pair every moving collider with the rest.
             for (int i = 0; i < live.Count; i++)
             {
                 var a = live[i];

@@ -8,8 +8,7 @@ namespace UnityEngine
     public enum RigidbodyType2D
     {
         Dynamic = 0,
-        Kinematic = 1,
-        Static = 2
+        Kinematic = 1
     }
 
     public enum ForceMode2D
@@ -26,22 +25,13 @@ namespace UnityEngine
 
         /// <summary>Force added with ForceMode2D.Force, applied over the next step.</summary>
         internal Vector2 pendingForce;
-        internal float pendingTorque;
 
         public Rigidbody2D() => Physics2D.Bodies.Add(this);
 
         public RigidbodyType2D bodyType
         {
             get => m_BodyType;
-            set
-            {
-                m_BodyType = value;
-                if (value == RigidbodyType2D.Static)
-                {
-                    linearVelocity = Vector2.zero;
-                    angularVelocity = 0f;
-                }
-            }
+            set => m_BodyType = value;
         }
 
         public float gravityScale
@@ -73,11 +63,11 @@ namespace UnityEngine
 
         public void AddForceY(float force, ForceMode2D mode = ForceMode2D.Force) => AddForce(new Vector2(0f, force), mode);
 
-        public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force)
+        /// <summary>Only ForceMode2D.Impulse is called: the angular velocity changes at once.</summary>
+        public void AddTorque(float torque, ForceMode2D mode)
         {
             if (m_BodyType != RigidbodyType2D.Dynamic) return;
-            if (mode == ForceMode2D.Impulse) angularVelocity += torque / Inertia() * (180f / (float)Math.PI);
-            else pendingTorque += torque;
+            angularVelocity += torque / Inertia() * (180f / (float)Math.PI);
         }
 
         /// <summary>Rotational inertia of a unit mass spread over the body's collider bounds.</summary>

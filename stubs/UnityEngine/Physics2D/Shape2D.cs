@@ -110,14 +110,12 @@ namespace UnityEngine
         /// Casts a ray; a ray that starts inside an area hits it at distance 0, as Unity's queries
         /// do when they start in colliders.
         /// </summary>
-        internal bool Raycast(Vector2 origin, Vector2 dir, float maxDistance, out float distance, out Vector2 normal)
+        internal bool Raycast(Vector2 origin, Vector2 dir, float maxDistance, out float distance)
         {
             distance = float.PositiveInfinity;
-            normal = Vector2.zero;
             if ((IsCircle || closed) && Contains(origin))
             {
                 distance = 0f;
-                normal = -dir;
                 return true;
             }
             if (IsCircle)
@@ -129,7 +127,6 @@ namespace UnityEngine
                 float t = -b - (float)Math.Sqrt(disc);
                 if (t < 0f || t > maxDistance) return false;
                 distance = t;
-                normal = (origin + dir * t - center).normalized;
                 return true;
             }
             for (int i = 0; i < SegmentCount; i++)
@@ -142,8 +139,6 @@ namespace UnityEngine
                 float t = Cross(ao, e) / den, u = Cross(ao, dir) / den;
                 if (t < 0f || t > maxDistance || u < 0f || u > 1f || t >= distance) continue;
                 distance = t;
-                var n = new Vector2(-e.y, e.x).normalized;
-                normal = Vector2.Dot(n, dir) > 0f ? -n : n;
             }
             return !float.IsPositiveInfinity(distance);
         }

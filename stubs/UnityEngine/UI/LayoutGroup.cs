@@ -1,7 +1,9 @@
 // Stand-in for the Unity UI package (UnityEngine.UI): LayoutGroup, the base of layout components.
-// As Unity's layout pass before a canvas is drawn, at the end of each frame a group that has been
-// marked dirty or has just become active gathers its active RectTransform children and lays
-// them out (CalculateLayoutInputHorizontal/Vertical, SetLayoutHorizontal/Vertical).
+// As Unity's layout pass before a canvas is drawn, at the end of each frame a group that has just
+// become active gathers its active RectTransform children and lays them out
+// (CalculateLayoutInputHorizontal/Vertical, SetLayoutHorizontal/Vertical). Unity also rebuilds a
+// group its OnEnable or a resize marks dirty; the one subclass overrides both without reaching
+// that, and this stand-in never resizes, so no dirty flag is kept.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -12,7 +14,6 @@ namespace UnityEngine.UI
     {
         private static readonly List<LayoutGroup> Groups = new List<LayoutGroup>();
         private readonly List<RectTransform> _rectChildren = new List<RectTransform>();
-        private bool _dirty;
         private bool _wasActive;
 
         static LayoutGroup()
@@ -36,21 +37,14 @@ namespace UnityEngine.UI
         public abstract void SetLayoutHorizontal();
         public abstract void SetLayoutVertical();
 
-        protected override void OnEnable() => SetDirty();
-
-        protected override void OnRectTransformDimensionsChange() => SetDirty();
-
-        protected void SetDirty() => _dirty = true;
-
         private static void RebuildLayouts()
         {
             Groups.RemoveAll(g => g.isDestroyed);
             foreach (var group in Groups.ToArray())
             {
                 bool active = group.isActiveAndEnabled;
-                if (active && (group._dirty || !group._wasActive))
+                if (active && !group._wasActive)
                 {
-                    group._dirty = false;
                     try
                     {
                         group.CalculateLayoutInputHorizontal();

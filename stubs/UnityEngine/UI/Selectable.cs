@@ -1,5 +1,5 @@
-// Stand-in for the Unity UI package (UnityEngine.UI): Selectable (interactable, sprite states,
-// selection) and Button, which invokes onClick on a left click while active and interactable.
+// Stand-in for the Unity UI package (UnityEngine.UI): Selectable (interactable, sprite states;
+// selection is not kept, as nothing reads it) and Button, which invokes onClick on a left click while active and interactable.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -50,20 +50,21 @@ namespace UnityEngine.UI
         /// <summary>Active, enabled and interactable: what a pointer press needs to act.</summary>
         internal bool Usable => isActiveAndEnabled && m_Interactable;
 
-        /// <summary>A left press selects the control; as in Unity, the press stops here and does not reach the parents.</summary>
+        /// <summary>
+        /// In Unity a left press selects the control; here it only stops the press, as in Unity,
+        /// so that it does not reach the parents.
+        /// </summary>
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && m_Interactable) Select();
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)
         {
         }
 
+        /// <summary>Nothing reads the selection (no EventSystem.currentSelectedGameObject, no keyboard navigation).</summary>
         public virtual void Select()
         {
-            var system = EventSystem.current;
-            if (system != null) system.selected = gameObject;
         }
 
         /// <summary>What `ls` adds to a control that cannot be used.</summary>

@@ -40,9 +40,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public sealed class ColorUsageAttribute : PropertyAttribute
     {
-        public readonly bool showAlpha = true, hdr;
-
-        public ColorUsageAttribute(bool showAlpha) => this.showAlpha = showAlpha;
+        public readonly bool showAlpha, hdr;
 
         public ColorUsageAttribute(bool showAlpha, bool hdr)
         {

@@ -13,7 +13,6 @@ namespace UnityEngine
         {
             _width = DisplayWidth;
             _height = DisplayHeight;
-            fullScreen = true;
         };
 
         /// <summary>The window's width in pixels.</summary>
@@ -22,13 +21,11 @@ namespace UnityEngine
         /// <summary>The window's height in pixels.</summary>
         public static int height => _height;
 
-        public static bool fullScreen { get; set; } = true;
-
+        /// <summary>Sizes the window; fullscreen has no reader here (no Screen.fullScreen).</summary>
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             _width = width;
             _height = height;
-            fullScreen = fullscreen;
         }
     }
 
@@ -52,14 +49,11 @@ namespace UnityEngine
         /// <summary>The cursor texture set last (null: the system's arrow).</summary>
         internal static Texture2D texture;
 
-        internal static Vector2 hotspot;
-
         static Cursor() => Engine.Resetting += () => texture = null;
 
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
         {
             Cursor.texture = texture;
-            Cursor.hotspot = hotspot;
         }
     }
 }
