@@ -7,28 +7,18 @@ namespace UnityEngine
 {
     public partial class AnimationClip : Object
     {
-        private readonly List<AnimationEvent> _events = new List<AnimationEvent>();
+        /// <summary>The events, in time order.</summary>
+        internal readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
 
         /// <summary>Seconds.</summary>
         public float length { get; set; } = 1f;
 
         public bool isLooping { get; set; }
 
-        /// <summary>The events, in time order; set replaces them all.</summary>
-        public AnimationEvent[] events
-        {
-            get => _events.ToArray();
-            set
-            {
-                _events.Clear();
-                foreach (var e in value) AddEvent(e);
-            }
-        }
-
         public void AddEvent(AnimationEvent evt)
         {
-            int i = _events.FindLastIndex(e => e.time <= evt.time);
-            _events.Insert(i + 1, evt);
+            int i = eventList.FindLastIndex(e => e.time <= evt.time);
+            eventList.Insert(i + 1, evt);
         }
     }
 

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (Animation module): Animator, AnimatorStateInfo, AnimatorClipInfo
 // and StateMachineBehaviour. An Animator plays its controller's states on one layer after Update
 // (Engine.AfterUpdate): parameters, triggers consumed by the transition they fire, exit times,
-// Play, clip events sent to the scripts of its GameObject, and the states' behaviours. Enabling it
+// Play, clip events sent to the scripts of its GameObject, and the states' behaviours (OnStateEnter).
+// Enabling it
 // (or its object), Rebind and a new controller start over from the default state with the
 // parameters' defaults, as Unity's Animator does when it is not set to keep its state.
 using System;
@@ -73,8 +74,7 @@ namespace UnityEngine
             var graph = Graph;
             if (graph == null) return;
             foreach (var p in graph.parameterList)
-                _params[StringToHash(p.name)] = (p.type, p.type == AnimatorControllerParameterType.Float ? p.defaultFloat
-                    : p.type == AnimatorControllerParameterType.Int ? p.defaultInt : p.defaultBool ? 1f : 0f);
+                _params[StringToHash(p.name)] = (p.type, p.type == AnimatorControllerParameterType.Float ? p.defaultFloat : 0f);
         }
 
         internal override void OnEnabledChanged(bool enabled)
@@ -109,7 +109,7 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             var graph = Graph;
-            var state = graph?.stateList.Find(s => s.shortNameHash == stateNameHash || s.fullPathHash == stateNameHash);
+            var state = graph?.stateList.Find(s => s.shortNameHash == stateNameHash);
             if (state == null)
             {
                 Debug.LogWarning($"Animator {name}: state could not be found ({stateNameHash})");
@@ -141,7 +141,7 @@ namespace UnityEngine
         {
             var state = CurrentState;
             if (state == null) return default;
-            return new AnimatorStateInfo(state.shortNameHash, state.fullPathHash, Normalized(state, _time), Length(state));
+            return new AnimatorStateInfo(state.shortNameHash, Normalized(state, _time));
         }
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
@@ -167,50 +167,31 @@ namespace UnityEngine
             if (!_entered) Enter(_state, 0f);
 
             var state = _state;
-            float speed = state.speed;
+            float speed = 1f;
             if (!string.IsNullOrEmpty(state.speedParameter) &&
-                _params.TryGetValue(StringToHash(state.speedParameter), out var sp)) speed *= sp.value;
+                _params.TryGetValue(StringToHash(state.speedParameter), out var sp)) speed = sp.value;
             float t0 = _time, t1 = _time + Math.Max(0f, deltaTime * speed);
             _time = t1;
             bool fresh = _fresh;
             _fresh = false;
             if (!FireEvents(state, t0, t1, fresh)) return;
-            if (t1 > t0) CallBehaviours(state, (b, info) => b.OnStateUpdate(this, info, 0));
-            if (_state != state || isDestroyed) return;
 
-            float n0 = fresh ? float.NegativeInfinity : Normalized(state, t0), n1 = Normalized(state, t1);
-            var clip = m_Controller.Resolve(state.motion);
-            bool loop = clip != null && clip.isLooping;
+            float n1 = Normalized(state, t1);
             foreach (var tr in Graph.anyStateTransitionList)
-                if ((tr.canTransitionToSelf || tr.destinationState != state) && Take(tr, n0, n1, loop)) return;
+                if ((tr.canTransitionToSelf || tr.destinationState != state) && Take(tr, n1)) return;
             foreach (var tr in state.transitionList)
-                if (Take(tr, n0, n1, loop)) return;
+                if (Take(tr, n1)) return;
         }
 
-        private bool Take(AnimatorStateTransition tr, float n0, float n1, bool loop)
+        /// <summary>Takes the transition if its conditions hold and, with an exit time, the clip has played to its end.</summary>
+        private bool Take(AnimatorStateTransition tr, float normalizedTime)
         {
             if (tr.destinationState == null) return false;
-            if (tr.hasExitTime)
-            {
-                float e = tr.exitTime;
-                bool reached = loop && e < 1f
-                    ? Math.Floor(n0 - e) < Math.Floor(n1 - e) || (float.IsNegativeInfinity(n0) && n1 >= e)
-                    : n1 >= e;
-                if (!reached) return false;
-            }
+            if (tr.hasExitTime && normalizedTime < 1f) return false;
             foreach (var c in tr.conditionList)
             {
                 if (!_params.TryGetValue(StringToHash(c.parameter), out var p)) return false;
-                bool ok;
-                switch (c.mode)
-                {
-                    case AnimatorConditionMode.If: ok = p.value != 0f; break;
-                    case AnimatorConditionMode.IfNot: ok = p.value == 0f; break;
-                    case AnimatorConditionMode.Greater: ok = p.value > c.threshold; break;
-                    case AnimatorConditionMode.Less: ok = p.value < c.threshold; break;
-                    case AnimatorConditionMode.Equals: ok = p.value == c.threshold; break;
-                    default: ok = p.value != c.threshold; break;
-                }
+                bool ok = c.mode == AnimatorConditionMode.If ? p.value != 0f : p.value == 0f;
                 if (!ok) return false;
             }
             foreach (var c in tr.conditionList)
@@ -225,21 +206,15 @@ namespace UnityEngine
 
         private void Enter(AnimatorState state, float time)
         {
-            if (_entered) CallBehaviours(_state, (b, info) => b.OnStateExit(this, info, 0));
             _state = state;
             _time = time;
             _entered = _fresh = true;
-            CallBehaviours(state, (b, info) => b.OnStateEnter(this, info, 0));
-        }
-
-        private void CallBehaviours(AnimatorState state, Action<StateMachineBehaviour, AnimatorStateInfo> call)
-        {
             foreach (var b in state.behaviourList.ToArray())
             {
-                var info = new AnimatorStateInfo(state.shortNameHash, state.fullPathHash, Normalized(state, _time), Length(state));
+                var info = new AnimatorStateInfo(state.shortNameHash, Normalized(state, _time));
                 try
                 {
-                    call(b, info);
+                    b.OnStateEnter(this, info, 0);
                 }
                 catch (Exception e)
                 {
@@ -256,12 +231,12 @@ namespace UnityEngine
         private bool FireEvents(AnimatorState state, float t0, float t1, bool fresh)
         {
             var clip = m_Controller.Resolve(state.motion);
-            if (clip == null || clip.events.Length == 0 || t1 <= t0 && !fresh) return true;
+            if (clip == null || clip.eventList.Count == 0 || t1 <= t0 && !fresh) return true;
             float length = clip.length;
             bool loop = clip.isLooping && length > 0f;
             int first = loop ? (int)Math.Floor(t0 / length) : 0, last = loop ? (int)Math.Floor(t1 / length) : 0;
             for (int k = first; k <= last; k++)
-                foreach (var e in clip.events)
+                foreach (var e in clip.eventList)
                 {
                     float t = e.time + k * (loop ? length : 0f);
                     if (t > t1 || t < t0 || t == t0 && !fresh) continue;
@@ -288,14 +263,10 @@ namespace UnityEngine
 
     public partial struct AnimatorStateInfo
     {
-        private readonly int _fullPathHash;
-
-        internal AnimatorStateInfo(int shortNameHash, int fullPathHash, float normalizedTime, float length)
+        internal AnimatorStateInfo(int shortNameHash, float normalizedTime)
         {
             this.shortNameHash = shortNameHash;
-            _fullPathHash = fullPathHash;
             this.normalizedTime = normalizedTime;
-            this.length = length;
         }
 
         public int shortNameHash { get; }
@@ -303,14 +274,8 @@ namespace UnityEngine
         /// <summary>Time in the state in clip lengths: 1 = one play of the clip.</summary>
         public float normalizedTime { get; }
 
-        public float length { get; }
-
-        /// <summary>The name of the state, alone or as "Base Layer.Name".</summary>
-        public bool IsName(string name)
-        {
-            int hash = Animator.StringToHash(name);
-            return hash == shortNameHash || hash == _fullPathHash;
-        }
+        /// <summary>The state's short name (no "Base Layer." path).</summary>
+        public bool IsName(string name) => Animator.StringToHash(name) == shortNameHash;
     }
 
     public partial struct AnimatorClipInfo
@@ -320,18 +285,10 @@ namespace UnityEngine
         public AnimationClip clip { get; }
     }
 
-    /// <summary>A script on an animator state: the Animator calls it as the state is entered, played and left.</summary>
+    /// <summary>A script on an animator state: the Animator calls it as the state is entered.</summary>
     public abstract partial class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
         }
     }

@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine (Animation module): RuntimeAnimatorController, and the one-layer
 // state machine that the scene builds in code, shaped after Unity's AnimatorController editor API
-// (AddParameter, AddMotion/AddState, AddTransition, AddAnyStateTransition, AddCondition, exit time,
-// AddStateMachineBehaviour); AnimatorOverrideController (clip overrides of a base controller).
-// Transitions are instant (no blending).
+// (AddParameter, AddMotion/AddState, AddTransition, AddAnyStateTransition, AddCondition If/IfNot,
+// exit time at the clip's end, AddStateMachineBehaviour); AnimatorOverrideController (clip overrides
+// of a base controller). Transitions are instant (no blending).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -30,24 +30,18 @@ namespace UnityEngine
         public string name { get; set; } = "";
         public AnimatorControllerParameterType type { get; set; }
         public float defaultFloat { get; set; }
-        public int defaultInt { get; set; }
-        public bool defaultBool { get; set; }
     }
 
     public enum AnimatorConditionMode
     {
         If = 1,
-        IfNot = 2,
-        Greater = 3,
-        Less = 4,
-        Equals = 6
+        IfNot = 2
     }
 
     internal sealed class AnimatorCondition
     {
         internal AnimatorConditionMode mode;
         internal string parameter;
-        internal float threshold;
     }
 
     /// <summary>
@@ -100,13 +94,10 @@ namespace UnityEngine
         public string name { get; set; } = "";
         public AnimationClip motion { get; set; }
 
-        /// <summary>Playback speed; multiplied by the float parameter speedParameter when one is named.</summary>
-        public float speed { get; set; } = 1f;
-
+        /// <summary>The float parameter that gives the playback speed, when one is named (else 1).</summary>
         public string speedParameter { get; set; }
 
         internal int shortNameHash => Animator.StringToHash(name);
-        internal int fullPathHash => Animator.StringToHash("Base Layer." + name);
 
         public AnimatorStateTransition AddTransition(AnimatorState destinationState)
         {
@@ -116,7 +107,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Adds a behaviour whose OnStateEnter/Update/Exit the Animator calls; the instance is
+        /// Adds a behaviour whose OnStateEnter the Animator calls; the instance is
         /// returned to be configured and is shared by every Animator playing this controller.
         /// </summary>
         public T AddStateMachineBehaviour<T>() where T : StateMachineBehaviour
@@ -129,7 +120,7 @@ namespace UnityEngine
 
     /// <summary>
     /// A transition taken when all its conditions hold and, with hasExitTime, once the state's
-    /// normalized time reaches exitTime (1 = the end of the clip).
+    /// normalized time reaches 1 (the end of the clip; exitTime cannot be set here).
     /// </summary>
     public partial class AnimatorStateTransition
     {
@@ -137,13 +128,13 @@ namespace UnityEngine
 
         public AnimatorState destinationState { get; set; }
         public bool hasExitTime { get; set; }
-        public float exitTime { get; set; } = 1f;
 
         /// <summary>For transitions from any state: may it restart the state it leaves.</summary>
         public bool canTransitionToSelf { get; set; } = true;
 
+        /// <summary>If: the parameter is true (or a set trigger); IfNot: it is false. threshold is unused by these modes.</summary>
         public void AddCondition(AnimatorConditionMode mode, float threshold, string parameter) =>
-            conditionList.Add(new AnimatorCondition { mode = mode, threshold = threshold, parameter = parameter });
+            conditionList.Add(new AnimatorCondition { mode = mode, parameter = parameter });
     }
 
     /// <summary>A controller that plays a base controller's states with some of its clips replaced.</summary>

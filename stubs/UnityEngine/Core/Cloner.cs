@@ -1,10 +1,11 @@
 // Stand-in for the Unity engine: Instantiate's deep copy. A GameObject (or a component's
-// GameObject) is copied with its whole hierarchy: each component is a new instance of its type
-// with the fields Unity serializes copied (public or [SerializeField]; primitives, strings, enums,
-// structs, object references, arrays and List<T> of those, [Serializable] classes deeply).
-// References to objects inside the copied hierarchy point to their copies; runtime-only state
-// (dictionaries, delegates, UnityEvent listeners added in code) is not copied. The copy's scripts
-// wake (Awake, OnEnable) before Instantiate returns when it lands active.
+// GameObject; the game instantiates nothing else) is copied with its whole hierarchy: each
+// component is a new instance of its type with the fields Unity serializes copied (public or
+// [SerializeField]; primitives, strings, enums, structs, object references, arrays and List<T> of
+// those, [Serializable] classes deeply). References to objects inside the copied hierarchy point
+// to their copies; runtime-only state (dictionaries, delegates, UnityEvent listeners added in code)
+// is not copied. The copy's scripts wake (Awake, OnEnable) before Instantiate returns when it
+// lands active.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,20 +40,16 @@ namespace UnityEngine
         private static readonly Dictionary<Type, (FieldInfo field, Kind kind)[]> Plans =
             new Dictionary<Type, (FieldInfo, Kind)[]>();
 
-        internal static Object Clone(Object original, Transform parent, bool worldSpace,
-            Vector3? position = null, Quaternion? rotation = null)
+        /// <summary>
+        /// Copies a GameObject or a component's GameObject (the game instantiates nothing else) under
+        /// parent, at place (world) if given, else at the original's world place without a parent
+        /// and at its local place with one.
+        /// </summary>
+        internal static Object Clone(Object original, Transform parent, (Vector3 position, Quaternion rotation)? place = null)
         {
             if ((object)original == null || original.isDestroyed)
                 throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<Object, Object>();
-            if (!(original is GameObject) && !(original is Component))
-            {
-                var copy = (Object)Create(original.GetType());
-                CopyFields(original, copy, map);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
-
             var source = original is Component c ? c.gameObject : (GameObject)original;
             var sourceTransform = source.transform;
             var root = CreateTree(sourceTransform, map);
@@ -70,27 +67,20 @@ namespace UnityEngine
             rootTransform.parentInternal = parent;
             if (parent != null) parent.children.Add(rootTransform);
             else Engine.AddRoot(root);
-            if (position.HasValue)
+            if (place.HasValue)
             {
-                rootTransform.position = position.Value;
-                rootTransform.rotation = rotation ?? Quaternion.identity;
+                rootTransform.position = place.Value.position;
+                rootTransform.rotation = place.Value.rotation;
             }
-            else if (parent == null || worldSpace)
+            else if (parent == null)
             {
                 rootTransform.position = sourceTransform.position;
                 rootTransform.rotation = sourceTransform.rotation;
-                if (parent != null)
-                {
-                    Vector3 scale = sourceTransform.lossyScale, ps = parent.lossyScale;
-                    rootTransform.localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
-                }
             }
 
             if (root.activeInHierarchy) Engine.HierarchyActiveChanged(root, true);
             return original is Component ? map[original] : root;
         }
-
-        private static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
         /// <summary>Makes the objects and empty components of the copy, keeping the local TRS.</summary>
         private static GameObject CreateTree(Transform from, Dictionary<Object, Object> map)

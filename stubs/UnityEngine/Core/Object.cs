@@ -39,22 +39,17 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) => !IsNull(o);
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false);
+        /// <summary>A copy of a GameObject or component (with its GameObject) at the original's world place.</summary>
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null);
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object =>
-            Instantiate(original, parent, false);
-
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object =>
-            (T)Cloner.Clone(original, parent, instantiateInWorldSpace);
+        /// <summary>A copy under parent, keeping the original's local position, rotation and scale.</summary>
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             Instantiate(original, position, rotation, null);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            var clone = (T)Cloner.Clone(original, parent, true, position, rotation);
-            return clone;
-        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
+            (T)Cloner.Clone(original, parent, (position, rotation));
 
         /// <summary>Destroys at the end of the frame (or after t seconds of game time).</summary>
         public static void Destroy(Object obj, float t = 0f)

@@ -29,7 +29,7 @@ namespace UnityEngine
             return so;
         }
 
-        /// <summary>Runs Awake then OnEnable, as Unity does when an instance is made (also for Instantiate's copies).</summary>
+        /// <summary>Runs Awake then OnEnable, as Unity does when an instance is made.</summary>
         internal void Awaken()
         {
             Send("Awake");
@@ -100,24 +100,15 @@ namespace UnityEngine
 
     public partial class Texture2D : Texture
     {
-        private readonly Color[] _pixels;
-
         /// <summary>A new empty (transparent) texture.</summary>
         public Texture2D(int width, int height)
         {
             base.width = width;
             base.height = height;
-            _pixels = new Color[width * height];
         }
 
-        /// <summary>The pixel at (x, y), y counted from the bottom; coordinates wrap around (repeat).</summary>
-        public Color GetPixel(int x, int y)
-        {
-            if (_pixels.Length == 0) return Color.clear;
-            x = (x % width + width) % width;
-            y = (y % height + height) % height;
-            return _pixels[y * width + x];
-        }
+        /// <summary>The pixel at (x, y): nothing writes pixels here, so every texture stays transparent.</summary>
+        public Color GetPixel(int x, int y) => Color.clear;
     }
 
     public sealed partial class Sprite : Object
