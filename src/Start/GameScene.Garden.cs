@@ -37,8 +37,6 @@ public static partial class GameScene
         gardenRoot.transform.position = new Vector3(0f, -4.8f, 0f);
         var scale = gardenRoot.AddComponent<GameObjectScaleControl>();
         scale.isScene = true;
-        Set(scale, ("bottomCollider", screenBound));
-        gameManager.gameSceneScaleControl = scale;
 
         // Saved positions are local to the garden root; the ground line is the mounds' spawn line.
         var ground = Child(gardenRoot, "Ground");
@@ -96,9 +94,7 @@ public static partial class GameScene
 
         var bottle = Child(world, "Water");
         var bottleSprite = Child(bottle, "Bottle").AddComponent<SpriteRenderer>();
-        var drops = Child(bottle, "Drops").AddComponent<ParticleSystem>();
-        var dropsMain = drops.main;
-        dropsMain.playOnAwake = false;
+        var drops = Particles(bottle, "Drops");
         water = bottle.AddComponent<Water>();
         Set(water, ("waterSprite", bottleSprite), ("waterParticle", drops));
 
@@ -250,7 +246,7 @@ public static partial class GameScene
             "SettingPage_RectTransform", "ScrollBar_RectTransform", "Close_Button", "Announcement_Button",
             "CollectAllMushroom_Image", "CollectAllMushroom_LongPressButton", "CollectModeButton_Button");
         foreach (var tab in new[] { "Gardens", "Shopping", "MushroomList", "Setting" })
-            gameUI.transform.Find(tab).GetComponent<Toggle>().group = gameUI.GetComponent<ToggleGroup>();
+            Get<Toggle>(gameUI, tab).group = gameUI.GetComponent<ToggleGroup>();
         woodBox.gameUI = gameUI;
 
         var page = gameUI.transform.Find("MushroomsPage").gameObject;
@@ -262,13 +258,13 @@ public static partial class GameScene
             "mushroomImage_Image", "hasLightIcon_Image", "new_UINew", "new_Animator", "Info_Button", "Info_Animator",
             "Sell_Button", "Sell_Animator"));
         // The shelves under the cards, one for each row of five.
-        ItemList(page.transform.Find("BarList").gameObject, "Bar", "Shelf_Image");
+        ItemList(page.transform.Find("BarList").gameObject, "Bar");
         var mushroomsPage = page.AddComponent<MushroomsPage>();
-        Set(mushroomsPage, ("ui", page.GetComponent<UIReferenceComponent>()), ("mushroomInfoPage", InfoPage()),
+        var infoPage = InfoPage();
+        Set(mushroomsPage, ("ui", page.GetComponent<UIReferenceComponent>()), ("mushroomInfoPage", infoPage),
             ("normalLockPos", new Vector2(40f, -40f)), ("bigLockPos", new Vector2(80f, -40f)));
         BlankSprites(mushroomsPage, "normalCardBackground", "rarityCardBackground", "epicCardBackground",
-            "legendaryCardBackground", "dlcCardBackground", "normalCardBackground_Demo", "rarityCardBackground_Demo",
-            "epicCardBackground_Demo", "legendaryCardBackground_Demo", "normalCardNumImage", "rarityCardNumImage",
+            "legendaryCardBackground", "dlcCardBackground", "normalCardNumImage", "rarityCardNumImage",
             "epicCardNumImage", "legendaryCardNumImage", "dlcCardNumImage", "bigNormalCardNumImage",
             "bigRarityCardNumImage", "bigEpicCardNumImage", "bigLegendaryCardNumImage", "dlcCardBigBackground",
             "sellLockSprite", "sellUnLockSprite");
@@ -291,14 +287,14 @@ public static partial class GameScene
         var configs = ScriptableObject.CreateInstance<StatusBarConfigs>();
         Set(configs, ("collectEnable", BlankSprite("CollectEnable")), ("collectDisable", BlankSprite("CollectDisable")),
             ("sellEnable", BlankSprite("SellEnable")), ("sellDisable", BlankSprite("SellDisable")),
-            ("ornamentSellSprite", BlankSprite("OrnamentSell")), ("mushroomSellSprite", BlankSprite("MushroomSell")));
+            ("ornamentSellSprite", BlankSprite("OrnamentSell")));
         Set(bar.AddComponent<StatusBar>(), ("ui", bar.GetComponent<UIReferenceComponent>()), ("gameObjectCheck", gameObjectCheck),
             ("statusBarConfigs", configs), ("disableVector3", new Vector3(-10000f, -10000f, 0f)),
             ("normal_sprite", BlankSprite("NormalBG")), ("rarity_sprite", BlankSprite("RarityBG")),
             ("epic_sprite", BlankSprite("EpicBG")), ("legendary_sprite", BlankSprite("LegendaryBG")),
             ("mushroomCollector", gameUI.transform.Find("CollectAllMushroom").gameObject),
             ("mushroomCollectAll", gameUI.transform.Find("CollectAllMushroom").gameObject),
-            ("mushroomUI", mushroomUI), ("mushroomInfoPage", Get<MushroomInfoPage>(canvas, "MushroomInfoPage")));
+            ("mushroomUI", mushroomUI), ("mushroomInfoPage", infoPage));
         Get<Slider>(bar, "WaterProgress").maxValue = 100f;
 
         var grabTip = UI(canvas, "IconTip");
@@ -342,13 +338,13 @@ public static partial class GameScene
         var mushroomTip = tip.AddComponent<MushroomTip>();
         Set(mushroomTip, ("ui", tip.GetComponent<UIReferenceComponent>()), ("animator", tip.GetComponent<Animator>()),
             ("rect", tip.transform), ("tipimage_image", Get<Image>(tip, "TipImage")),
-            ("mushroomname_textmeshprougui", Get<TMPro.TextMeshProUGUI>(tip, "MushroomName")));
+            ("mushroomname_textmeshprougui", Get<TextMeshProUGUI>(tip, "MushroomName")));
         var card = Get<Transform>(item, "MushRoomCard").gameObject.AddComponent<MushroomCard>();
         card.ui = item;
         card.mushroomTip = mushroomTip;
         card.show = Color.white;
         card.hide = Color.black;
-        card.numText = Get<TMPro.TextMeshProUGUI>(item, "nums");
+        card.numText = Get<TextMeshProUGUI>(item, "nums");
         card.numsAnimator = Get<Animator>(item, "nums");
         card.mushroomCardButtonAnimator = Get<Animator>(item, "MushRoomCard");
         card.informationButton = Get<Button>(item, "Info");
@@ -376,7 +372,9 @@ public static partial class GameScene
         cardAnimator.defaultState.name = "Normal";
         card.mushroomCardButtonAnimator.runtimeAnimatorController = cardAnimator;
         card.numsAnimator.runtimeAnimatorController = GardenAnimator("NumsRedFlicker", new string[0]);
-        card.new_uinew.animator.runtimeAnimatorController = GardenAnimator("UINew", new string[0], new[] { "onMouse" });
+        // The "new" marker fades out when its card is first clicked, then hides.
+        card.new_uinew.animator.runtimeAnimatorController =
+            Controller("UINew", Clip("New", 1f), ("onMouse", Clip("NewDisappear", 0.5f, "InvisibleNew")));
         var tipAnimator = GardenAnimator("MushroomTip", new string[0], new[] { "isShow" });
         tipAnimator.defaultState.name = "MushroomTipDefault";
         tipAnimator.AddParameter("speedFloat", AnimatorControllerParameterType.Float);
@@ -502,9 +500,8 @@ public static partial class GameScene
     /// <summary>A particle prefab of a click effect (a one-second burst or a stream; with a controller, an animated one).</summary>
     private static ParticleSystem InteractParticles(string name, RuntimeAnimatorController controller = null, bool loop = false)
     {
-        var particles = Child(prefabs, name, typeof(SpriteRenderer)).AddComponent<ParticleSystem>();
+        var particles = Particles(prefabs, name, typeof(SpriteRenderer));
         var main = particles.main;
-        main.playOnAwake = false;
         main.loop = loop;
         main.duration = 1f;
         if (controller != null) particles.gameObject.AddComponent<Animator>().runtimeAnimatorController = controller;

@@ -14,8 +14,7 @@ public static partial class GameScene
 {
     private static void BuildPanels()
     {
-        var tipCanvasCanvas = tipCanvas.GetComponent<Canvas>();
-        tipCanvas.AddComponent<TipCanvas>().tipCanvas = tipCanvasCanvas;
+        tipCanvas.AddComponent<TipCanvas>().tipCanvas = tipCanvas.GetComponent<Canvas>();
 
         var arrows = UI(canvas, "ErrorArrowTip");
         var arrowFlash = Controller("ErrorArrow", Clip("ErrorArrow", 0.5f));
@@ -45,10 +44,7 @@ public static partial class GameScene
         tip.mushroomNumAnimator = mushroomNums.AddComponent<Animator>();
         tip.coinNumAnimator.runtimeAnimatorController = tip.mushroomNumAnimator.runtimeAnimatorController = flicker;
         tip.coinNumAnimator.enabled = tip.mushroomNumAnimator.enabled = false;
-        tip.waterUI = gameUI.transform.Find("Water");
         tip.gardenListToggle = (RectTransform)gameUI.transform.Find("Gardens");
-        tip.gardenListPage = (RectTransform)gameUI.transform.Find("GardensPage");
-        tip.upgradeGardenButton = (RectTransform)gameUI.transform.Find("GardensPage/UpgradeGardenBtn");
         tip.showTime = 2f;
         tip.mushroomNumColor = tip.coinColor = Color.white;
 
@@ -56,8 +52,7 @@ public static partial class GameScene
         var crossAnimation = UI(cross, "Cross", typeof(Image), typeof(Animator), typeof(ErrorCrossHideAnimEvent));
         crossAnimation.GetComponent<Animator>().runtimeAnimatorController =
             Controller("ErrorCross", Clip("ErrorCross", 0.8f, "InvisibleErrorCross"));
-        Set(cross.AddComponent<ErrorCross>(), ("animator", crossAnimation.GetComponent<Animator>()));
-        gameManager.errorCross = cross.GetComponent<ErrorCross>();
+        gameManager.errorCross = Set(cross.AddComponent<ErrorCross>(), ("animator", crossAnimation.GetComponent<Animator>()));
 
         var announcement = UI(canvas, "Announcement");
         Parts(announcement, "Hello_TextMeshProUGUI", "Hello2_TextMeshProUGUI", "Title_TextMeshProUGUI",
@@ -80,8 +75,7 @@ public static partial class GameScene
 
         var menu = UI(canvas, "WoodBoxUI");
         Parts(menu, "Top_Button", "Mute_Button", "Wallpaper_Button", "Water_Button", "ScaleBig_Button", "ScaleSmall_Button",
-            "MinSize_Button", "Top_Image", "Mute_Image", "Wallpaper_Image", "Water_Image", "ScaleBig_Image",
-            "ScaleSmall_Image", "MinSize_Image");
+            "MinSize_Button", "Top_Image", "Mute_Image", "Wallpaper_Image");
         var woodBoxUI = menu.AddComponent<WoodBoxUI>();
         woodBoxUI.cameraController = cameraController;
         Set(woodBoxUI, ("water", water), ("offset", new Vector3(0f, 1.2f, 0f)),
@@ -94,7 +88,7 @@ public static partial class GameScene
             "wallpaperPressSprite");
         // The window starts in its small mode: the wallpaper button shows so until the mode changes.
         Set(woodBoxUI, ("unWallpaperSprite", Get<Image>(menu, "Wallpaper").sprite = BlankSprite("unWallpaperSprite")));
-        Set(garden.transform.Find("WoodBox").GetComponent<WoodBox>(), ("woodBoxUI", woodBoxUI));
+        Set(Get<WoodBox>(garden, "WoodBox"), ("woodBoxUI", woodBoxUI));
 
         BuildCredits();
         var guideVideoPage = BuildGuideVideo();
@@ -111,15 +105,13 @@ public static partial class GameScene
         var tutorial = tutorialCanvas.AddComponent<TutorialManager>();
         tutorial.tutorialCanvas = tutorialCanvas.GetComponent<Canvas>();
         tutorial.finishedOKAnimation = (RectTransform)ok.transform;
-        var arrow = UI(prefabs, "TutorialArrow", typeof(Animator), typeof(Image), typeof(TextMeshProUGUI));
+        var arrow = UI(prefabs, "TutorialArrow", typeof(Animator));
         var tutorialArrow = arrow.AddComponent<TutorialArrow>();
         tutorialArrow.animator = arrow.GetComponent<Animator>();
         // One bool per step animation (TutorialStep.animateName): the arrow plays it while it is on.
         tutorialArrow.animator.runtimeAnimatorController = Controller("TutorialArrow", Clip("Default", 1f),
             new[] { "Arrow_Down_Left", "Arrow_Down_Right", "Arrow_Up_Left", "Arrow_Water", "Empty", "Hold_Left", "Hold_Right", "MouseScroll" }
                 .Select(name => (name, Clip(name, 1f))).ToArray());
-        tutorialArrow.image = arrow.GetComponent<Image>();
-        tutorialArrow.tutorialText = arrow.GetComponent<TextMeshProUGUI>();
         tutorialArrow.hintText = UI(arrow, "Text").AddComponent<Text>();
         tutorial.arrowPrefab = arrow;
 
@@ -127,9 +119,6 @@ public static partial class GameScene
         var waterButton = gameUI.transform.Find("Water").gameObject;
         waterButton.AddComponent<Animator>().runtimeAnimatorController =
             Controller("WaterUI", Clip("WaterIdle", 1f), ("isShow", Clip("WaterShow", 1f)));
-        // A catalogue card's "new" marker fades out when its card is first clicked, then hides.
-        gameUI.transform.Find("MushroomsPage/mushroomList/Content/Card/new").GetComponent<Animator>().runtimeAnimatorController =
-            Controller("UINew", Clip("New", 1f), ("onMouse", Clip("NewDisappear", 0.5f, "InvisibleNew")));
         var waterUI = waterButton.AddComponent<WaterUI>();
         Set(waterUI, ("waterFrame", UI(waterButton, "Frame").AddComponent<Image>()));
         var steps = Child(late, "NewGameGenerate").AddComponent<NewGameGenerate>();

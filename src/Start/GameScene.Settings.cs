@@ -34,7 +34,7 @@ public static partial class GameScene
         CameraController.currentPxScale = 1;
         cameraController.cam = cam;
         cameraController.wallpaperCamera = wallPaperCamera;
-        cameraController.gameObjectScaleControl = gameManager.gameSceneScaleControl;
+        cameraController.gameObjectScaleControl = garden.GetComponent<GameObjectScaleControl>();
         cameraController.gameObjectCheck = gameObjectCheck;
         gameManager.cameraController = cameraController;
 
@@ -52,20 +52,19 @@ public static partial class GameScene
         var page = gameUI.transform.Find("GardensPage").gameObject;
         page.AddComponent<UIReferenceComponent>();
         Parts(page, "GardenList_ListView", "currentMaxMushroom_TextMeshProUGUI", "nextMaxMushroom_TextMeshProUGUI",
-            "UpgradeGardenBtn_LongPressButton", "UpgradeGardenBtn_Image", "price_TextMeshProUGUI", "purchaseFill_Image");
+            "UpgradeGardenBtn_LongPressButton", "price_TextMeshProUGUI", "purchaseFill_Image");
         ItemList(page.transform.Find("GardenList").gameObject, "Garden", "BuyGardenButton_Button", "BoughtGarden_RectTransform");
         var row = page.transform.Find("GardenList/Content/Garden").gameObject;
         Parts(row.transform.Find("BuyGardenButton").gameObject, "Price_TextMeshProUGUI");
         var bought = row.transform.Find("BoughtGarden").gameObject;
         Parts(bought, "GardenName_TMP_InputField", "EnterGarden_Button", "OtherGarden_RectTransform",
             "LocationGardenImage_RectTransform");
-        Parts(bought.transform.Find("GardenName").gameObject, "GardenName_Temp_TextMeshProUGUI", "ChangeName_Button",
-            "ChangeName_Image");
+        var name = bought.transform.Find("GardenName").gameObject;
+        Parts(name, "GardenName_Temp_TextMeshProUGUI", "ChangeName_Button", "ChangeName_Image");
         Parts(bought.transform.Find("OtherGarden").gameObject, "GardenCoins_Button", "coinsNum_TextMeshProUGUI");
         bought.transform.Find("EnterGarden").gameObject.AddComponent<GardenListDoorBtn>();
 
-        var name = bought.transform.Find("GardenName").gameObject;
-        var changeName = name.transform.Find("ChangeName").GetComponent<Button>();
+        var changeName = Get<Button>(name, "ChangeName");
         changeName.gameObject.SetActive(false);
         var input = name.GetComponent<TMP_InputField>();
         input.interactable = false;
@@ -80,7 +79,6 @@ public static partial class GameScene
     /// <summary>The settings page (SettingPage of the wood-box panel); it hides itself in Awake.</summary>
     private static void BuildSettingPage()
     {
-        canvas.GetComponent<CanvasScaler>().scaleFactor = 1f;
         settingPage = gameUI.transform.Find("SettingPage").gameObject;
         settingPage.AddComponent<UIReferenceComponent>();
         Parts(settingPage, "OnTop_Toggle", "Button1_Button", "Button2_Button", "ChangeDisplay_TMP_Dropdown",
@@ -95,7 +93,7 @@ public static partial class GameScene
             "AnimalButton_Button", "StopScrollScene_Toggle", "ScaleUpBtn_Button", "ScaleDownBtn_Button",
             "SaveBackupList_Button");
         foreach (var slider in new[] { "BGM", "SFX" })
-            settingPage.transform.Find(slider).GetComponent<Slider>().maxValue = 10f;
+            Get<Slider>(settingPage, slider).maxValue = 10f;
         // Start as a new game's settings are: the music repeats its track, the taskbar icon shows.
         var loop = BlankSprite("Loop");
         Get<Toggle>(settingPage, "LoopBgm").isOn = true;
@@ -104,7 +102,7 @@ public static partial class GameScene
         ToggleSprites(settingPage.transform.Find("ToggleWeatherButton").gameObject);
         ToggleSprites(settingPage.transform.Find("ToggleWhiteNoiseButton").gameObject);
         // The languages in ELanguageType order (the page sets index + 1).
-        settingPage.transform.Find("Language").GetComponent<TMP_Dropdown>().options.AddRange(new[]
+        Get<TMP_Dropdown>(settingPage, "Language").options.AddRange(new[]
         {
             new TMP_Dropdown.OptionData("English"), new TMP_Dropdown.OptionData("简体中文"),
         });
@@ -124,12 +122,6 @@ public static partial class GameScene
             ("autoTimeCloseSprite", BlankSprite("AutoClose")), ("autoTimeClosePressedSprite", BlankSprite("AutoClosePressed")),
             ("loopImageSprite", loop), ("unLoopImageSprite", BlankSprite("UnLoop")));
     }
-
-    /// <summary>
-    /// The scene effects each scene plays (SceneEffectData with the firefly and Tyndall prefabs):
-    /// the weather part fills this before the gardens are made.
-    /// </summary>
-    private static SceneEffectData[] sceneEffectData = new SceneEffectData[0];
 
     /// <summary>The gardens, in list order (owned ones, then the next one to buy).</summary>
     private static List<GardenSO> Gardens() => new List<GardenSO>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.Universal;
 using UnityEngine.UI;
@@ -55,19 +56,19 @@ public static partial class GameScene
         Set(wheel.GetComponent<CircularLayoutGroup>(), ("logicalOrder", order), ("logicalOrderImages", eggImages));
 
         var eggDetail = UI(eggs, "EggDetail");
-        Parts(eggDetail, "Get1_Button", "Get1_LongPressButton", "Fill_Image", "Get10_Button", "Egg_Image", "Mushroom_Image",
+        Parts(eggDetail, "Get1_Button", "Get1_LongPressButton", "Fill_Image", "Egg_Image", "Mushroom_Image",
             "OpenLight_Animator", "OpenStars_Animator", "OpenLeaf_Animator", "Price_TextMeshProUGUI",
             "MushroomName_TextMeshProUGUI", "Normal_TextMeshProUGUI", "Rarity_TextMeshProUGUI", "Epic_TextMeshProUGUI",
             "Legendary_TextMeshProUGUI", "Dlc_TextMeshProUGUI");
         Set(eggDetail.AddComponent<EggDetail>(), ("get1EggButton", Get<Button>(eggDetail, "Get1")),
             ("get1EggLongPressButton", Get<LongPressButton>(eggDetail, "Get1")), ("get1EggFillImage", Get<Image>(eggDetail, "Fill")),
-            ("get10EggButton", Get<Button>(eggDetail, "Get10")), ("currentEggImage", Get<Image>(eggDetail, "Egg")),
-            ("currentMushroomImage", Get<Image>(eggDetail, "Mushroom")), ("openLightAnimator", Get<Animator>(eggDetail, "OpenLight")),
+            ("currentEggImage", Get<Image>(eggDetail, "Egg")), ("currentMushroomImage", Get<Image>(eggDetail, "Mushroom")),
+            ("openLightAnimator", Get<Animator>(eggDetail, "OpenLight")),
             ("openStarsAnimator", Get<Animator>(eggDetail, "OpenStars")), ("openLeafAnimator", Get<Animator>(eggDetail, "OpenLeaf")),
-            ("priceText", Get<TMPro.TextMeshProUGUI>(eggDetail, "Price")), ("mushroomNameText", Get<TMPro.TextMeshProUGUI>(eggDetail, "MushroomName")),
-            ("normalChangeText", Get<TMPro.TextMeshProUGUI>(eggDetail, "Normal")), ("rarityChangeText", Get<TMPro.TextMeshProUGUI>(eggDetail, "Rarity")),
-            ("epicChangeText", Get<TMPro.TextMeshProUGUI>(eggDetail, "Epic")), ("legendaryChangeText", Get<TMPro.TextMeshProUGUI>(eggDetail, "Legendary")),
-            ("dlcChangeText", Get<TMPro.TextMeshProUGUI>(eggDetail, "Dlc")));
+            ("priceText", Get<TextMeshProUGUI>(eggDetail, "Price")), ("mushroomNameText", Get<TextMeshProUGUI>(eggDetail, "MushroomName")),
+            ("normalChangeText", Get<TextMeshProUGUI>(eggDetail, "Normal")), ("rarityChangeText", Get<TextMeshProUGUI>(eggDetail, "Rarity")),
+            ("epicChangeText", Get<TextMeshProUGUI>(eggDetail, "Epic")), ("legendaryChangeText", Get<TextMeshProUGUI>(eggDetail, "Legendary")),
+            ("dlcChangeText", Get<TextMeshProUGUI>(eggDetail, "Dlc")));
 
         // The hatch light, stars and leaves, played by name; the click trigger puts the light out.
         var light = new AnimatorController { name = "EggOpenLight" };
@@ -104,10 +105,10 @@ public static partial class GameScene
         };
         Set(page.AddComponent<ShoppingPage>(), ("ui", page.GetComponent<UIReferenceComponent>()),
             ("detailui", detail.GetComponent<UIReferenceComponent>()), ("ornamentConfig", config),
-            ("normalBack", BlankSprite("NormalBack")), ("demoLockBack", BlankSprite("DemoLockBack")),
-            ("egg_normal_sprite", BlankSprite("EggNormal")), ("egg_rarity_sprite", BlankSprite("EggRarity")),
-            ("egg_superrarity_sprite", BlankSprite("EggSuperRarity")), ("egg_epic_sprite", BlankSprite("EggEpic")),
-            ("egg_legendary_sprite", BlankSprite("EggLegendary")), ("egg_dlc_sprite", BlankSprite("EggDlc")));
+            ("normalBack", BlankSprite("NormalBack")), ("egg_normal_sprite", BlankSprite("EggNormal")),
+            ("egg_rarity_sprite", BlankSprite("EggRarity")), ("egg_superrarity_sprite", BlankSprite("EggSuperRarity")),
+            ("egg_epic_sprite", BlankSprite("EggEpic")), ("egg_legendary_sprite", BlankSprite("EggLegendary")),
+            ("egg_dlc_sprite", BlankSprite("EggDlc")));
     }
 
     /// <summary>

@@ -12,6 +12,12 @@ using Z.UI;
 /// </summary>
 public static partial class GameScene
 {
+    /// <summary>
+    /// The scene effects each scene plays (SceneEffectData with the firefly and Tyndall prefabs):
+    /// BuildWeather fills this before BuildData makes the gardens.
+    /// </summary>
+    private static SceneEffectData[] sceneEffectData;
+
     /// <summary>Every sound name the code plays (AudioManager throws on a name it does not hold).</summary>
     private static readonly string[] SoundNames =
     {
@@ -50,9 +56,7 @@ public static partial class GameScene
         var controller = weather.AddComponent<WeatherEffectController>();
         foreach (var type in new[] { EffectEnum.Rain, EffectEnum.Leaf, EffectEnum.Snow })
         {
-            var particles = Child(weather, type.ToString()).AddComponent<ParticleSystem>();
-            var main = particles.main;
-            main.playOnAwake = false;
+            var particles = Particles(weather, type.ToString());
             controller.weatherEffects.Add(new WeatherEffectController.WeatherEffectData
             {
                 weatherType = type, particleSystem = particles, isInRandomPool = true,
@@ -67,16 +71,16 @@ public static partial class GameScene
         {
             var row = UI(whiteNoisePanel, name);
             Parts(row, "Toggle_Toggle", "Volume_Slider");
-            var volume = row.transform.Find("Volume").GetComponent<Slider>();
+            var volume = Get<Slider>(row, "Volume");
             volume.maxValue = 10f;
             volume.value = 10f;
             return new WhiteNoiseUIController.WhiteNoiseItem
             {
-                audioName = name, toggle = row.GetComponentInChildren<Toggle>(true), volumeSlider = row.GetComponentInChildren<Slider>(true),
+                audioName = name, toggle = row.GetComponentInChildren<Toggle>(true), volumeSlider = volume,
             };
         }).ToArray();
         Parts(whiteNoisePanel, "Master_Slider");
-        var master = whiteNoisePanel.transform.Find("Master").GetComponent<Slider>();
+        var master = Get<Slider>(whiteNoisePanel, "Master");
         master.maxValue = 10f;
         master.value = 10f;
         var whiteNoiseUI = whiteNoisePanel.AddComponent<WhiteNoiseUIController>();
@@ -93,18 +97,10 @@ public static partial class GameScene
     /// </summary>
     private static SceneEffectData[] SceneEffects()
     {
-        ParticleSystem Particles(GameObject parent)
-        {
-            var particles = Child(parent, "Particles").AddComponent<ParticleSystem>();
-            var main = particles.main;
-            main.playOnAwake = false;
-            return particles;
-        }
-
         var fireflies = Child(prefabs, "FlyFires");
         var flyFires = fireflies.AddComponent<FlyFires>();
         flyFires.effectEnum = EffectEnum.Firefly;
-        flyFires.fireflyParticles = Particles(fireflies);
+        flyFires.fireflyParticles = Particles(fireflies, "Particles");
 
         var beam = Child(prefabs, "Tyndall", typeof(SpriteRenderer));
         beam.GetComponent<SpriteRenderer>().color = Color.clear;
@@ -115,7 +111,7 @@ public static partial class GameScene
         var circle = Child(prefabs, "TyndallCircle");
         var tyndallCircle = circle.AddComponent<TyndallCircle>();
         tyndallCircle.effectEnum = EffectEnum.Tyndall;
-        tyndallCircle.tyndallCircleParticles = Particles(circle);
+        tyndallCircle.tyndallCircleParticles = Particles(circle, "Particles");
 
         SceneEffectData Data(GameObject prefab, Vector2 position, bool night)
         {
@@ -132,6 +128,15 @@ public static partial class GameScene
             Data(fireflies, new Vector2(0f, 1f), true), Data(beam, new Vector2(-3f, 4f), false),
             Data(circle, new Vector2(-3f, 2f), false),
         };
+    }
+
+    /// <summary>A particle system under parent that waits to be played (play on awake off).</summary>
+    private static ParticleSystem Particles(GameObject parent, string name, params System.Type[] components)
+    {
+        var particles = Child(parent, name, components).AddComponent<ParticleSystem>();
+        var main = particles.main;
+        main.playOnAwake = false;
+        return particles;
     }
 
     /// <summary>A sound entry: a blank clip of the given length under its name.</summary>
@@ -156,9 +161,9 @@ public static partial class GameScene
         Button EffectButton(string name)
         {
             Parts(panel, name + "_Button");
-            var button = panel.transform.Find(name).gameObject;
-            ToggleSprites(button);
-            return button.GetComponent<Button>();
+            var button = Get<Button>(panel, name);
+            ToggleSprites(button.gameObject);
+            return button;
         }
 
         var ui = panel.AddComponent<WeatherUIController>();
