@@ -50,8 +50,6 @@ typedef struct {
     unsigned style, exstyle;
     int x, y, w, h; /* relative to the parent; screen coordinates for top-level windows */
     int iconic;
-    unsigned layeredKey, layeredFlags;
-    unsigned char layeredAlpha;
 } Win;
 
 static Win wins[MAXWIN];
@@ -232,11 +230,7 @@ int GetWindowRect(HWND h, RECT *r)
 int SetLayeredWindowAttributes(HWND h, unsigned key, unsigned char alpha, unsigned flags)
 {
     int i = idx(h);
-    if (i < 0 || !(wins[i].exstyle & WS_EX_LAYERED)) return 0;
-    wins[i].layeredKey = key;
-    wins[i].layeredAlpha = alpha;
-    wins[i].layeredFlags = flags;
-    return 1;
+    return i >= 0 && (wins[i].exstyle & WS_EX_LAYERED) ? 1 : 0;
 }
 
 intptr_t SendMessageTimeout(HWND h, unsigned msg, intptr_t wParam, intptr_t lParam, unsigned flags,
