@@ -52,6 +52,9 @@ namespace UnityEngine
 
         private AnimatorController Graph => m_Controller == null ? null : m_Controller.Graph;
 
+        public AnimatorControllerParameter[] parameters =>
+            Graph == null ? new AnimatorControllerParameter[0] : Graph.parameterList.ToArray();
+
         /// <summary>The hash of a state or parameter name (CRC-32 of its UTF-8 bytes).</summary>
         public static int StringToHash(string name)
         {

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.CoreModule): the base of every engine object, with
-// Unity's null semantics (a destroyed object compares equal to null), Instantiate and Destroy.
+// Unity's null semantics (a destroyed object compares equal to null), Instantiate, Destroy and
+// FindObjectOfType.
 using System;
 using System.Collections.Generic;
 
@@ -56,6 +57,21 @@ namespace UnityEngine
         {
             if (IsNull(obj)) return;
             Engine.ScheduleDestroy(obj, t);
+        }
+
+        /// <summary>The first live component of the type on an active GameObject (inactive ones are skipped).</summary>
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            foreach (var go in Engine.AllGameObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                foreach (var c in go.components)
+                {
+                    if (!c.isDestroyed && c is T found) return found;
+                }
+            }
+
+            return null;
         }
     }
 }

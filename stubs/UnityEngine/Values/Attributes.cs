@@ -1,9 +1,25 @@
-// Stand-in for the Unity engine (UnityEngine.CoreModule): the editor attributes the scripts use.
-// They only guide the Unity editor's inspector and menus, so here they change nothing at runtime.
+// Stand-in for the Unity engine (UnityEngine.CoreModule): the script attributes. Only
+// RequireComponent and SerializeField change what the engine does; the rest guide the Unity
+// editor's inspector and menus, so here they change nothing at runtime.
 using System;
 
 namespace UnityEngine
 {
+    /// <summary>Added with its component by AddComponent.</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0;
+
+        public RequireComponent(Type requiredComponent) => m_Type0 = requiredComponent;
+    }
+
+    /// <summary>A private field Instantiate copies.</summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute
+    {
+    }
+
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public abstract class PropertyAttribute : Attribute
     {

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.CoreModule): the rest of Mathf (interpolation,
-// angles, rounding, Perlin noise) and Quaternion.AngleAxis.
+// Stand-in for the Unity engine (UnityEngine.CoreModule): Mathf (clamping, interpolation, angles,
+// rounding, Perlin noise).
 using System;
 
 namespace UnityEngine
@@ -16,6 +16,9 @@ namespace UnityEngine
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
+        public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+        public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
+        public static float Clamp01(float value) => Clamp(value, 0f, 1f);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 
@@ -80,17 +83,6 @@ namespace UnityEngine
             }
             for (int i = 0; i < 512; i++) p[i] = basePerm[i & 255];
             return p;
-        }
-    }
-
-    public partial struct Quaternion
-    {
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            var n = axis.normalized;
-            double half = angle * Math.PI / 360.0;
-            float s = (float)Math.Sin(half);
-            return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
         }
     }
 }
