@@ -178,6 +178,7 @@ HWND SetParent(HWND child, HWND newParent)
     if (c < 0 || (newParent && p < 0)) return 0;
     int old = wins[c].parent;
     wins[c].parent = p;
+    if (p >= 0) activateNext(c); /* only a top-level window is active */
     return old >= 0 ? handle(old) : DESKTOP_HANDLE;
 }
 
@@ -294,8 +295,8 @@ int SystemParametersInfo(int action, int param, char *value, int winIni)
     return 0;
 }
 
-/* When the foreground window goes away, Windows activates the next window: the game's if it is
- * shown and not minimized, else the desktop. */
+/* When the foreground window goes away (or becomes a child), Windows activates the next window:
+ * the game's if it is shown and not minimized, else the desktop. */
 static void activateNext(int gone)
 {
     if (foreground != gone) return;

@@ -133,6 +133,14 @@ public class DesktopTests : GameTest
         Assert.Equal(WallPaperType.Wallpaper, WindowController.Instance.currentWallPaperType);
         Assert.Contains("your desktop", Do("ls Game/Canvas/Tips"));
 
+        // The wood box's minimize minimizes the game's window; the wallpaper stays. As in a new
+        // process, no handle is cached yet by an earlier minimize (another test's, in this process).
+        typeof(WindowsFunc).GetField("cachedWindowHandle", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, IntPtr.Zero);
+        Do("click Game/Canvas/WoodBoxUI/MinSize");
+        Assert.True(IsIconic(GameWindow));
+        Assert.True(IsWindowVisible(second));
+        Assert.False(IsIconic(second));
+
         Do("click Game/Canvas/GameUI/SettingPage/DesktopWallPaperButton", "wait 0.5");
         Assert.Equal(IntPtr.Zero, SecondWindowCreate.secondWindowHandle);
         Assert.Equal(IntPtr.Zero, FindWindowEx(workerW, IntPtr.Zero, null, null));
