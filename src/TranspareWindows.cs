@@ -15,6 +15,7 @@ public class TranspareWindows : MonoBehaviour
     private const uint WS_VISIBLE = 0x10000000;
     private const uint WS_EX_LAYERED = 0x80000;
     private const uint WS_EX_TOOLWINDOW = 0x80;
+    private const uint WS_EX_APPWINDOW = 0x40000;
     private const uint LWA_COLORKEY = 0x1;
     private const int HWND_TOPMOST = -1;
     private const int HWND_NOTOPMOST = -2;
@@ -75,13 +76,13 @@ public class TranspareWindows : MonoBehaviour
     }
 
     /// <summary>
-    /// A tool window has no taskbar button. The window is hidden while the style changes, since
-    /// the taskbar only notices the change when the window is shown again.
+    /// A tool window without WS_EX_APPWINDOW has no taskbar button. The window is hidden while the
+    /// style changes, since the taskbar only notices the change when the window is shown again.
     /// </summary>
     public void SetTaskbarIconEnable(bool enable)
     {
         uint exStyle = (uint)GetWindowLong(_hWnd, GWL_EXSTYLE);
-        exStyle = enable ? exStyle & ~WS_EX_TOOLWINDOW : exStyle | WS_EX_TOOLWINDOW;
+        exStyle = enable ? (exStyle & ~WS_EX_TOOLWINDOW) | WS_EX_APPWINDOW : (exStyle | WS_EX_TOOLWINDOW) & ~WS_EX_APPWINDOW;
         ShowWindow(_hWnd, SW_HIDE);
         SetWindowWallPaper.SetWindowLong(_hWnd, GWL_EXSTYLE, exStyle);
         ShowWindow(_hWnd, SW_SHOW);

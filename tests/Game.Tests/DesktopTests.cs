@@ -22,6 +22,7 @@ public class DesktopTests : GameTest
     private const int WS_EX_TOPMOST = 0x8;
     private const int WS_EX_TRANSPARENT = 0x20;
     private const int WS_EX_TOOLWINDOW = 0x80;
+    private const int WS_EX_APPWINDOW = 0x40000;
     private const uint Dlc0AppId = 1000010;
 
     [DllImport("user32.dll")]
@@ -190,6 +191,7 @@ public class DesktopTests : GameTest
         OpenSettings();
         Do("set Game/Canvas/GameUI/SettingPage/ShowTaskbarIconToggle off");
         Assert.True(HasExStyle(GameWindow, WS_EX_TOOLWINDOW));
+        Assert.False(HasExStyle(GameWindow, WS_EX_APPWINDOW));
         Assert.True(IsWindowVisible(GameWindow));
 
         Restart();
@@ -198,6 +200,7 @@ public class DesktopTests : GameTest
         Assert.Contains("toggle=off", Do("ls Game/Canvas/GameUI/SettingPage/ShowTaskbarIconToggle"));
         Do("set Game/Canvas/GameUI/SettingPage/ShowTaskbarIconToggle on");
         Assert.False(HasExStyle(GameWindow, WS_EX_TOOLWINDOW));
+        Assert.True(HasExStyle(GameWindow, WS_EX_APPWINDOW));
     }
 
     [Fact]
