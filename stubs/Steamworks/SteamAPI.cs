@@ -12,6 +12,7 @@ namespace Steamworks
         public static bool Init()
         {
             SteamStandIn.Running = true;
+            SteamUserStats.Load();
             return true;
         }
 
@@ -49,7 +50,10 @@ namespace Steamworks
         /// <summary>Test hook: this account now owns the add-on (DLC) with the given app id.</summary>
         public static void MarkAddOnOwned(uint appId) => OwnedAddOns.Add(appId);
 
-        /// <summary>Test hook: back to the start: no add-on owned, no stats, achievements or requests.</summary>
+        /// <summary>
+        /// Test hook: back to the start of a new process: no add-on owned, no requests, and no stats
+        /// or achievements in memory (SteamAPI.Init reads the account's again from its file under HOME).
+        /// </summary>
         public static void Reset()
         {
             OwnedAddOns.Clear();

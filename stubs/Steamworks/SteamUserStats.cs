@@ -1,7 +1,11 @@
-// Stands in for Steamworks.NET's SteamUserStats: the user's stats and achievements, kept in
-// memory for the life of the process. Every stat name counts as defined and starts at 0.
+// Stands in for Steamworks.NET's SteamUserStats: the user's stats and achievements, kept for the
+// account as the Steam client keeps them, in the stand-in's own file $HOME/.steam-stand-in/stats-480
+// (one "int NAME VALUE", "float NAME VALUE" or "achievement NAME" a line), read at SteamAPI.Init
+// and written by StoreStats and SetAchievement. Every stat name counts as defined and starts at 0.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 
 namespace Steamworks
 {
@@ -11,11 +15,37 @@ namespace Steamworks
         private static readonly Dictionary<string, float> FloatStats = new Dictionary<string, float>();
         private static readonly HashSet<string> Achieved = new HashSet<string>();
 
+        private static string FilePath =>
+            Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? "", ".steam-stand-in", "stats-" + SteamStandIn.AppId);
+
         internal static void Clear()
         {
             IntStats.Clear();
             FloatStats.Clear();
             Achieved.Clear();
+        }
+
+        /// <summary>Reads the account's stats and achievements from the file, if there is one.</summary>
+        internal static void Load()
+        {
+            if (!File.Exists(FilePath)) return;
+            foreach (string line in File.ReadAllLines(FilePath))
+            {
+                string[] parts = line.Split(' ');
+                if (parts[0] == "int") IntStats[parts[1]] = int.Parse(parts[2], CultureInfo.InvariantCulture);
+                else if (parts[0] == "float") FloatStats[parts[1]] = float.Parse(parts[2], CultureInfo.InvariantCulture);
+                else if (parts[0] == "achievement") Achieved.Add(parts[1]);
+            }
+        }
+
+        private static void Save()
+        {
+            var lines = new List<string>();
+            foreach (var kv in IntStats) lines.Add("int " + kv.Key + " " + kv.Value.ToString(CultureInfo.InvariantCulture));
+            foreach (var kv in FloatStats) lines.Add("float " + kv.Key + " " + kv.Value.ToString("R", CultureInfo.InvariantCulture));
+            foreach (string name in Achieved) lines.Add("achievement " + name);
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+            File.WriteAllLines(FilePath, lines);
         }
 
         public static bool GetAchievement(string pchName, out bool pbAchieved)
@@ -29,6 +59,7 @@ namespace Steamworks
         {
             SteamStandIn.EnsureRunning();
             if (Achieved.Add(pchName)) Console.Error.WriteLine("Steam: achievement unlocked " + pchName);
+            Save();
             return true;
         }
 
@@ -63,6 +94,7 @@ namespace Steamworks
         public static bool StoreStats()
         {
             SteamStandIn.EnsureRunning();
+            Save();
             return true;
         }
     }

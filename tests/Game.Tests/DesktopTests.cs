@@ -333,16 +333,22 @@ public class DesktopTests : GameTest
     public void WateringAndOpeningAMoundReachSteamWhenTheirCountIsMetOnce()
     {
         Needs("Achievement_Open_Mound_Count", 1);
-        Needs("Achievement_Watering_Count", 2);
+        Needs("Achievement_Watering_Count", 5);
         Do("click Game/Canvas/Announcement/Close");
         for (int i = 0; i < 8; i++) Do("click Game/World/Garden/Mushrooms/MushRoom_001", "wait 0.5");
         Assert.Equal(1, Unlocks("Achievement_Open_Mound_Count"));
         Assert.Equal(1, Stat("OpenMoundCountNew"));
-        Assert.Equal(0, Unlocks("Achievement_Watering_Count"));
 
         Do("click Game/World/Garden/WoodBox", "click Game/Canvas/GameUI/Water", "hold Game/World/Garden/Ground 3.5");
-        Assert.Equal(1, Unlocks("Achievement_Watering_Count"));
+        Assert.Equal(0, Unlocks("Achievement_Watering_Count"));
         Assert.Equal(3, Stat("WateringCountNew"));
+
+        // Steam keeps the count across starts: the next run goes on from 3.
+        Restart();
+        Needs("Achievement_Watering_Count", 5);
+        Do("click Game/World/Garden/WoodBox", "click Game/Canvas/GameUI/Water", "hold Game/World/Garden/Ground 1.5");
+        Assert.Equal(1, Unlocks("Achievement_Watering_Count"));
+        Assert.Equal(6, Stat("WateringCountNew"));
     }
 
     [Fact]
@@ -392,11 +398,18 @@ public class DesktopTests : GameTest
     [Fact]
     public void FindingTheCreditsDollReachesSteamOnce()
     {
+        string[] findDoll = { "click Game/Canvas/GameUI/SettingPage/DevelopmentButton", "click Game/Canvas/Credits/Credits1",
+            "wait 1", "click Game/Canvas/Credits/Credits2", "wait 1", "click Game/Canvas/Credits/Credits1" };
         OpenSettings();
-        Do("click Game/Canvas/GameUI/SettingPage/DevelopmentButton", "click Game/Canvas/Credits/Credits1", "wait 1",
-            "click Game/Canvas/Credits/Credits2", "wait 1", "click Game/Canvas/Credits/Credits1");
+        Do(findDoll);
         Assert.Equal(1, Unlocks("Achievement_Find_Doll"));
         Assert.Equal(1, Stat("IsFoundDollNew"));
+
+        // Steam keeps the achievement across starts: finding the doll again unlocks nothing.
+        Restart();
+        OpenSettings();
+        Do(findDoll);
+        Assert.Equal(1, Unlocks("Achievement_Find_Doll"));
     }
 
     [Fact]
