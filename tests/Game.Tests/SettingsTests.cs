@@ -1,4 +1,8 @@
+using System;
+using System.IO;
+using System.Linq;
 using System.Reflection;
+using Newtonsoft.Json;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.Universal;
@@ -75,6 +79,42 @@ public class SettingsTests : GameTest
         Assert.Equal(0, Save.GardenDataDic["GARDEN_1"].coinsSum);
         Assert.All(Save.GardenDataDic["GARDEN_1"].currentMushrooms.Values, m => Assert.Equal(0, m.currentCoins));
         Assert.Contains("coinsNum (960, 540): text=\"0\"", Do("ls " + Row + "0"));
+    }
+
+    [Fact]
+    public void AGardenOffTheScreenEarnsInTheListAndTheTimeClosedCountsAtTheOfflineScale()
+    {
+        // Garden 2 gets a mature mushroom from the catalogue (placed at -4, -2) and is left for garden 1.
+        Save.LibraryMushroomDataDic["MUSHROOM_Level3_30"].nums = 1;
+        Open("Gardens");
+        BuyAndEnterGarden2();
+        Do("click " + Box + "/MushroomList", "click " + Box + "/MushroomsPage/mushroomList/Content/Card4/Info",
+            "mouse 560 340", "wait 0.1", "click", "mouse 100 1000");
+        Open("Gardens");
+        Do("click " + Row + "0/BoughtGarden/EnterGarden", "wait 2");
+
+        // 100 s later by the save's clock the next count (each 10 s of play) stores 10 coins there
+        // (one per 10 s); garden 1's mushrooms are live and left to run themselves.
+        Save.GardenDataDic[Garden2].currentMushrooms.Values.Single().lastCheckTime -= 100 * TimeSpan.TicksPerSecond;
+        var live = Save.GardenDataDic["GARDEN_1"].currentMushrooms.Values;
+        foreach (var mushroom in live) mushroom.lastCheckTime = 0;
+        Do("wait 11");
+        Assert.Contains("coinsNum (960, 540): text=\"10\"", Do("ls " + Row + "1"));
+        Assert.All(live, m => Assert.Equal(0, m.lastCheckTime));
+
+        // Closed 610 s: at the start that time counts at offlineScale (0.2): 12.2 coins for the mature
+        // one (of 15), the seedling's 5 (full) and its growth full, so it grows up.
+        Do("quit");
+        var save = JsonConvert.DeserializeObject<GameData>(File.ReadAllText(SaveManager.CurrentSavePath));
+        save.GardenDataDic["GARDEN_1"].coinsSum = 0;
+        foreach (var mushroom in save.GardenDataDic["GARDEN_1"].currentMushrooms.Values)
+            mushroom.lastCheckTime = DateTime.UtcNow.Ticks - 610 * TimeSpan.TicksPerSecond;
+        File.WriteAllText(SaveManager.CurrentSavePath, JsonConvert.SerializeObject(save));
+        Start();
+        Do("wait 0.1");
+        Assert.Equal(12, Garden.Instance.currentMushrooms.Single(m => m.name == "MushRoom_002")._currentCoin);
+        Assert.Equal(MushroomGrowthType.Sapling, Garden.Instance.currentMushrooms.Single(m => m.name == "MushRoom_003").growthType);
+        Assert.InRange(Save.GardenDataDic["GARDEN_1"].coinsSum, 17.1f, 17.3f);
     }
 
     [Fact]
