@@ -59,6 +59,7 @@ public class SaveManager : MonoSingleton<SaveManager>
 
     private void OnApplicationQuit()
     {
+        MonoSingleton<Garden>.Instance.SaveCurrentMushroomsAll();
         SaveData();
     }
 }

@@ -30,6 +30,9 @@ public class CoreTests : GameTest
     /// <summary>The coins in the save file on disk.</summary>
     private static int SavedCoins => JsonConvert.DeserializeObject<GameData>(File.ReadAllText(SaveManager.CurrentSavePath)).currentCoins;
 
+    /// <summary>The growth of the garden's mushrooms together.</summary>
+    private static float Growth => Garden.Instance.currentMushrooms.Sum(m => m.currentGrowth);
+
     private void OpenSettings() => Do("click Game/World/Garden/WoodBox", "wait 0.5", "click " + Box + "/Setting", "wait 0.5");
 
     /// <summary>The mushrooms and ornaments of the garden, by name and x, y.</summary>
@@ -57,9 +60,11 @@ public class CoreTests : GameTest
         string garden = GardenObjects();
         OpenSettings();
         Do("set " + Page + "/OnTop on", "set " + Page + "/Language 1");
+        float growth = Growth;
 
         Restart();
         Assert.False(GameManager.Instance.isNewGame);
+        Assert.Equal(growth, Growth, 0.1f);
         Assert.Equal(500, Coins);
         Assert.Equal("GARDEN_1", Save.currentGarden);
         Assert.Equal(garden, GardenObjects());
