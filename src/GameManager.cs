@@ -465,7 +465,7 @@ public class GameManager : MonoSingleton<GameManager>
 
     #region 游戏内容更新
 
-    public void ShowCurrentAnnouncement()
+    public void ShowCurrentAnnouncement(bool always = false)
     {
         announcementContent.Clear();
         announcementContent.Append("<#E45A3F>* </color>");
@@ -480,7 +480,7 @@ public class GameManager : MonoSingleton<GameManager>
         announcementContent.Append("\\n");
         announcementContent.Append(localizationMgr.GetLocalization(59));
         // A new game stamps the current version and shows the welcome text. Otherwise the notice
-        // appears once per version change.
+        // appears once per version change, or whenever asked for (the wood box's button).
         if (isNewGame)
         {
             MonoSingleton<SaveManager>.Instance.gameData.gameVersion = Application.version;
@@ -489,7 +489,7 @@ public class GameManager : MonoSingleton<GameManager>
         }
         else
         {
-            if (Application.version == MonoSingleton<SaveManager>.Instance.gameData.gameVersion)
+            if (!always && Application.version == MonoSingleton<SaveManager>.Instance.gameData.gameVersion)
             {
                 return;
             }

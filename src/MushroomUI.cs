@@ -89,7 +89,7 @@ public class MushroomUI : IInitial, IBeginDragHandler, IDragHandler
         SetToggleValueChange(setting_toggle, settingpage_recttransform);
 
         Button announcement_button = ui.GetUI<Button>("Announcement_Button");
-        announcement_button.onClick.AddListener(MonoSingleton<GameManager>.Instance.ShowCurrentAnnouncement);
+        announcement_button.onClick.AddListener(() => MonoSingleton<GameManager>.Instance.ShowCurrentAnnouncement(true));
         announcement_button.onClick.AddListener(MonoSingleton<WoodBox>.Instance.CloseBox);
 
         collectallmushroom_image = ui.GetUI<Image>("CollectAllMushroom_Image");

@@ -102,6 +102,7 @@ public class PanelsTests : GameTest
 
         Restart();
         Assert.Contains("(inactive)", Do("ls Game/Canvas/Announcement"));
+        Assert.Contains(Text(62), Do("click " + Box, "click Game/Canvas/GameUI/Announcement", "ls Game/Canvas/Announcement"));
         Data.gameVersion = "0.9";
         Restart();
         Assert.Contains(Text(62), Do("ls Game/Canvas/Announcement"));
