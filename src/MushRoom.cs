@@ -125,7 +125,7 @@ public class MushRoom : MonoBehaviour, IReusableObject
     private bool _mouseButtonDownThisFrame = false;
     private bool _mouseButtonUpThisFrame = false;
 
-    [HideInInspector] public bool isGenerating = true;
+    [HideInInspector] public bool isGenerating = false;
 
     [HideInInspector] public bool isOnOrnamentBefore = false;
     [HideInInspector] public string parentOrnamentID;
@@ -194,8 +194,8 @@ public class MushRoom : MonoBehaviour, IReusableObject
 
     private void Update()
     {
-        // While the mushroom is freshly generated, a right-click returns it to the library count
-        // and releases it. Any left-click, or a save, ends this state.
+        // While a mushroom just taken out with the place tool is held, a right-click returns it to
+        // the library count and releases it. Any left-click, or a save, ends this state.
         if (isGenerating)
         {
             if (Input.GetMouseButtonDown(1))

@@ -55,6 +55,8 @@ public class GardenTests : GameTest
         Do("wait 2");
         Assert.Equal(4, Garden.currentMushroom);
         Assert.Equal(MushroomGrowthType.Mound, Garden.currentMushrooms.Last().growthType);
+        Do("rclick Game/World/Garden/Ground");
+        Assert.Equal(4, Garden.currentMushroom);
         Do("wait 10");
         Assert.Equal(5, Garden.currentMushroom);
 
