@@ -120,10 +120,8 @@ public class SceneEffectController : MonoBehaviour
 
             if (data.sceneEffectSaveData.TryGetValue(EffectEnum.Tyndall.ToString(), out var tyndallData))
             {
-                // Tyndall loads with isSave true, so the store is rewritten from the current state
-                // while it loads.
-                SetEffectEnabled(EffectEnum.Tyndall, tyndallData.isEnabled, true);
-                SetEffectContinuous(EffectEnum.Tyndall, tyndallData.isContinuous, true);
+                SetEffectEnabled(EffectEnum.Tyndall, tyndallData.isEnabled, false);
+                SetEffectContinuous(EffectEnum.Tyndall, tyndallData.isContinuous, false);
                 if (tyndallData.isPlaying) PlayEffectByEnum(EffectEnum.Tyndall);
             }
         }

@@ -142,6 +142,8 @@ public class WeatherTests : GameTest
         Assert.True(Effects.isEffectPlaying(EffectEnum.Tyndall));
         Assert.True(Effects.IsEffectContinuous(EffectEnum.Tyndall));
 
+        // The load leaves the save as it found it, so a second start finds the same.
+        Restart();
         OpenWeatherPanel();
         string panel = Do("ls Game/Canvas/WeatherPanel");
         Assert.Contains("Rain_Icon (960, 540): image=Rain_Icon_Off", panel);
