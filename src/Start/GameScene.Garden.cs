@@ -152,8 +152,6 @@ public static partial class GameScene
         // The water drop's clip plays the drop sound (IconAnimatorEvent.WaterIcon).
         icon.GetComponent<Animator>().runtimeAnimatorController = GardenAnimator("MushroomIcon", new[] { "LackWater", "Water" },
             new[] { "isWild", "isMoundFind", "isNewForCatalog", "isNewFromEgg" }, ("Water", "WaterIcon"));
-        // Shown once the mushroom lacks water (MushRoom.MushroomIcon).
-        icon.SetActive(false);
         var light = Child(root, "Light", typeof(Light2D)).AddComponent<MushroomLight>();
 
         Set(root.AddComponent<AutoUpdatePolygonCollider>(), ("spriteRenderer", sprite.GetComponent<SpriteRenderer>()));

@@ -55,6 +55,7 @@ public class GardenTests : GameTest
         Do("wait 2");
         Assert.Equal(4, Garden.currentMushroom);
         Assert.Equal(MushroomGrowthType.Mound, Garden.currentMushrooms.Last().growthType);
+        Assert.Contains("animator isMoundFind", Do("ls " + PathOf(Garden.currentMushrooms.Last()) + "/Icon"));
         Do("rclick Game/World/Garden/Ground");
         Assert.Equal(4, Garden.currentMushroom);
         Do("wait 10");
