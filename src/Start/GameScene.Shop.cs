@@ -100,7 +100,7 @@ public static partial class GameScene
                 new eggRarity { normalRange = 40, rarityRange = 40, epicRange = 15, legendaryRange = 5 },
                 new eggRarity { normalRange = 20, rarityRange = 40, epicRange = 30, legendaryRange = 10 },
                 new eggRarity { normalRange = 0, rarityRange = 30, epicRange = 45, legendaryRange = 25 },
-                new eggRarity { normalRange = 0, rarityRange = 30, epicRange = 45, legendaryRange = 25, dlcRange = 100 },
+                new eggRarity { normalRange = 0, rarityRange = 0, epicRange = 0, legendaryRange = 0, dlcRange = 100 },
             },
         };
         Set(page.AddComponent<ShoppingPage>(), ("ui", page.GetComponent<UIReferenceComponent>()),

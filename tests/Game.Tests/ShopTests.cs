@@ -102,6 +102,9 @@ public class ShopTests : GameTest
         Assert.Contains("egg_dlc (960, 740): toggle=on", shown);
         Assert.Contains("Dlc (960, 540): text=\"100%\"", shown);
         Assert.Equal(5, Object.FindObjectOfType<ShoppingPage>()._currentEggIndex);
+        AddCoins(2);
+        Do($"hold {Egg}/Get1 1.2");
+        Assert.Equal(MushRoomRarity.Dlc, global::Garden.Instance.currentMushrooms.Last().mushRoomSO.rarity);
     }
 
     [Fact]
