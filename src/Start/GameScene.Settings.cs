@@ -130,7 +130,7 @@ public static partial class GameScene
         GardenSo("GARDEN_2", "Garden 2", 300, 90f, Scene("Lake", 2, 3), Scene("Snowfield", 1, 1)),
     };
 
-    /// <summary>A garden: its price, its scenes and three capacity levels (6, 9 and 12 mushrooms).</summary>
+    /// <summary>A garden: its price, its scenes and three capacity levels (10, 15 and 20 mushrooms).</summary>
     private static GardenSO GardenSo(string id, string shownName, int price, float generateTime, params Scenes[] scenes) =>
         new GardenSO(price)
         {
@@ -142,9 +142,9 @@ public static partial class GameScene
             scenesList = scenes.ToList(),
             sceneMaxMushroomsLevel = new List<GardenLevel>
             {
-                new GardenLevel { maxMushroomNums = 6, upgradeLevelPrice = 0 },
-                new GardenLevel { maxMushroomNums = 9, upgradeLevelPrice = 300 },
-                new GardenLevel { maxMushroomNums = 12, upgradeLevelPrice = 600 },
+                new GardenLevel { maxMushroomNums = 10, upgradeLevelPrice = 0 },
+                new GardenLevel { maxMushroomNums = 15, upgradeLevelPrice = 300 },
+                new GardenLevel { maxMushroomNums = 20, upgradeLevelPrice = 600 },
             },
         };
 

@@ -449,10 +449,10 @@ public class GardenTests : GameTest
     [Fact]
     public void TheDebugChordStopsAtTheGardensCapacity()
     {
-        for (int i = 0; i < 5; i++) Do(Chord + "3");
+        for (int i = 0; i < 8; i++) Do(Chord + "3");
 
         Assert.Equal(Garden.maxMushroom, Garden.currentMushroom);
-        Assert.Equal(6, Garden.currentMushroom);
+        Assert.Equal(10, Garden.currentMushroom);
     }
 
     [Fact]

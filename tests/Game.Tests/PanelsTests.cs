@@ -52,8 +52,9 @@ public class PanelsTests : GameTest
     public void AFullGardenRefusesTheEggWithTheMushroomArrowsAndItsNeverShowAgainIsSavedAndHonoured()
     {
         OpenBox();
-        for (int i = 0; i < 3; i++) Do("hold " + Get1Egg + " 1.1", "wait 0.2");
-        Assert.Contains("6/6", Do("ls Game/Canvas/GameUI/MushroomNums"));
+        GameManager.Instance.coins = 350;
+        for (int i = 0; i < 7; i++) Do("hold " + Get1Egg + " 1.1", "wait 0.2");
+        Assert.Contains("10/10", Do("ls Game/Canvas/GameUI/MushroomNums"));
 
         string refused = Do("hold " + Get1Egg + " 1.1", "ls Game/Canvas/ErrorArrowTip", "ls Game/Canvas/ErrorArrow2");
         Assert.Contains("Arrow (940, 590)", refused);
@@ -70,7 +71,7 @@ public class PanelsTests : GameTest
         Assert.True(Data.neverShowMaxMushroomTip);
         OpenBox();
         Assert.DoesNotContain("TipText", Do("hold " + Get1Egg + " 1.1", "wait 2.1", "ls Game/Canvas/Tips"));
-        Assert.Equal(6, MonoSingleton<Garden>.Instance.currentMushroom);
+        Assert.Equal(10, MonoSingleton<Garden>.Instance.currentMushroom);
     }
 
     [Fact]

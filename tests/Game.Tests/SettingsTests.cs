@@ -123,8 +123,8 @@ public class SettingsTests : GameTest
         Open("Gardens");
         Do(Coins300, Coins300, Coins300, "hold " + List + "/UpgradeGardenBtn 1.5");
         Assert.Equal(800, GameManager.Instance.coins);
-        Assert.Equal(9, Garden.Instance.maxMushroom);
-        Assert.Contains("text=\"3/9\"", Do("ls " + Box + "/MushroomNums"));
+        Assert.Equal(15, Garden.Instance.maxMushroom);
+        Assert.Contains("text=\"3/15\"", Do("ls " + Box + "/MushroomNums"));
 
         // After a load the press is still charged once (it used to be bound again on each load).
         Restart();
@@ -133,7 +133,7 @@ public class SettingsTests : GameTest
         Assert.Equal(200, GameManager.Instance.coins);
         Assert.Equal(2, Save.GardenDataDic["GARDEN_1"].level);
         string page = Do("ls " + List);
-        Assert.Contains("currentMaxMushroom (960, 540): text=\"12\"", page);
+        Assert.Contains("currentMaxMushroom (960, 540): text=\"20\"", page);
         Assert.Contains("text=\"MAX\"", page);
 
         Do(Coins300, "hold " + List + "/UpgradeGardenBtn 1.5");

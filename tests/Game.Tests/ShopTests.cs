@@ -124,23 +124,13 @@ public class ShopTests : GameTest
     [Fact]
     public void EveryFifthEggShowsItsTip()
     {
-        // A loaded game: the new game's own mounds (which come up even in a full garden) stay away.
+        // A loaded game: the new game's own mounds stay away; five eggs fit its garden.
         Restart();
-        var garden = global::Garden.Instance;
-        // Normal eggs until the garden is full.
-        AddCoins(4);
+        AddCoins(1);
         OpenBox();
         Do($"set {Wheel}/egg_normal on", "wait 2.5");
-        int hatched = 0;
-        for (; garden.currentMushroom < garden.maxMushroom; hatched++) Do($"hold {Egg}/Get1 1.2");
-        Assert.Equal(1400 - 50 * hatched, Coins);
-        int count = garden.currentMushroom;
-
-        // A bigger garden takes more; the fifth egg shows the five-egg tip.
-        Do("set Game/Canvas/GameUI/Gardens on", "hold Game/Canvas/GameUI/GardensPage/UpgradeGardenBtn 1.2",
-            "set Game/Canvas/GameUI/Shopping on");
-        Assert.True(garden.maxMushroom >= count + 5 - hatched);
-        for (; hatched < 4; hatched++) Do($"hold {Egg}/Get1 1.2", "wait 1.2");
+        for (int hatched = 0; hatched < 4; hatched++) Do($"hold {Egg}/Get1 1.2", "wait 1.2");
+        Assert.Equal(300, Coins);
         Assert.Equal(Text(50), Tip());
         int before = Coins;
         Do($"hold {Egg}/Get1 1.2", "wait 1.2");
