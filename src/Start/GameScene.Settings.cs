@@ -107,7 +107,7 @@ public static partial class GameScene
             new TMP_Dropdown.OptionData("English"), new TMP_Dropdown.OptionData("简体中文"),
         });
 
-        var backups = UI(canvas, "SaveBackupList", typeof(ListView));
+        var backups = UI(settingPage, "BackupList", typeof(ListView));
         backups.SetActive(false);
         var backupList = backups.AddComponent<SaveBackupList>();
         Set(backupList, ("listView", ItemList(backups, "Backup", "SaveBackup_Button", "FileName_TextMeshProUGUI")));

@@ -15,7 +15,7 @@ public class CoreTests : GameTest
 {
     private const string Box = "Game/Canvas/GameUI";
     private const string Page = Box + "/SettingPage";
-    private const string Backups = "Game/Canvas/SaveBackupList";
+    private const string Backups = Page + "/BackupList";
 
     /// <summary>The debug chord: 300 coins for each frame it is held.</summary>
     private const string Coins300 = "key LeftAlt+LeftControl+LeftShift+M+CapsLock";
@@ -124,15 +124,16 @@ public class CoreTests : GameTest
         Assert.Contains("FileName (960, 540): text=\"SaveBack2 ", list);
         Assert.DoesNotContain("Backup2 (", list);
 
-        // While the list is open nothing is saved; closed, the autosave runs again.
+        // While the list is open nothing is saved; closed with the box, the autosave runs again.
         GameManager.Instance.saveTime = 1f;
         Do(Coins300, "wait 2");
         Assert.Equal(800, SavedCoins);
-        Do("click " + Page + "/SaveBackupList", "wait 2");
+        Do("click " + Box + "/Close", "wait 2");
         Assert.Equal(1100, SavedCoins);
 
         // The older backup (500 coins) is restored over the save, and the game quits.
-        Do("click " + Page + "/SaveBackupList", "wait 0.1", "click " + Backups + "/Content/Backup1/SaveBackup");
+        OpenSettings();
+        Do("click " + Backups + "/Content/Backup1/SaveBackup");
         Assert.Equal(500, SavedCoins);
         Start();
         Assert.Equal(500, Coins);

@@ -125,22 +125,22 @@ public class FrameworkTests : GameTest
 
         // The backup list: none, then two, then (one deleted) one; the spare item is hidden, not left showing.
         Open("Setting");
-        Assert.Equal(0, Drawn(Do("click " + Page + "/SaveBackupList", "wait 0.1", "ls Game/Canvas/SaveBackupList"), "Backup"));
+        Assert.Equal(0, Drawn(Do("click " + Page + "/SaveBackupList", "wait 0.1", "ls " + Page + "/BackupList"), "Backup"));
         Do("click " + Page + "/SaveBackupList");
         SaveManager.Instance.SaveData();
         SaveManager.BackupFile();
         Thread.Sleep(5);
         SaveManager.BackupFile();
-        Assert.Equal(2, Drawn(Do("click " + Page + "/SaveBackupList", "wait 0.1", "ls Game/Canvas/SaveBackupList"), "Backup"));
+        Assert.Equal(2, Drawn(Do("click " + Page + "/SaveBackupList", "wait 0.1", "ls " + Page + "/BackupList"), "Backup"));
         Do("click " + Page + "/SaveBackupList");
         File.Delete(StorageSystem.GetAvailableBackups()[0]);
-        string one = Do("click " + Page + "/SaveBackupList", "wait 0.1", "ls Game/Canvas/SaveBackupList");
+        string one = Do("click " + Page + "/SaveBackupList", "wait 0.1", "ls " + Page + "/BackupList");
         Assert.Equal(1, Drawn(one, "Backup"));
         Assert.Contains("SaveBack1 ", one);
 
         // RefreshList draws at once, with every item handed to the renderer.
         var drawn = new List<int>();
-        var list = Part<ListView>("Game/Canvas/SaveBackupList");
+        var list = Part<ListView>(Page + "/BackupList");
         list.onItemRender.AddListener((i, item) => drawn.Add(i));
         list.RefreshList();
         Assert.Equal(new[] { 0 }, drawn);

@@ -284,11 +284,12 @@ public class SettingsTests : GameTest
         Do("click " + Page + "/WeatherButton", "click " + Page + "/MusicButton", "click " + Page + "/AnimalButton",
             "click " + Page + "/SaveBackupList");
         string canvas = Do("ls Game/Canvas");
-        foreach (var panel in new[] { "WeatherPanel", "WhiteNoise", "AnimalPanel", "SaveBackupList" })
+        foreach (var panel in new[] { "WeatherPanel", "WhiteNoise", "AnimalPanel" })
             Assert.Contains("\n  " + panel + " (", canvas);
+        Assert.Contains("\n  BackupList (", Do("ls " + Page));
         // The backup list holds the saves while it is open; its button closes it again.
         Do("click " + Page + "/SaveBackupList", "click " + Page + "/TimeChangeButton", "wait 3");
-        Assert.DoesNotContain("\n  SaveBackupList (", Do("ls Game/Canvas"));
+        Assert.DoesNotContain("\n  BackupList (", Do("ls " + Page));
 
         Do("click " + Page + "/DevelopmentButton");
         Assert.Contains("\n  Credits (", Do("ls Game/Canvas"));
