@@ -99,8 +99,9 @@ public static partial class GameScene
         Get<Toggle>(settingPage, "LoopBgm").isOn = true;
         Get<Image>(settingPage, "LoopBgm").sprite = loop;
         Get<Toggle>(settingPage, "ShowTaskbarIconToggle").isOn = true;
-        ToggleSprites(settingPage.transform.Find("ToggleWeatherButton").gameObject);
-        ToggleSprites(settingPage.transform.Find("ToggleWhiteNoiseButton").gameObject);
+        // A new game has weather and white noise on: the page's sprite for on (index 1) until a save loads.
+        foreach (var toggle in new[] { "ToggleWeatherButton", "ToggleWhiteNoiseButton" })
+            ToggleSprites(settingPage.transform.Find(toggle).gameObject).SetSpriteByIndex(1);
         // The languages in ELanguageType order (the page sets index + 1).
         Get<TMP_Dropdown>(settingPage, "Language").options.AddRange(new[]
         {

@@ -128,7 +128,8 @@ public class AudioTests : GameTest
         Assert.Equal(new[] { 0.2f }, NoiseVolumes("WhiteNoise_Rain"));
         Assert.Equal(new[] { 0.4f }, NoiseVolumes("WhiteNoise_Fire"));
 
-        // The enable switch silences the clips without stopping them.
+        // The enable switch (on in a new game) silences the clips without stopping them.
+        Assert.Contains("image=ToggleWhiteNoiseButton_On", Do("ls " + Settings + "ToggleWhiteNoiseButton"));
         Do("click " + Settings + "ToggleWhiteNoiseButton");
         Assert.Equal(new[] { 0f }, NoiseVolumes("WhiteNoise_Rain"));
         Assert.True(WhiteNoise.IsPlaying("WhiteNoise_Rain"));
