@@ -68,7 +68,8 @@ public static partial class GameScene
             ("priceText", Get<TextMeshProUGUI>(eggDetail, "Price")), ("mushroomNameText", Get<TextMeshProUGUI>(eggDetail, "MushroomName")),
             ("normalChangeText", Get<TextMeshProUGUI>(eggDetail, "Normal")), ("rarityChangeText", Get<TextMeshProUGUI>(eggDetail, "Rarity")),
             ("epicChangeText", Get<TextMeshProUGUI>(eggDetail, "Epic")), ("legendaryChangeText", Get<TextMeshProUGUI>(eggDetail, "Legendary")),
-            ("dlcChangeText", Get<TextMeshProUGUI>(eggDetail, "Dlc")));
+            ("dlcChangeText", Get<TextMeshProUGUI>(eggDetail, "Dlc")), ("pressedPriceTextPos", new Vector2(0f, -4f)),
+            ("maxShakeIntensity", 8f), ("shakeFrequency", 20f));
 
         // The hatch light, stars and leaves, played by name; the click trigger puts the light out.
         var light = new AnimatorController { name = "EggOpenLight" };
@@ -108,7 +109,7 @@ public static partial class GameScene
             ("normalBack", BlankSprite("NormalBack")), ("egg_normal_sprite", BlankSprite("EggNormal")),
             ("egg_rarity_sprite", BlankSprite("EggRarity")), ("egg_superrarity_sprite", BlankSprite("EggSuperRarity")),
             ("egg_epic_sprite", BlankSprite("EggEpic")), ("egg_legendary_sprite", BlankSprite("EggLegendary")),
-            ("egg_dlc_sprite", BlankSprite("EggDlc")));
+            ("egg_dlc_sprite", BlankSprite("EggDlc")), ("pressedPricePos", new Vector2(0f, -4f)));
     }
 
     /// <summary>

@@ -111,7 +111,8 @@ public class ShopTests : GameTest
     public void BuyingAnEggTakesItsPriceAndHatchesAMushroomIntoTheGarden()
     {
         OpenBox();
-        Do($"hold {Egg}/Get1 1.2", "wait 1.5");
+        // Held, the egg shakes off its place (960, 551).
+        Assert.DoesNotContain("Egg (960, 551)", Do($"hold {Egg}/Get1 1.2", "wait 1.5", $"ls {Egg}"));
 
         Assert.Equal(150, Coins);
         Assert.Equal(4, global::Garden.Instance.currentMushroom);
