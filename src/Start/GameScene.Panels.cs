@@ -26,13 +26,13 @@ public static partial class GameScene
         var tips = UI(canvas, "Tips", typeof(UIReferenceComponent));
         Parts(tips, "T_RectTransform");
         var body = tips.transform.Find("T").gameObject;
-        Parts(body, "TipImage_Image", "TipText_TextMeshProUGUI", "CloseBtn_Button", "NeverShow_Toggle", "NeverShowText_TextMeshProUGUI");
+        Parts(body, "TipImage_Image", "TipText_TextMeshProUGUI", "CloseBtn_Button", "NeverShow_Toggle");
         var coinNums = gameUI.transform.Find("CoinNums").gameObject;
         var mushroomNums = gameUI.transform.Find("MushroomNums").gameObject;
         var tip = tips.AddComponent<Tips>();
         tip.ui = tips.GetComponent<UIReferenceComponent>();
         tip.tipToggle = Get<Toggle>(body, "NeverShow");
-        tip.tipToggleText = Get<TextMeshProUGUI>(body, "NeverShowText");
+        tip.tipToggleText = UI(tip.tipToggle.gameObject, "NeverShowText").AddComponent<TextMeshProUGUI>();
         tip.errorArrowTip = arrowTip;
         tip.coinText = coinNums.transform;
         tip.mushroomText = mushroomNums.transform;

@@ -37,8 +37,12 @@ public class PanelsTests : GameTest
     [Fact]
     public void TheTimedTipHidesItselfAndTheClosableOneWaitsForItsButton()
     {
-        OpenSettings();
-        Assert.Contains(Text(81), Do("set " + Settings + "/StopGenerrateMud on", "ls Game/Canvas/Tips"));
+        // After the egg's tip with its never-show toggle, the timed tip hides the toggle and its label.
+        OpenBox();
+        Do("hold " + Get1Egg + " 1.1", "wait 1.5", "click Game/Canvas/GameUI/Setting");
+        string timed = Do("set " + Settings + "/StopGenerrateMud on", "ls Game/Canvas/Tips");
+        Assert.Contains(Text(81), timed);
+        Assert.DoesNotContain("NeverShow", timed);
         Assert.Contains("TipText", Do("wait 2.5", "ls Game/Canvas/Tips"));
         Assert.DoesNotContain("TipText", Do("wait 0.6", "ls Game/Canvas/Tips"));
 
