@@ -353,6 +353,7 @@ public static partial class GameScene
         Parts(card.gameObject, "Lock_Button", "Lock_Image");
         card.lockButton = Get<Button>(card, "Lock");
         card.lockButtonImage = Get<Image>(card, "Lock");
+        card.lockButton.gameObject.SetActive(false);
         // Its named parts too (serialized, so a card drawn while the page is hidden has them before its Awake).
         card.mushroomcard_image = Get<Image>(item, "MushRoomCard");
         card.mushroomcard_button = Get<Button>(item, "MushRoomCard");

@@ -288,6 +288,7 @@ public class GardenTests : GameTest
         Assert.Contains("nums (960, 540): text=\"2\"", Do("ls " + Cards + "Card4"));
         Assert.Contains("text=\"???\"", Do("ls " + Cards + "Card0"));
         Assert.DoesNotContain("nums (", Do("ls " + Cards + "Card0"));
+        Assert.DoesNotContain("Lock (", Do("ls " + Cards + "Card0"));
 
         // Its page.
         string info = Do("click " + Cards + "Card4/MushRoomCard", "ls Game/Canvas/MushroomInfoPage");
