@@ -38,9 +38,11 @@ public static partial class GameScene
     private static void BuildWeather()
     {
         var mixer = new AudioMixer("BGM", "SFX", "WhiteNoise");
+        // The radio and the tub loop their sound with 2.5 s crossfades: their clips outlast the fade.
         Set(late.AddComponent<AudioManager>(), ("mixer", mixer),
             ("bgmAudios", new[] { Sound("Track1", 20f, true), Sound("Track2", 30f, true) }),
-            ("sfxAudios", SoundNames.Select(name => Sound(name, 1f)).Concat(WhiteNoiseNames.Select(name => Sound(name, 60f, true))).ToArray()));
+            ("sfxAudios", SoundNames.Select(name => Sound(name, name == "RadioNoise" || name == "TubWaterLoop" ? 5f : 1f))
+                .Concat(WhiteNoiseNames.Select(name => Sound(name, 60f, true))).ToArray()));
 
         var effects = Child(garden.gameObject, "SceneEffects");
         var sceneEffects = effects.AddComponent<SceneEffectController>();

@@ -254,8 +254,9 @@ public class ShopTests : GameTest
         Assert.True(Lit(radio, "Light"));
         Assert.False(Lit(tent, "Light") || Lit(car, "LeftLight") || Lit(books, "Light") || Lit(tv, "Light") || Lit(board, "Light"));
 
-        // Night lights them all.
+        // Night lights them all (the radio's loop plays on).
         NextTime();
+        Assert.Contains("audio=RadioNoise playing", Do("wait 1", "ls Game/Late"));
         Assert.True(global::Garden.Instance.IsAtNight());
         Assert.True(Lit(tent, "Light") && Lit(car, "LeftLight") && Lit(car, "RightLight") && Lit(books, "Light") &&
                     Lit(tv, "Light") && Lit(board, "Light"));
