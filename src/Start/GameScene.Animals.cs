@@ -4,9 +4,9 @@ using UnityEngine;
 using Z.UI;
 
 /// <summary>
-/// The visiting animals: their manager with one config per kind (Bee, Bird, Butterfly, Frog), the
-/// pool and the landing-spot registry, the four prefabs with their state configs, the landing
-/// areas on the ornaments, and the creature panel.
+/// The visiting animals: their manager with one config per kind (Bee, Bird, Butterfly, Frog, Ladybug,
+/// Snail), the pool and the landing-spot registry, the six prefabs with their state configs, the
+/// landing areas on the ornaments, and the creature panel.
 /// </summary>
 public static partial class GameScene
 {
@@ -38,6 +38,18 @@ public static partial class GameScene
                         jump.forwardDistance = 1.5f;
                     }),
                     Config<FlyEndStateSO>(0.2f, fall => fall.exitToIdleProbability = 70)),
+                // The ladybug flies and perches as the butterfly does.
+                AnimalKind<Butterfly>(AnimalType.Ladybug, 3, Flight(1f), Stay()),
+                // The snail creeps along the ground: the frog's jump, flat and slow (one at a time, as the frog).
+                AnimalKind<AnimalBase>(AnimalType.Snail, 1,
+                    Config<IdleStateSO>(2f, idle => idle.idleToEnterProbability = 50),
+                    Config<FlyStartStateSO>(0.5f, creep =>
+                    {
+                        creep.maxHeight = 0f;
+                        creep.animationDuration = 4f;
+                        creep.forwardDistance = 0.4f;
+                    }),
+                    Config<FlyEndStateSO>(0.2f, stop => stop.exitToIdleProbability = 50)),
             }));
     }
 

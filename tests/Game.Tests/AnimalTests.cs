@@ -80,7 +80,7 @@ public class AnimalTests : GameTest
     private void Only(params AnimalType[] kinds)
     {
         OpenPanel();
-        foreach (var kind in new[] { AnimalType.Butterfly, AnimalType.Bird, AnimalType.Bee, AnimalType.Frog })
+        foreach (AnimalType kind in Enum.GetValues(typeof(AnimalType)))
             Do($"set Game/Canvas/AnimalPanel/Toggle{(int)kind + 1} {(kinds.Contains(kind) ? "off" : "on")}");
         Do("click Game/Canvas/AnimalPanel/Close", "click Game/Canvas/GameUI/Close", "wait 1");
     }
@@ -259,7 +259,7 @@ public class AnimalTests : GameTest
     {
         OpenPanel();
         string panel = Do("ls Game/Canvas/AnimalPanel");
-        Assert.Contains("Toggle1 (960, 540): toggle=on", panel);
+        Assert.Contains("Toggle1 (960, 540): toggle=off", panel);
         Assert.Contains("Toggle6 (960, 540): toggle=off", panel);
         Do("click Game/Canvas/AnimalPanel/Close", "click Game/Canvas/GameUI/Close");
 
@@ -281,6 +281,31 @@ public class AnimalTests : GameTest
         Assert.Contains("Toggle6 (960, 540): toggle=on", Do("ls Game/Canvas/AnimalPanel"));
         Do("set Game/Canvas/AnimalPanel/Toggle6 off", "click Game/Canvas/AnimalPanel/Close", "click Game/Canvas/GameUI/Close");
         Assert.Equal(AnimalType.Frog, WaitFor(a => true, 130f).animalType);
+    }
+
+    [Fact]
+    public void ALadybugFliesAndPerchesASnailCreepsOnTheGroundAndTheirTogglesTurnThemOffAndOn()
+    {
+        Only(AnimalType.Ladybug, AnimalType.Snail);
+        var ladybug = WaitFor(a => a.animalType == AnimalType.Ladybug && a.StateMachine.currentStateType == StateType.Stay, 900f);
+        Assert.NotNull(ladybug);
+        Assert.True(OnFenceArea(ladybug.transform.position, AnimalStayPoint.StayPointType.Inside));
+        var snail = WaitFor(a => a.animalType == AnimalType.Snail, 900f);
+        Assert.NotNull(snail);
+        float from = snail.transform.position.x;
+        Assert.True(WaitUntil(() => Mathf.Abs(snail.transform.position.x - from) > 0.2f, 60f));
+        Assert.Equal(Ground, snail.transform.position.y, 2);
+
+        // Their toggles on: they fade out and none come; off again: they come back.
+        OpenPanel();
+        Do("set Game/Canvas/AnimalPanel/Toggle1 on", "set Game/Canvas/AnimalPanel/Toggle2 on", "click Game/Canvas/AnimalPanel/Close",
+            "click Game/Canvas/GameUI/Close", "wait 300");
+        Assert.Empty(Animals());
+        OpenPanel();
+        Do("set Game/Canvas/AnimalPanel/Toggle1 off", "set Game/Canvas/AnimalPanel/Toggle2 off", "click Game/Canvas/AnimalPanel/Close",
+            "click Game/Canvas/GameUI/Close");
+        Assert.NotNull(WaitFor(a => a.animalType == AnimalType.Snail, 900f));
+        Assert.NotNull(WaitFor(a => a.animalType == AnimalType.Ladybug, 900f));
     }
 
     [Fact]
