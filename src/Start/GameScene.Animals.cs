@@ -6,7 +6,7 @@ using Z.UI;
 /// <summary>
 /// The visiting animals: their manager with one config per kind (Bee, Bird, Butterfly, Frog, Ladybug,
 /// Snail), the pool and the landing-spot registry, the six prefabs with their state configs, the
-/// landing areas on the ornaments, and the creature panel.
+/// landing areas on the ornaments, and the creature panel (the player drags it aside).
 /// </summary>
 public static partial class GameScene
 {
@@ -15,6 +15,7 @@ public static partial class GameScene
         var panel = UI(canvas, "AnimalPanel", typeof(UIReferenceComponent));
         Parts(panel, "Toggle1_Toggle", "Toggle2_Toggle", "Toggle3_Toggle", "Toggle4_Toggle", "Toggle5_Toggle", "Toggle6_Toggle",
             "Close_Button");
+        panel.AddComponent<DragUI>();
         var animalUI = panel.AddComponent<AnimalUIController>();
         Set(animalUI, ("ui", panel.GetComponent<UIReferenceComponent>()));
 
