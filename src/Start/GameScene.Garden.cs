@@ -243,8 +243,22 @@ public static partial class GameScene
             "GardensPage_RectTransform", "ShoppingPage_RectTransform", "MushroomsPage_RectTransform",
             "SettingPage_RectTransform", "ScrollBar_RectTransform", "Close_Button", "Announcement_Button",
             "CollectAllMushroom_Image", "CollectAllMushroom_LongPressButton", "CollectModeButton_Button");
+        // Each tab is lowered with its unselected sprites until it is chosen (MushroomUI chooses Shopping in Start).
         foreach (var tab in new[] { "Gardens", "Shopping", "MushroomList", "Setting" })
-            Get<Toggle>(gameUI, tab).group = gameUI.GetComponent<ToggleGroup>();
+        {
+            var toggle = Get<Toggle>(gameUI, tab);
+            toggle.group = gameUI.GetComponent<ToggleGroup>();
+            toggle.gameObject.AddComponent<UIReferenceComponent>();
+            Parts(toggle.gameObject, "Background_Image", "Icon_Image");
+            var look = toggle.gameObject.AddComponent<PageToggleComponent>();
+            look.backUnSelectedSprite = Get<Image>(toggle, "Background").sprite = BlankSprite(tab + "Back", 96, 32);
+            look.backSelectedSprite = BlankSprite(tab + "BackSelected", 96, 40);
+            look.iconUnSelectedSprite = Get<Image>(toggle, "Icon").sprite = BlankSprite(tab + "Icon", 32, 32);
+            look.iconSelectedSprite = BlankSprite(tab + "IconSelected", 32, 32);
+            var rect = (RectTransform)toggle.transform;
+            rect.anchoredPosition = new Vector2(0f, -16f);
+            rect.sizeDelta = new Vector2(96f, 32f);
+        }
         woodBox.gameUI = gameUI;
 
         var page = gameUI.transform.Find("MushroomsPage").gameObject;

@@ -62,7 +62,7 @@ public class PanelsTests : GameTest
 
         string refused = Do("hold " + Get1Egg + " 1.1", "ls Game/Canvas/ErrorArrowTip", "ls Game/Canvas/ErrorArrow2");
         Assert.Contains("Arrow (940, 590)", refused);
-        Assert.Contains("ErrorArrow2 (960, 600)", refused);
+        Assert.Contains("ErrorArrow2 (960, 584)", refused);
         Assert.True(Tip.mushroomNumAnimator.enabled);
         string tip = Do("wait 2.1", "ls Game/Canvas/Tips");
         Assert.Contains(Text(51), tip);
