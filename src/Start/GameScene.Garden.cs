@@ -271,6 +271,9 @@ public static partial class GameScene
             "Sell_Button", "Sell_Animator"));
         // The shelves under the cards, one for each row of five.
         ItemList(page.transform.Find("BarList").gameObject, "Bar");
+        // The panel's ScrollBar scrolls the cards with their shelves (and the gardens list).
+        foreach (var list in new[] { "mushroomList", "BarList" })
+            ScrollBarLink(page.transform.Find(list).gameObject, gameUI.transform.Find("ScrollBar").gameObject);
         var mushroomsPage = page.AddComponent<MushroomsPage>();
         var infoPage = InfoPage();
         Set(mushroomsPage, ("ui", page.GetComponent<UIReferenceComponent>()), ("mushroomInfoPage", infoPage),

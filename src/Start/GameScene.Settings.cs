@@ -54,6 +54,7 @@ public static partial class GameScene
         Parts(page, "GardenList_ListView", "currentMaxMushroom_TextMeshProUGUI", "nextMaxMushroom_TextMeshProUGUI",
             "UpgradeGardenBtn_LongPressButton", "price_TextMeshProUGUI", "purchaseFill_Image");
         ItemList(page.transform.Find("GardenList").gameObject, "Garden", "BuyGardenButton_Button", "BoughtGarden_RectTransform");
+        ScrollBarLink(page.transform.Find("GardenList").gameObject, gameUI.transform.Find("ScrollBar").gameObject);
         var row = page.transform.Find("GardenList/Content/Garden").gameObject;
         Parts(row.transform.Find("BuyGardenButton").gameObject, "Price_TextMeshProUGUI");
         var bought = row.transform.Find("BoughtGarden").gameObject;

@@ -28,6 +28,7 @@ public static partial class GameScene
         Parts(shop, "OrnamentList_ListView", "OrnamentList_ToggleGroup");
         ItemList(shop.transform.Find("OrnamentList").gameObject, "Ornament", "OrnamentSprite_Image", "Ornament_Toggle",
             "Selected_Image", "Background_Image");
+        ScrollBarLink(shop.transform.Find("OrnamentList").gameObject, page.transform.Find("ScrollBar").gameObject);
         var detail = UI(shop, "Detail", typeof(UIReferenceComponent));
         Parts(detail, "OrnamentName_TextMeshProUGUI", "LayerIcon_Image", "OrnamentImage_Image",
             "OrnamentDescription_TextMeshProUGUI", "OrnamentButton_Button", "OrnamentButton_Image",

@@ -5,7 +5,8 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// The small panels (issue 11, jobs 2-7): tips and their arrows, the announcement, the credits and
-/// thanks page, the guide videos, the wood-box menu, the error cross and the crowding letter.
+/// thanks page, the guide videos, the wood-box menu, the error cross and the crowding letter; the
+/// wood-box tabs, the scroll bars beside the lists and the creature panel's drag (issue 17).
 /// </summary>
 public class PanelsTests : GameTest
 {
@@ -213,5 +214,31 @@ public class PanelsTests : GameTest
         garden.currentMushroom = 18;
         garden.maxMushroom = 30;
         Assert.DoesNotContain("  Letter", Do("key LeftControl+CapsLock+LeftShift+LeftAlt+Alpha1", "ls Game/Canvas/LetterMessage"));
+    }
+
+    [Fact]
+    public void TheChosenTabIsRaisedScrollBarsAndListsMoveEachOtherAndTheCreaturePanelDrags()
+    {
+        OpenBox();
+        string tabs = Do("click Game/Canvas/GameUI/Gardens", "ls Game/Canvas/GameUI");
+        Assert.Contains("Gardens (960, 528): toggle=on\n    Background (960, 528): image=GardensBackSelected", tabs);
+        Assert.Contains("Shopping (960, 524): toggle=off\n    Background (960, 524): image=ShoppingBack\n", tabs);
+
+        var ui = WoodBox.Instance.gameUI.transform;
+        var slider = ui.Find("ScrollBar/Slider").GetComponent<UnityEngine.UI.Slider>();
+        var cards = ui.Find("MushroomsPage/mushroomList").GetComponent<UnityEngine.UI.ScrollRect>();
+        Do("click Game/Canvas/GameUI/MushroomList", "set Game/Canvas/GameUI/ScrollBar/Slider 0.75");
+        Assert.Equal(0.25f, cards.verticalNormalizedPosition, 3);
+        // The status bar's info button scrolls the cards to its mushroom: the slider follows.
+        Do("click Game/Canvas/GameUI/Close", "rclick Game/World/Garden/ORNAMENT_Fence(Clone)/Mushrooms/MushRoom_003",
+            "click Game/Canvas/StatusBar/InfoBtn", "wait 0.5");
+        Assert.NotEqual(0.75f, slider.value);
+        Assert.Equal(1f - cards.verticalNormalizedPosition, slider.value, 3);
+        Do("click Game/Canvas/GameUI/Shopping", "click Game/Canvas/GameUI/ShoppingPage/OrnamentListToogle",
+            "set Game/Canvas/GameUI/ShoppingPage/ScrollBar/Slider 0.5");
+        Assert.Equal(0.5f, ui.Find("ShoppingPage/OrnamentShop/OrnamentList").GetComponent<UnityEngine.UI.ScrollRect>().verticalNormalizedPosition, 3);
+
+        Do("click Game/Canvas/GameUI/Setting", "click " + Settings + "/AnimalButton");
+        Assert.Contains("AnimalPanel (1160, 440)", Do("drag Game/Canvas/AnimalPanel 200 -100", "ls Game/Canvas/AnimalPanel"));
     }
 }
