@@ -102,13 +102,16 @@ public class SettingsTests : GameTest
         Assert.Contains("coinsNum (960, 540): text=\"10\"", Do("ls " + Row + "1"));
         Assert.All(live, m => Assert.Equal(0, m.lastCheckTime));
 
-        // Closed 610 s: at the start that time counts at offlineScale (0.2): 12.2 coins for the mature
-        // one (of 15), the seedling's 5 (full) and its growth full, so it grows up.
+        // Closed 610 s with no coins stored: at the start that time counts at offlineScale (0.2): 12.2
+        // coins for the mature one (of 15), the seedling's 5 (full) and its growth full, so it grows up.
         Do("quit");
         var save = JsonConvert.DeserializeObject<GameData>(File.ReadAllText(SaveManager.CurrentSavePath));
         save.GardenDataDic["GARDEN_1"].coinsSum = 0;
         foreach (var mushroom in save.GardenDataDic["GARDEN_1"].currentMushrooms.Values)
+        {
+            mushroom.currentCoins = 0;
             mushroom.lastCheckTime = DateTime.UtcNow.Ticks - 610 * TimeSpan.TicksPerSecond;
+        }
         File.WriteAllText(SaveManager.CurrentSavePath, JsonConvert.SerializeObject(save));
         Start();
         Do("wait 0.1");
