@@ -423,7 +423,7 @@ public static partial class GameScene
                 Interact<BoolLoopParticle>(InteractEnum.Particle, ("mushroomParticleSystem", InteractParticles("SporeStream", loop: true)),
                     ("offsetPos", new Vector3(0f, 0.6f, 0f)))),
             Mushroom("MUSHROOM_Level3_31", 1006, MushRoomRarity.Epic, so => so.mushroomAttributeTypes = MushroomAttributeTypes.Light,
-                Interact<AnimationNonInteract>(InteractEnum.Base, ("controller", GardenAnimator("Glow", new string[0]))),
+                Interact<AnimationNonInteract>(InteractEnum.Base, ("controller", GlowAnimator())),
                 Interact<MushroomTurnOnOffLightInteract>(InteractEnum.Light, ("lightDuration", 0.5f))),
             Mushroom("MUSHROOM_Level3_37", 1007, MushRoomRarity.Epic, null,
                 Interact<GenerateInteract>(InteractEnum.Particle, ("generation", DropThingsPrefab()),
@@ -522,6 +522,28 @@ public static partial class GameScene
         main.duration = 1f;
         if (controller != null) particles.gameObject.AddComponent<Animator>().runtimeAnimatorController = controller;
         return particles;
+    }
+
+    /// <summary>
+    /// The glow's idle: its Default state picks 0 or 1 for DefaultIntRandom (AnimClipRandomInt) and,
+    /// as it ends, plays the clip of that number, which goes back to Default.
+    /// </summary>
+    private static AnimatorController GlowAnimator()
+    {
+        var controller = new AnimatorController { name = "Glow" };
+        controller.AddParameter("DefaultIntRandom", AnimatorControllerParameterType.Int);
+        var pick = Motion(controller, "Default", 1f);
+        Set(pick.AddStateMachineBehaviour<AnimClipRandomInt>(), ("maxInt", 2));
+        for (int i = 0; i < 2; i++)
+        {
+            var glow = Motion(controller, "Glow" + i, 1f);
+            var play = pick.AddTransition(glow);
+            play.hasExitTime = true;
+            play.AddCondition(AnimatorConditionMode.Equals, i, "DefaultIntRandom");
+            glow.AddTransition(pick).hasExitTime = true;
+        }
+
+        return controller;
     }
 
     /// <summary>What a click throws out: a sprite that flies up, falls and goes away.</summary>

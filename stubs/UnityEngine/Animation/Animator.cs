@@ -194,7 +194,8 @@ namespace UnityEngine
             foreach (var c in tr.conditionList)
             {
                 if (!_params.TryGetValue(StringToHash(c.parameter), out var p)) return false;
-                bool ok = c.mode == AnimatorConditionMode.If ? p.value != 0f : p.value == 0f;
+                bool ok = c.mode == AnimatorConditionMode.If ? p.value != 0f :
+                    c.mode == AnimatorConditionMode.IfNot ? p.value == 0f : p.value == c.threshold;
                 if (!ok) return false;
             }
             foreach (var c in tr.conditionList)

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (Animation module): RuntimeAnimatorController, and the one-layer
 // state machine that the scene builds in code, shaped after Unity's AnimatorController editor API
-// (AddParameter, AddMotion/AddState, AddTransition, AddAnyStateTransition, AddCondition If/IfNot,
+// (AddParameter, AddMotion/AddState, AddTransition, AddAnyStateTransition, AddCondition If/IfNot/Equals,
 // exit time at the clip's end, AddStateMachineBehaviour); AnimatorOverrideController (clip overrides
 // of a base controller). Transitions are instant (no blending).
 using System.Collections.Generic;
@@ -35,13 +35,15 @@ namespace UnityEngine
     public enum AnimatorConditionMode
     {
         If = 1,
-        IfNot = 2
+        IfNot = 2,
+        Equals = 6
     }
 
     internal sealed class AnimatorCondition
     {
         internal AnimatorConditionMode mode;
         internal string parameter;
+        internal float threshold;
     }
 
     /// <summary>
@@ -132,9 +134,9 @@ namespace UnityEngine
         /// <summary>For transitions from any state: may it restart the state it leaves.</summary>
         public bool canTransitionToSelf { get; set; } = true;
 
-        /// <summary>If: the parameter is true (or a set trigger); IfNot: it is false. threshold is unused by these modes.</summary>
+        /// <summary>If: the parameter is true (or a set trigger); IfNot: it is false; Equals: an int parameter is threshold.</summary>
         public void AddCondition(AnimatorConditionMode mode, float threshold, string parameter) =>
-            conditionList.Add(new AnimatorCondition { mode = mode, parameter = parameter });
+            conditionList.Add(new AnimatorCondition { mode = mode, parameter = parameter, threshold = threshold });
     }
 
     /// <summary>A controller that plays a base controller's states with some of its clips replaced.</summary>
