@@ -426,7 +426,7 @@ public static partial class GameScene
                 Interact<AnimationNonInteract>(InteractEnum.Base, ("controller", GlowAnimator())),
                 Interact<MushroomTurnOnOffLightInteract>(InteractEnum.Light, ("lightDuration", 0.5f))),
             Mushroom("MUSHROOM_Level3_37", 1007, MushRoomRarity.Epic, null,
-                Interact<GenerateInteract>(InteractEnum.Particle, ("generation", DropThingsPrefab()),
+                Interact<GenerateOneBoolInteract>(InteractEnum.Particle, ("generation", EggPrefab()),
                     ("offsetPos", new Vector3(0f, 0.6f, 0f)))),
             Mushroom("MUSHROOM_Level4_7", 1008, MushRoomRarity.Legendary, null,
                 Interact<AnimInteractTriggerWithParticle>(InteractEnum.Base, ("controller", GardenAnimator("Burst", new[] { "interact" })),
@@ -439,11 +439,12 @@ public static partial class GameScene
             Mushroom("MUSHROOM_Level4_10", 1009, MushRoomRarity.Legendary, null,
                 Interact<GenerateRandomItemInteract>(InteractEnum.Particle, ("generation", CloudPrefab()), ("minTimes", 2),
                     ("maxTimes", 4), ("intervalTimes", 0.2f), ("offsetPos", new Vector3(0f, 0.8f, 0f))),
+                Interact<GenerateRandomItemInteract>(InteractEnum.Particle, ("generation", StarsPrefab()), ("minTimes", 2),
+                    ("maxTimes", 4), ("intervalTimes", 0.2f), ("offsetPos", new Vector3(0f, 0.8f, 0f))),
                 Interact<PlayOnceParticleAndAnim>(InteractEnum.Particle,
                     ("mushroomParticleSystem", InteractParticles("StarSpores", GardenAnimator("StarSpores", new[] { "interact" }))))),
             Mushroom("MUSHROOM_Level4_11", 1010, MushRoomRarity.Legendary, null,
-                Interact<GenerateOneBoolInteract>(InteractEnum.Particle,
-                    ("generation", Child(prefabs, "Bubble", typeof(SpriteRenderer))), ("offsetPos", new Vector3(0f, 1f, 0f)))),
+                Interact<GenerateInteract>(InteractEnum.Particle, ("generation", BubblePrefab()), ("offsetPos", new Vector3(0f, 1f, 0f)))),
             Mushroom("MUSHROOM_Level4_14", 1011, MushRoomRarity.Legendary, so =>
                 {
                     so.isBigMushroom = true;
@@ -452,8 +453,11 @@ public static partial class GameScene
                 Interact<Mushroom_4level_14_Anim>(InteractEnum.Base,
                     ("controller", GardenAnimator("Sleepy", new[] { "Click" }, new[] { "IsSleep" }))),
                 Interact<MushroomLightInteract>(InteractEnum.Light)),
-            Mushroom("MUSHROOM_Dlc_1", 1012, MushRoomRarity.Dlc, so => so.dlcGroup = DLCGroup.DLC1),
-            Mushroom("MUSHROOM_Dlc_0", 1012, MushRoomRarity.Dlc, so => so.dlcGroup = DLCGroup.DLC0),
+            Mushroom("MUSHROOM_Dlc_1", 1012, MushRoomRarity.Dlc, so => so.dlcGroup = DLCGroup.DLC1,
+                Interact<GenerateRandomItemInteract>(InteractEnum.Particle, ("generation", ClownBallPrefab()), ("minTimes", 2),
+                    ("maxTimes", 4), ("intervalTimes", 0.2f), ("offsetPos", new Vector3(0f, 0.6f, 0f)))),
+            Mushroom("MUSHROOM_Dlc_0", 1012, MushRoomRarity.Dlc, so => so.dlcGroup = DLCGroup.DLC0,
+                Interact<GenerateInteract>(InteractEnum.Particle, ("generation", BeeStickPrefab()), ("offsetPos", new Vector3(0f, 1f, 0f)))),
         };
         return mushrooms;
     }
@@ -546,15 +550,82 @@ public static partial class GameScene
         return controller;
     }
 
-    /// <summary>What a click throws out: a sprite that flies up, falls and goes away.</summary>
-    private static GameObject DropThingsPrefab()
+    /// <summary>The egg a click shows (the next hides it): launched up, it passes through colliders for a second, then lands.</summary>
+    private static GameObject EggPrefab()
     {
-        var drop = Child(prefabs, "DropThings", typeof(SpriteRenderer), typeof(Rigidbody2D));
-        var things = drop.AddComponent<InteractDropThings>();
-        things.sprites = new List<Sprite> { BlankSprite("Drop_0", 16, 16), BlankSprite("Drop_1", 16, 16) };
-        things.spriteRenderer = drop.GetComponent<SpriteRenderer>();
-        things._rb2d = drop.GetComponent<Rigidbody2D>();
-        return drop;
+        var egg = Child(prefabs, "Egg", typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(CircleCollider2D));
+        egg.GetComponent<SpriteRenderer>().sprite = BlankSprite("Egg", 16, 20);
+        egg.GetComponent<CircleCollider2D>().radius = 0.08f;
+        Set(egg.AddComponent<mushroom_3level_37_egg>(), ("_collider2D", egg.GetComponent<CircleCollider2D>()),
+            ("_rigidbody2D", egg.GetComponent<Rigidbody2D>()), ("forceY", 5f));
+        return egg;
+    }
+
+    /// <summary>
+    /// A star thrown up spinning: where it lands, the clip of its sprite plays and removes it; lit at
+    /// night, its light's animator runs as it lands.
+    /// </summary>
+    private static GameObject StarsPrefab()
+    {
+        var star = Child(prefabs, "Star", typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(Animator));
+        star.GetComponent<CircleCollider2D>().radius = 0.08f;
+        var animator = star.GetComponent<Animator>();
+        animator.runtimeAnimatorController = GardenAnimator("Star", new[] { "trigger1", "trigger2" }, null,
+            ("trigger1", "DestroyStars"), ("trigger2", "DestroyStars"));
+        animator.enabled = false;
+        var light = Light(star, "Light");
+        var fade = light.gameObject.AddComponent<Animator>();
+        var fadeController = new AnimatorController { name = "StarLight" };
+        Motion(fadeController, "StarLightFade");
+        fade.runtimeAnimatorController = fadeController;
+        fade.enabled = false;
+        var stars = star.AddComponent<mushroom_4level_10_stars>();
+        stars.sprites = new List<Sprite> { BlankSprite("Star_0", 16, 16), BlankSprite("Star_1", 16, 16) };
+        stars.hasLight = true;
+        stars.spriteRenderer = star.GetComponent<SpriteRenderer>();
+        stars._rb2d = star.GetComponent<Rigidbody2D>();
+        return Set(stars, ("_light", light), ("lightDestroyAnimator", fade)).gameObject;
+    }
+
+    /// <summary>A bubble that rises swaying and bursts after its lifetime (one of two clips, whose end removes it).</summary>
+    private static GameObject BubblePrefab()
+    {
+        var bubble = Child(prefabs, "Bubble", typeof(SpriteRenderer), typeof(Animator));
+        bubble.GetComponent<SpriteRenderer>().sprite = BlankSprite("Bubble", 24, 24);
+        bubble.GetComponent<Animator>().runtimeAnimatorController = GardenAnimator("Bubble", new[] { "trigger1", "trigger2" }, null,
+            ("trigger1", "DestroyAnimEvent"), ("trigger2", "DestroyAnimEvent"));
+        bubble.AddComponent<mushroom_4level_11_bubble>();
+        return bubble;
+    }
+
+    /// <summary>A clown ball a click throws out: it flies up, lands and pops a while later (particles and the ClownBall sound).</summary>
+    private static GameObject ClownBallPrefab()
+    {
+        var ball = Child(prefabs, "ClownBall", typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(CircleCollider2D));
+        ball.GetComponent<CircleCollider2D>().radius = 0.08f;
+        var things = ball.AddComponent<InteractDropThings>();
+        things.sprites = new List<Sprite> { BlankSprite("ClownBall_0", 16, 16), BlankSprite("ClownBall_1", 16, 16) };
+        things.spriteRenderer = ball.GetComponent<SpriteRenderer>();
+        things._rb2d = ball.GetComponent<Rigidbody2D>();
+        var pop = Child(prefabs, "ClownBallParticle").AddComponent<ParticleSystem>();
+        var main = pop.main;
+        main.loop = false;
+        main.duration = 1f;
+        pop.gameObject.AddComponent<clownBallParticle>().clownBallParticleSystem = pop;
+        ball.AddComponent<clownBall>().clownBallParticlePrefab = pop.gameObject;
+        return ball;
+    }
+
+    /// <summary>A bee sting a click shoots up: it points along its flight, sticks in what it hits and goes 3 s later.</summary>
+    private static GameObject BeeStickPrefab()
+    {
+        var stick = Child(prefabs, "BeeStick", typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D));
+        stick.GetComponent<SpriteRenderer>().sprite = BlankSprite("BeeStick", 4, 16);
+        stick.GetComponent<BoxCollider2D>().size = new Vector2(0.04f, 0.16f);
+        var bee = stick.AddComponent<BeeStick>();
+        bee.rb2d = stick.GetComponent<Rigidbody2D>();
+        bee._destroyTime = 3f;
+        return stick;
     }
 
     /// <summary>A small cloud that floats up and fades.</summary>

@@ -371,7 +371,7 @@ public class GardenTests : GameTest
         var nod = m[2].mushRoomSprite.GetComponent<Animator>();
         float played = nod.GetCurrentAnimatorStateInfo(0).normalizedTime;
         Assert.True(played > 0.3f);
-        Assert.Contains("Bubble(Clone) (inactive)", Do("ls Game/World/Garden/Bubble(Clone)"));
+        Assert.Contains("Egg(Clone) (inactive)", Do("ls Game/World/Garden/Egg(Clone)"));
 
         string Click(int i, string child = "") => Do("click " + PathOf(m[i]), "ls " + PathOf(m[i]) + child);
 
@@ -391,11 +391,11 @@ public class GardenTests : GameTest
         Assert.Contains("playing", Ls(m[7], "/Sprite/BurstSpores(Clone)"));
         Assert.Matches("light=5$", Do("wait 0.4", "ls " + PathOf(m[7]) + "/Light").Trim());
         Assert.Contains("animator interact", Click(8, "/StarSpores(Clone)"));
-        // Things made: thrown out, a bubble shown, clouds one after another.
+        // Things made: an egg shown, a bubble made, clouds one after another.
         Click(6);
-        Assert.Contains("DropThings(Clone)", Do("ls Game/World/Garden"));
+        Assert.DoesNotContain("inactive", Do("ls Game/World/Garden/Egg(Clone)"));
         Click(9);
-        Assert.DoesNotContain("inactive", Do("ls Game/World/Garden/Bubble(Clone)"));
+        Assert.Contains("Bubble(Clone)", Do("ls Game/World/Garden"));
         Click(5);
         Do("wait 0.7");
         Assert.True(Do("ls Game/World/Garden").Split('\n').Count(line => line.TrimStart().StartsWith("Cloud(Clone)")) >= 2);
@@ -405,26 +405,26 @@ public class GardenTests : GameTest
         Assert.Contains("(off)", Ls(m[7], "/Light"));
         Assert.Matches("light=5$", Ls(m[5], "/Light").Trim());
 
-        // Clicked again: the bool and the light go back, the bubble goes away, the bool-for-a-while ended by itself.
+        // Clicked again: the bool and the light go back, the egg goes away, the bool-for-a-while ended by itself.
         Assert.Contains("animator Idle", Ls(m[4], "/Sprite"));
-        Do("click " + PathOf(m[1]), "click " + PathOf(m[5]), "click " + PathOf(m[9]), "click " + PathOf(m[4]), "wait 0.7");
+        Do("click " + PathOf(m[1]), "click " + PathOf(m[5]), "click " + PathOf(m[6]), "click " + PathOf(m[4]), "wait 0.7");
         Assert.Contains("animator Idle", Ls(m[1], "/Sprite"));
         Assert.Contains("(off)", Ls(m[5], "/Light"));
-        Assert.Contains("Bubble(Clone) (inactive)", Do("ls Game/World/Garden/Bubble(Clone)"));
+        Assert.Contains("Egg(Clone) (inactive)", Do("ls Game/World/Garden/Egg(Clone)"));
         Assert.False(m[4].GetComponentInChildren<ParticleSystem>().isEmitting);
     }
 
     [Fact]
     public void TheAutoInteractTimerRunsTheClickEffects()
     {
-        var m = Plant(MushroomGrowthType.Mature, ("MUSHROOM_Level1_2", -7.5f), ("MUSHROOM_Level4_11", 7f)).Select(Mushroom).ToArray();
+        var m = Plant(MushroomGrowthType.Mature, ("MUSHROOM_Level1_2", -7.5f), ("MUSHROOM_Level3_37", 7f)).Select(Mushroom).ToArray();
 
         // The first one comes 20 to 40 s after the load (the mushroom data's interval), untouched.
         for (int i = 0; i < 42 && m.Any(x => x._mushroomInteract._lastInteractTime == 0f); i++) Do("wait 1");
 
         Assert.True(m.All(x => x._mushroomInteract._lastInteractTime > 0f));
         Assert.Contains("animator interact", Ls(m[0], "/Sprite"));
-        Assert.DoesNotContain("inactive", Do("ls Game/World/Garden/Bubble(Clone)"));
+        Assert.DoesNotContain("inactive", Do("ls Game/World/Garden/Egg(Clone)"));
     }
 
     private const string Chord = "key LeftControl+CapsLock+LeftShift+LeftAlt+Alpha";
