@@ -298,7 +298,7 @@ public static partial class GameScene
 
     /// <summary>
     /// An ornament asset and its prefab: the class T on the root (after Ornament), then parts
-    /// adds T's own pieces; a ground for mushrooms on top when holdsMushrooms.
+    /// adds T's own pieces; a ground for mushrooms on top, with its trigger, when holdsMushrooms.
     /// </summary>
     private static OrnamentSO Ornament<T>(string id, uint nameId, int price, OrnamentLayer layer, int width, int height,
         System.Action<GameObject, T> parts = null, bool holdsMushrooms = false, int layerIndex = 0) where T : Component
@@ -323,6 +323,14 @@ public static partial class GameScene
             ground.layer = LayerMask.NameToLayer("MainGround");
             ground.AddComponent<EdgeCollider2D>().points = new[] { new Vector2(-size.x / 2f, size.y), new Vector2(size.x / 2f, size.y) };
             ground.AddComponent<OrnamentGround>();
+            // What stands on that ground is drawn behind the ornament; out of reach of clicks and raycasts.
+            var touch = Child(root, "GroundTrigger");
+            touch.layer = LayerMask.NameToLayer("Ignore Raycast");
+            var area = touch.AddComponent<BoxCollider2D>();
+            area.isTrigger = true;
+            area.size = new Vector2(size.x, 0.2f);
+            area.offset = new Vector2(0f, size.y + 0.1f);
+            touch.AddComponent<ChangeLayerOnTouchOrnamentGround>().ornamentSpriteRenderer = root.GetComponent<SpriteRenderer>();
         }
 
         var drag = root.AddComponent<DragObjectController>();
