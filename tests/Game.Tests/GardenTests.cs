@@ -427,6 +427,48 @@ public class GardenTests : GameTest
         Assert.DoesNotContain("inactive", Do("ls Game/World/Garden/Egg(Clone)"));
     }
 
+    [Fact]
+    public void TheThingsTheseClicksMakeMoveAsTheirScriptsSay()
+    {
+        var m = Plant(MushroomGrowthType.Mature, ("MUSHROOM_Level3_31", -7f), ("MUSHROOM_Level3_37", -5f), ("MUSHROOM_Level4_10", -3f),
+            ("MUSHROOM_Level4_11", 0.5f), ("MUSHROOM_Dlc_1", 2f), ("MUSHROOM_Dlc_0", 7.5f)).Select(Mushroom).ToArray();
+        Transform Made(string name) => Garden.transform.Find(name + "(Clone)");
+        Do("wait 1");
+        foreach (var mushroom in m.Skip(1)) Do("click " + PathOf(mushroom));
+        Do("wait 0.3");
+
+        // Launched up, the egg passes through colliders for its first second; the bubble rises.
+        var egg = Made("Egg");
+        Assert.True(egg.position.y > m[1].transform.position.y + 0.6f && egg.GetComponent<Collider2D>().isTrigger);
+        Assert.True(Made("Bubble").position.y > m[3].transform.position.y + 1f);
+        // Stars beside the clouds, clown balls, a bee sting: each lands, then goes (stars by their clip, balls popping).
+        string seen = Do("ls Game/World/Garden");
+        Assert.Contains("Cloud(Clone)", seen);
+        Assert.Contains("Star(Clone)", seen);
+        Assert.Contains("ClownBall(Clone)", seen);
+        bool stuck = false;
+        for (int i = 0; i < 57; i++)
+        {
+            seen += Do("wait 0.1", "ls");
+            var stick = UnityEngine.Object.FindObjectOfType<BeeStick>();
+            stuck |= stick != null && stick.transform.parent != Garden.transform;
+        }
+
+        Assert.True(stuck);
+        Assert.Matches(@"Star\(Clone\) .*animator trigger", seen);
+        Assert.Matches(@"Bubble\(Clone\) .*animator trigger", seen);
+        Assert.Contains("ClownBallParticle(Clone)", seen);
+        Assert.Contains("audio=ClownBall playing", seen);
+        string left = Do("ls Game/World/Garden");
+        foreach (var gone in new[] { "Star(", "Bubble(", "ClownBall(", "BeeStick(" }) Assert.DoesNotContain(gone, left);
+        // The egg stays where it landed, solid.
+        Assert.True(egg.position.y > -4.4f && !egg.GetComponent<Collider2D>().isTrigger);
+
+        // The glow's Default state picks its next clip at random.
+        for (int i = 0; i < 40 && !Ls(m[0], "/Sprite").Contains("animator Glow1"); i++) Do("wait 0.5");
+        Assert.Contains("animator Glow1", Ls(m[0], "/Sprite"));
+    }
+
     private const string Chord = "key LeftControl+CapsLock+LeftShift+LeftAlt+Alpha";
 
     [Fact]
