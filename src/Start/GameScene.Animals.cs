@@ -39,8 +39,7 @@ public static partial class GameScene
                         jump.forwardDistance = 1.5f;
                     }),
                     Config<FlyEndStateSO>(0.2f, fall => fall.exitToIdleProbability = 70)),
-                // The ladybug flies and perches as the butterfly does.
-                AnimalKind<Butterfly>(AnimalType.Ladybug, 3, Flight(1f), Stay()),
+                AnimalKind<Ladybug>(AnimalType.Ladybug, 3, Flight(1f), Stay()),
                 // The snail creeps along the ground: the frog's jump, flat and slow (one at a time, as the frog).
                 AnimalKind<AnimalBase>(AnimalType.Snail, 1,
                     Config<IdleStateSO>(2f, idle => idle.idleToEnterProbability = 50),

@@ -301,11 +301,15 @@ public class AnimalTests : GameTest
         Do("set Game/Canvas/AnimalPanel/Toggle1 on", "set Game/Canvas/AnimalPanel/Toggle2 on", "click Game/Canvas/AnimalPanel/Close",
             "click Game/Canvas/GameUI/Close", "wait 300");
         Assert.Empty(Animals());
+        // Butterflies on, the ladybugs still off: a butterfly comes as itself, not as a pooled ladybug.
+        OpenPanel();
+        Do("set Game/Canvas/AnimalPanel/Toggle3 off", "click Game/Canvas/AnimalPanel/Close", "click Game/Canvas/GameUI/Close");
+        Assert.StartsWith("Butterfly", WaitFor(a => a.animalType == AnimalType.Butterfly, 900f)?.name);
         OpenPanel();
         Do("set Game/Canvas/AnimalPanel/Toggle1 off", "set Game/Canvas/AnimalPanel/Toggle2 off", "click Game/Canvas/AnimalPanel/Close",
             "click Game/Canvas/GameUI/Close");
         Assert.NotNull(WaitFor(a => a.animalType == AnimalType.Snail, 900f));
-        Assert.NotNull(WaitFor(a => a.animalType == AnimalType.Ladybug, 900f));
+        Assert.StartsWith("Ladybug", WaitFor(a => a.animalType == AnimalType.Ladybug, 900f)?.name);
     }
 
     [Fact]
