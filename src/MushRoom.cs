@@ -194,8 +194,9 @@ public class MushRoom : MonoBehaviour, IReusableObject
 
     private void Update()
     {
-        // While a mushroom just taken out with the place tool is held, a right-click returns it to
-        // the library count and releases it. Any left-click, or a save, ends this state.
+        // While a mushroom just placed through MushroomsPage.HandleMushroomSpawnCallback is held, a
+        // right-click returns it to the library count and releases it. Any left-click, or a save,
+        // ends this state.
         if (isGenerating)
         {
             if (Input.GetMouseButtonDown(1))
