@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 
 /// <summary>
 /// The core of the scene: Steam, GameManager (coins, cursor textures, add-ons), SaveManager, and the
@@ -25,9 +24,6 @@ public static partial class GameScene
             new DlcClass { dlcGroup = DLCGroup.DLC0, dlcAppId = 1000010 },
         };
         managers.AddComponent<GardenCalculator>();
-        // Its "offline already counted" flag is static: a start (a new process) begins with it unset.
-        typeof(GardenCalculator).GetField("_hasCalculatedOfflineBefore", BindingFlags.Static | BindingFlags.NonPublic)
-            .SetValue(null, false);
 
         saves.AddComponent<SaveManager>();
     }

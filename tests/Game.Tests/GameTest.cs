@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using Steamworks;
 using UnityEngine;
@@ -36,6 +37,9 @@ public abstract class GameTest : IDisposable
     {
         Player.Reset();
         SteamStandIn.Reset();
+        // GardenCalculator's "offline already counted" flag is static: a new process begins with it unset.
+        typeof(GardenCalculator).GetField("_hasCalculatedOfflineBefore", BindingFlags.Static | BindingFlags.NonPublic)
+            .SetValue(null, false);
         if (ownedAddOn != 0) SteamStandIn.MarkAddOnOwned(ownedAddOn);
         StandIn_Reset();
         GameScene.Build();
