@@ -1104,6 +1104,7 @@ public class AudioManager : MonoSingleton<AudioManager>
     private Dictionary<string, List<AudioSource>> _fadeLoopWhiteNoiseAudioSources = new Dictionary<string, List<AudioSource>>();
     private Dictionary<string, float> _fadeLoopWhiteNoiseTransitionTimes = new Dictionary<string, float>();
     private Dictionary<string, bool> _fadeLoopWhiteNoiseIsRunning = new Dictionary<string, bool>();
+    private Dictionary<string, Coroutine> _fadeLoopWhiteNoiseCoroutines = new Dictionary<string, Coroutine>();
 
     /// <summary>
     /// 从白噪音池获取一个可用的AudioSource
@@ -1186,6 +1187,8 @@ public class AudioManager : MonoSingleton<AudioManager>
         // 如果已经有相同的渐变循环音效在播放，先停止它
         if (_fadeLoopWhiteNoiseAudioSources.ContainsKey(audioName))
         {
+            // The old loop ends here, so it does not play on the sources given back below.
+            StopCoroutine(_fadeLoopWhiteNoiseCoroutines[audioName]);
             foreach (var source in _fadeLoopWhiteNoiseAudioSources[audioName])
             {
                 if (source != null)
@@ -1227,11 +1230,11 @@ public class AudioManager : MonoSingleton<AudioManager>
             // 启动渐变循环协程
             if (isFadeVolume)
             {
-                StartCoroutine(FadeLoopWhiteNoiseCoroutine(audioName, sfx));
+                _fadeLoopWhiteNoiseCoroutines[audioName] = StartCoroutine(FadeLoopWhiteNoiseCoroutine(audioName, sfx));
             }
             else
             {
-                StartCoroutine(FadeLoopWhiteNoiseNonVolumFadeCoroutine(audioName, sfx));
+                _fadeLoopWhiteNoiseCoroutines[audioName] = StartCoroutine(FadeLoopWhiteNoiseNonVolumFadeCoroutine(audioName, sfx));
             }
         }
     }

@@ -160,6 +160,10 @@ public class AudioTests : GameTest
     {
         OpenWhiteNoise();
         Do("set " + Noise + "WhiteNoise_Rain/Toggle on");
+        // Off and on again inside the crossfade before the clip's end: the old loop plays no source it gave back.
+        Do("wait " + (Audio.GetSFXAudio("WhiteNoise_Rain").clip.length - 4), "set " + Noise + "WhiteNoise_Rain/Toggle off",
+            "set " + Noise + "WhiteNoise_Rain/Toggle on", "wait 1");
+        Assert.DoesNotContain("disabled audio source", Log.ToString());
         Do("wait " + (Audio.GetSFXAudio("WhiteNoise_Rain").clip.length + 10));
         Assert.True(WhiteNoise.IsPlaying("WhiteNoise_Rain"));
         Assert.Contains("audio=WhiteNoise_Rain playing", Sounds());
