@@ -788,6 +788,7 @@ public class AudioManager : MonoSingleton<AudioManager>
     private Dictionary<string, List<AudioSource>> _fadeLoopSFXAudioSources = new Dictionary<string, List<AudioSource>>();
     private Dictionary<string, float> _fadeLoopSFXTransitionTimes = new Dictionary<string, float>();
     private Dictionary<string, bool> _fadeLoopSFXIsRunning = new Dictionary<string, bool>();
+    private Dictionary<string, Coroutine> _fadeLoopSFXCoroutines = new Dictionary<string, Coroutine>();
 
     /// <summary>
     /// 检查是否正在播放指定的渐变循环音效
@@ -835,6 +836,8 @@ public class AudioManager : MonoSingleton<AudioManager>
         // 如果已经有相同的渐变循环音效在播放，先停止它
         if (_fadeLoopSFXAudioSources.ContainsKey(audioName))
         {
+            // The old loop ends here, so it does not play on the sources given back below.
+            StopCoroutine(_fadeLoopSFXCoroutines[audioName]);
             foreach (var source in _fadeLoopSFXAudioSources[audioName])
             {
                 if (source != null)
@@ -877,11 +880,11 @@ public class AudioManager : MonoSingleton<AudioManager>
             // 启动渐变循环协程
             if(isFadeVolume)
             {
-                StartCoroutine(FadeLoopSFXCoroutine(audioName, sfx));
+                _fadeLoopSFXCoroutines[audioName] = StartCoroutine(FadeLoopSFXCoroutine(audioName, sfx));
             }
             else
             {
-                StartCoroutine(FadeLoopSFXNonVolumFadeCoroutine(audioName, sfx));
+                _fadeLoopSFXCoroutines[audioName] = StartCoroutine(FadeLoopSFXNonVolumFadeCoroutine(audioName, sfx));
             }
         }
     }
