@@ -406,14 +406,14 @@ public class AudioManager : MonoSingleton<AudioManager>
 
     public void PlayNextBGMImmediately()
     {
-        // Same wrap-around as PlayNextBGM, but with restart=false and no fade.
+        // Same wrap-around as PlayNextBGM, with restart=true and no fade.
         int nextIndex = currentBgmIndex + 1;
         if (nextIndex >= bgmAudios.Length)
         {
             nextIndex = 0;
         }
 
-        PlayBgmArray(nextIndex, false, 0f);
+        PlayBgmArray(nextIndex, true, 0f);
     }
 
     public void PlayPrevBGMImmediately()

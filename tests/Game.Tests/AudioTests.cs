@@ -73,6 +73,11 @@ public class AudioTests : GameTest
         Do("wait " + (Audio.bgmAudios[index].clip.length + 1));
         Assert.Equal((index + 1) % Audio.bgmAudios.Length, Audio.currentBgmIndex);
         Assert.Contains("audio=" + Track() + " playing", Sounds());
+
+        // A next entry with the same clip (as with a single track) plays it again.
+        var clip = Audio.bgmAudios[Audio.currentBgmIndex].clip;
+        Audio.bgmAudios[(Audio.currentBgmIndex + 1) % Audio.bgmAudios.Length].clip = clip;
+        Assert.Contains("audio=" + clip.name + " playing", Do("wait " + (clip.length + 1), "ls Game/Late"));
     }
 
     [Fact]
