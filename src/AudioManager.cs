@@ -256,9 +256,8 @@ public class AudioManager : MonoSingleton<AudioManager>
         // 第二步：切换音轨并淡入
         _bgmAudioSource.clip = newClip;
         _bgmAudioSource.loop = bgmLoopMode == BgmLoopMode.SingleLoop;
-        // The volume is set to the target here, and the fade-in then lerps from this value to the
-        // same target, so the second half holds the volume steady rather than ramping it up.
-        _bgmAudioSource.volume = targetVolume;
+        // The new track starts silent, and the fade-in then lerps from 0 up to the target.
+        _bgmAudioSource.volume = 0f;
         _bgmAudioSource.Play();
         
         // Monitoring has to be started again after the swap, because FadeBGMVolume stops the
