@@ -974,8 +974,8 @@ public class AudioManager : MonoSingleton<AudioManager>
     }
 
     /// <summary>
-    /// Same alternation without a volume ramp: the next copy starts at volume 1 regardless of the
-    /// audio's volume, and the two overlap for transitionTime before the old one stops.
+    /// Same alternation without a volume ramp: the next copy starts at the audio's volume, and the
+    /// two overlap for transitionTime before the old one stops.
     /// </summary>
     private IEnumerator FadeLoopSFXNonVolumFadeCoroutine(string audioName, Audio audioSFX)
     {
@@ -1000,7 +1000,7 @@ public class AudioManager : MonoSingleton<AudioManager>
                 if (currentSource.time >= fadeStartThreshold && !nextSource.isPlaying)
                 {
                     // 开始播放下一个音效
-                    nextSource.volume = 1f;
+                    nextSource.volume = audioSFX.volume;
                     nextSource.Play();
 
                     // 等待过渡时间
