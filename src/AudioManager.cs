@@ -1348,7 +1348,7 @@ public class AudioManager : MonoSingleton<AudioManager>
                 if (currentSource.time >= fadeStartThreshold && !nextSource.isPlaying)
                 {
                     // 开始播放下一个音效
-                    nextSource.volume = 1f;
+                    nextSource.volume = audioSFX.volume;
                     nextSource.Play();
 
                     // 等待过渡时间
