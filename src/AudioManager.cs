@@ -734,6 +734,7 @@ public class AudioManager : MonoSingleton<AudioManager>
 
         // 获取并播放音效
         AudioSource sfxAudioSource = GetSFXAudioSource();
+        sfxAudioSource.pitch = 1f; // 固定音调
         sfxAudioSource.enabled = true;
         sfxAudioSource.clip = sfx.clip;
         sfxAudioSource.volume = sfx.volume;
@@ -855,6 +856,7 @@ public class AudioManager : MonoSingleton<AudioManager>
             if (_availableSFXAudioSources.Count > 0)
             {
                 AudioSource audioSource = GetSFXAudioSource();
+                audioSource.pitch = 1f; // 固定音调
                 audioSource.enabled = true;
                 audioSource.clip = sfx.clip;
                 audioSource.volume = (i == 0) ? sfx.volume : 0f; // 第一个源正常音量，第二个源静音
