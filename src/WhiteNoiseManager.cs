@@ -60,11 +60,10 @@ public class WhiteNoiseManager : MonoSingleton<WhiteNoiseManager>
     
     private void OnLoaded(GameData data)
     {
-        // settingData is read before its null check below, so a null settingData throws here.
         if (data == null) return;
 
         // 优化后的数据加载
-        m_bEnable = data.settingData.enableWhiteNoiseEffect;
+        m_bEnable = data.settingData?.enableWhiteNoiseEffect ?? m_bEnable;
 
         var settings = data.settingData;
         if (settings != null)
