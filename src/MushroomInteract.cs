@@ -116,10 +116,9 @@ public class MushroomInteract : MonoBehaviour
     public void AddShakeStrength()
     {
         _currentStrength = Mathf.Min(maxShakeStrength, _currentStrength + strengthPerClick);
-        // The random pull-down of 0.3 to 0.7 can go below zero on early clicks, e.g. 0 + 0.3 gives
-        // a range of -0.4 to 0; the value is sent to the shader as it is, and Update skips decay
-        // while it is not positive.
-        _currentStrength = Random.Range(_currentStrength - 0.7f, _currentStrength - 0.3f);
+        // The random pull-down keeps 30% to 70% of the strength, so it stays positive and Update
+        // decays it, e.g. 0 + 0.3 gives a range of 0.09 to 0.21.
+        _currentStrength = Random.Range(_currentStrength * 0.3f, _currentStrength * 0.7f);
         // Set the shader parameter on the instanced material
         _materialInstance.SetFloat(ShakeStrength, _currentStrength);
     }

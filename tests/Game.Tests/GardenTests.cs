@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -372,6 +373,13 @@ public class GardenTests : GameTest
         float played = nod.GetCurrentAnimatorStateInfo(0).normalizedTime;
         Assert.True(played > 0.3f);
         Assert.Contains("Egg(Clone) (inactive)", Do("ls Game/World/Garden/Egg(Clone)"));
+        // A touch shakes a mushroom (its shader's strength), and the shake dies down.
+        float Shake(int i) => (float)typeof(MushroomInteract).GetField("_currentStrength", BindingFlags.Instance | BindingFlags.NonPublic)
+            .GetValue(m[i]._mushroomInteract);
+        Do("hover " + PathOf(m[0]));
+        Assert.True(Shake(0) > 0f);
+        Do("wait 0.5");
+        Assert.Equal(0f, Shake(0));
 
         string Click(int i, string child = "") => Do("click " + PathOf(m[i]), "ls " + PathOf(m[i]) + child);
 
