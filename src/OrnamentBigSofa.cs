@@ -33,9 +33,8 @@ public class OrnamentBigSofa : MonoBehaviour
             bearSpriteRenderer.enabled = false;
             isDropped = true;
             //首次点击弹出提示
-            if (SaveManager.Instance.gameData.neverShowOrnamentDropTip)
-                return;
-            Tips.Instance.ShowTip(GameManager.Instance.localizationMgr.GetLocalization((uint)TipContent.BearTip),GameManager.Instance.localizationMgr.GetLocalization((uint)TipUI.Common), 0.5f,OnToggleSelect);
+            if (!SaveManager.Instance.gameData.neverShowOrnamentDropTip)
+                Tips.Instance.ShowTip(GameManager.Instance.localizationMgr.GetLocalization((uint)TipContent.BearTip),GameManager.Instance.localizationMgr.GetLocalization((uint)TipUI.Common), 0.5f,OnToggleSelect);
             SteamSDK.SO.FindCreditsDollAchievementSO.RecordDollCount();
             // 触发Steam成就检查
             try

@@ -373,6 +373,13 @@ public class ShopTests : GameTest
         AddCoins(2);
         var sofa = BuyAndPlace(1, 400);
         var bear = sofa.transform.Find("Bear").GetComponent<SpriteRenderer>();
+        // With the drop tip turned off, the dropped doll still counts for its achievement.
+        Save.neverShowOrnamentDropTip = true;
+        Click(sofa);
+        Assert.Null(Tip());
+        Assert.Contains("achievement unlocked Achievement_Find_Doll", Log.ToString());
+        Click(sofa);
+        Save.neverShowOrnamentDropTip = false;
 
         Click(sofa);
         Do("wait 2");
