@@ -860,11 +860,6 @@ public class Garden : MonoSingleton<Garden>
             _gardenSO_Data = request;
             MonoSingleton<SaveManager>.Instance.gameData.currentGarden = _gardenSO_Data.gardenID;
 
-            // The saved garden level is used as an index into sceneMaxMushroomsLevel, so valid
-            // levels run from 0 to Count - 1.
-            maxMushroom = _gardenSO_Data.sceneMaxMushroomsLevel[MonoSingleton<SaveManager>.Instance.gameData
-                .GardenDataDic[_gardenSO_Data.gardenID].level].maxMushroomNums;
-
             //获取scene
             if (!MonoSingleton<SaveManager>.Instance.gameData.GardenDataDic.ContainsKey(
                     _gardenSO_Data.gardenID))
@@ -873,6 +868,11 @@ public class Garden : MonoSingleton<Garden>
                     _gardenSO_Data.gardenID,
                     new GardenData());
             }
+
+            // The saved garden level is used as an index into sceneMaxMushroomsLevel, so valid
+            // levels run from 0 to Count - 1.
+            maxMushroom = _gardenSO_Data.sceneMaxMushroomsLevel[MonoSingleton<SaveManager>.Instance.gameData
+                .GardenDataDic[_gardenSO_Data.gardenID].level].maxMushroomNums;
 
             var savedGardenData = MonoSingleton<SaveManager>.Instance.gameData.GardenDataDic[
                 _gardenSO_Data.gardenID];

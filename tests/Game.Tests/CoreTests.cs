@@ -80,6 +80,15 @@ public class CoreTests : GameTest
         Start();
         Assert.Equal(800, Coins);
         Assert.Equal(garden, GardenObjects());
+
+        // A save whose garden list lacks its current garden starts that garden afresh.
+        Do("quit");
+        var saved = JsonConvert.DeserializeObject<GameData>(File.ReadAllText(SaveManager.CurrentSavePath));
+        saved.GardenDataDic.Clear();
+        File.WriteAllText(SaveManager.CurrentSavePath, JsonConvert.SerializeObject(saved));
+        Start();
+        Assert.Equal(10, Garden.Instance.maxMushroom);
+        Assert.Empty(Save.GardenDataDic["GARDEN_1"].currentMushrooms);
     }
 
     [Fact]
