@@ -299,9 +299,8 @@ public class Garden : MonoSingleton<Garden>
     {
         var gardenDic = MonoSingleton<SaveManager>.Instance.gameData.GardenDataDic;
 
-        // Max level is reached once the saved level is at least the number of entries in
-        // sceneMaxMushroomsLevel. With 5 entries, levels 5 and above count as max.
-        return gardenDic[_gardenSO_Data.gardenID].level >= _gardenSO_Data.sceneMaxMushroomsLevel.Count;
+        // Max level is the last entry of sceneMaxMushroomsLevel. With 5 entries, level 4 is max.
+        return gardenDic[_gardenSO_Data.gardenID].level >= _gardenSO_Data.sceneMaxMushroomsLevel.Count - 1;
     }
 
     /// <summary>

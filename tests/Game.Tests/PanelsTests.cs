@@ -77,6 +77,9 @@ public class PanelsTests : GameTest
         OpenBox();
         Assert.DoesNotContain("TipText", Do("hold " + Get1Egg + " 1.1", "wait 2.1", "ls Game/Canvas/Tips"));
         Assert.Equal(10, MonoSingleton<Garden>.Instance.currentMushroom);
+        // At the garden's last level there is no upgrade for the second arrow to point at.
+        Data.GardenDataDic[Data.currentGarden].level = 2;
+        Assert.DoesNotContain("ErrorArrow2 (960, 584)", Do("hold " + Get1Egg + " 1.1", "ls Game/Canvas/ErrorArrow2"));
     }
 
     [Fact]
