@@ -69,7 +69,8 @@ public class MushroomPlaceTool : MonoSingleton<MushroomPlaceTool>
             }
             
             //如果当前没有可摆放的位置，则直接返回
-            if(!MonoSingleton<DragInputManager>.Instance.CheckEnoughWidthWithTips(ref _targetPosition, sidesCheckLength, colliderLayer))
+            // No ground under the cursor within raycastLength is no place either.
+            if(hit.collider == null || !MonoSingleton<DragInputManager>.Instance.CheckEnoughWidthWithTips(ref _targetPosition, sidesCheckLength, colliderLayer))
             {
                 return;
             }

@@ -307,6 +307,9 @@ public class GardenTests : GameTest
         // The last one goes into the garden with the place tool (a mature one, where the mouse points).
         Do("click " + Cards + "Card4/Info");
         Assert.Contains("Count (0, 0): text=\"1\"", Do("ls Game/World/MushroomPlaceTool"));
+        // Below the ground no ground is under the cursor: a click places nothing.
+        Do(MouseAt(-4f, -5.3f), "wait 0.1", "click");
+        Assert.Equal(3, Garden.currentMushroom);
         Do(MouseAt(-4f, -2f), "wait 0.1", "click");
         var placed = Garden.currentMushrooms.Last();
         Assert.Equal("MUSHROOM_Level3_30", placed.mushRoomSO.objectID);
