@@ -56,6 +56,7 @@ public class Coin : MonoBehaviour, IReusableObject
         if (_automaticCollectTimer >= 10f)
         {
             OnPickCoins();
+            return;
         }
 
         Vector3 screenPos = Input.mousePosition;
