@@ -776,7 +776,7 @@ public class Garden : MonoSingleton<Garden>
         shroomRooms.Sort((mushroom1, mushroom2) =>
             mushroom1.mushRoomSprite.sortingOrder.CompareTo(mushroom2.mushRoomSprite.sortingOrder));
 
-        for (int i = 1; i < shroomRooms.Count; i++)
+        for (int i = 0; i < shroomRooms.Count; i++)
         {
             shroomRooms[i].mushRoomSprite.sortingOrder = i;
         }
