@@ -59,6 +59,8 @@ public class BoolLoopParticle : IMushroomInteract
             mushrooms[mushroomInstance].dragObjectController.OnPlace -= onPlaceActions[mushroomInstance];
             Destroy(particleSystem.gameObject);
             particleSystems.Remove(mushroomInstance);
+            onPlaceActions.Remove(mushroomInstance);
+            mushrooms.Remove(mushroomInstance);
         }
     }
 }
