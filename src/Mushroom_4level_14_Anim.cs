@@ -87,8 +87,10 @@ public class Mushroom_4level_14_Anim : IMushroomInteract
     {
         if (runtimeDataMap.TryGetValue(mushroomInstance, out MushroomRuntimeData mushroomInteractData))
         {
-            // Puts the controller saved at load back in place before the entry is dropped.
+            // Puts the controller saved at load back in place and destroys the one made at load
+            // before the entry is dropped.
             mushroomInteractData.animator.runtimeAnimatorController = mushroomInteractData.originalController;
+            Destroy(mushroomInteractData.overrideController);
             runtimeDataMap.Remove(mushroomInstance);
         }
         
