@@ -273,12 +273,15 @@ public class GameManager : MonoSingleton<GameManager>
     /// </summary>
     private void HandleMushroomSpawnCallback(MushRoom mushroom)
     {
+        var hasData = true;
         MonoSingleton<DataEventChannel>.Instance.Raise_Rarity_RandomAll(_currentRarity, so =>
         {
             if ((object)so is not MushRoomSO data)
             {
-                // No data of that rarity came back, so the spawned object is removed.
+                // No data of that rarity came back, so the spawned object is removed and not
+                // registered with the garden below.
                 Destroy(mushroom.gameObject);
+                hasData = false;
                 return;
             }
 
@@ -292,7 +295,7 @@ public class GameManager : MonoSingleton<GameManager>
             StartCoroutine(mushroom.InitFromEgg());
         });
 
-
+        if (!hasData) return;
         MonoSingleton<Garden>.Instance.AddCurrentMushroom(mushroom);
         MonoSingleton<Garden>.Instance.currentMushroom++;
 
