@@ -990,7 +990,8 @@ public class MushRoom : MonoBehaviour, IReusableObject
         _autoUpdatePolygonCollider.UpdateColliderToMatchSprite();
         _currentHeight = _autoUpdatePolygonCollider.GetHighestYLocal();
         mushroomIconTransform.position = new Vector3(mushroomIconTransform.position.x,
-            mushroomIcon.sprite.bounds.size.y / 2f + transform.position.y + _currentHeight, 0);
+            mushroomIcon.sprite.bounds.size.y / 2f + transform.position.y + _currentHeight *
+            GameObjectScaleControl.CurrentScale, 0);
         mushroomShing.transform.localPosition = mushroomPerLevel.coinPosition;
         mushroomLight.SetLightLocalPos(mushroomPerLevel.coinPosition);
         onMushroomGrowUp?.Invoke(growthType);
