@@ -1345,7 +1345,7 @@ public class MushRoom : MonoBehaviour, IReusableObject
         float offsetZ = (Mathf.PerlinNoise(0, Time.time * shakeFrequency) - 0.5f) * 2f * currentShakeIntensity;
 
         // 应用震动效果
-        shakeObject.localPosition = _originalPosition + new Vector3(offsetX, offsetZ, shakeObject.localPosition.z);
+        shakeObject.localPosition = _originalPosition + new Vector3(offsetX, offsetZ, 0);
     }
 
     #endregion
