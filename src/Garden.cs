@@ -407,7 +407,7 @@ public class Garden : MonoSingleton<Garden>
 
         // New mushrooms always start with 60 water.
         mushroom.currentWater = 60;
-        StartCoroutine(mushroom.MoundTip());
+        mushroom.moundTipCoroutine = StartCoroutine(mushroom.MoundTip());
     }
 
     #region 根据ID找到并返回对应物件的数据

@@ -350,6 +350,8 @@ public class MushRoom : MonoBehaviour, IReusableObject
     }
 
     private bool isTipingMound = false;
+    /// <summary>The running MoundTip, started on the Garden, which is where it is stopped.</summary>
+    [HideInInspector] public Coroutine moundTipCoroutine;
 
     /// <summary>
     /// 处理左键单击
@@ -1076,7 +1078,7 @@ public class MushRoom : MonoBehaviour, IReusableObject
         if (isTipingMound)
         {
             isTipingMound = false;
-            StopCoroutine(MoundTip());
+            MonoSingleton<Garden>.Instance.StopCoroutine(moundTipCoroutine);
             mushroomIconAnimator.SetBool(IsMoundFind, false);
         }
 
@@ -1608,7 +1610,7 @@ public class MushRoom : MonoBehaviour, IReusableObject
         transform.localScale = Vector3.one;
         if (isTipingMound)
         {
-            StopCoroutine(MoundTip());
+            MonoSingleton<Garden>.Instance.StopCoroutine(moundTipCoroutine);
             isTipingMound = false;
         }
 
