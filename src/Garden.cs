@@ -1245,7 +1245,7 @@ public class Garden : MonoSingleton<Garden>
 
     /// <summary>
     /// Lerps contrast and post exposure toward the volume entry for the given effect on the current
-    /// time of day, over that entry's changeDuration.
+    /// time of day, over that entry's changeDuration. Without such an entry it does nothing.
     /// </summary>
     public IEnumerator ChangeVolumeByEnum(EffectEnum effectEnum)
     {
@@ -1259,6 +1259,11 @@ public class Garden : MonoSingleton<Garden>
                 activeData = data;
                 break;
             }
+        }
+
+        if (activeData == null)
+        {
+            yield break;
         }
 
         float elapsedTime = 0f;
