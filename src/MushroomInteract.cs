@@ -78,6 +78,12 @@ public class MushroomInteract : MonoBehaviour
         }
     }
 
+    // The renderer's own material copy goes with the mushroom.
+    private void OnDestroy()
+    {
+        Destroy(_materialInstance);
+    }
+
     /// <summary>
     /// Shake decays linearly, so a full strength of 1 fades to zero in shakeDuration seconds; a
     /// larger strength takes longer, e.g. 2 takes twice as long.
