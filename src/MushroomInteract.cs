@@ -56,6 +56,7 @@ public class MushroomInteract : MonoBehaviour
 
     public AnimationCurve bounceCurve; //用来给蘑菇添加压下动画的
     public float bounceDuration = 0.8f;
+    private Coroutine _bounceCoroutine;
 
     #endregion
 
@@ -160,9 +161,9 @@ public class MushroomInteract : MonoBehaviour
     public void TriggerPressEffect()
     {
         _currentPressStrength = maxPressStrength; //设置最大值 然后由协程进行归0
-        // Calling this again while a bounce runs starts a second coroutine, and both write
-        // PressStrength until they end.
-        StartCoroutine(PlayBounceEffect());
+        // A bounce still running is stopped first, so only the new one writes PressStrength.
+        if (_bounceCoroutine != null) StopCoroutine(_bounceCoroutine);
+        _bounceCoroutine = StartCoroutine(PlayBounceEffect());
     }
 
     #endregion
