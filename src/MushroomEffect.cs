@@ -43,6 +43,7 @@ public class MushroomEffect : MonoBehaviour
     public void StartUnboxEffect()
     {
         _spriteRenderer.sortingLayerID = _coinSortingLayerID;
+        _spriteRenderer.sortingOrder = 0;
         // The unbox effect always plays at the parent's origin, unlike the other two, which take a
         // position.
         gameObject.transform.localPosition = Vector3.zero;
@@ -52,6 +53,7 @@ public class MushroomEffect : MonoBehaviour
     public void StartGrowUpEffect(Vector3 pos)
     {
         _spriteRenderer.sortingLayerID = _coinSortingLayerID;
+        _spriteRenderer.sortingOrder = 0;
         gameObject.transform.localPosition = pos;
         _effectAnimator.SetTrigger(GrowUpEffect);
     }
@@ -59,7 +61,7 @@ public class MushroomEffect : MonoBehaviour
     public void StartMoundUpEffect(Vector3 pos,MushRoomRarity rarity)
     {
         // Mound-up draws on the Default layer at order -1, behind sprites at order 0 there, while
-        // the other effects use the Coins layer.
+        // the other effects use the Coins layer at order 0.
         _spriteRenderer.sortingLayerID = _showSortingLayerID;
         _spriteRenderer.sortingOrder = -1;
         transform.localPosition = pos;
