@@ -299,9 +299,8 @@ public class Garden : MonoSingleton<Garden>
     {
         var gardenDic = MonoSingleton<SaveManager>.Instance.gameData.GardenDataDic;
 
-        // Max level is reached once the saved level is at least the number of entries in
-        // sceneMaxMushroomsLevel. With 5 entries, levels 5 and above count as max.
-        return gardenDic[_gardenSO_Data.gardenID].level >= _gardenSO_Data.sceneMaxMushroomsLevel.Count;
+        // Max level is the last entry of sceneMaxMushroomsLevel. With 5 entries, level 4 is max.
+        return gardenDic[_gardenSO_Data.gardenID].level >= _gardenSO_Data.sceneMaxMushroomsLevel.Count - 1;
     }
 
     /// <summary>
@@ -408,7 +407,7 @@ public class Garden : MonoSingleton<Garden>
 
         // New mushrooms always start with 60 water.
         mushroom.currentWater = 60;
-        StartCoroutine(mushroom.MoundTip());
+        mushroom.moundTipCoroutine = StartCoroutine(mushroom.MoundTip());
     }
 
     #region 根据ID找到并返回对应物件的数据
@@ -777,7 +776,7 @@ public class Garden : MonoSingleton<Garden>
         shroomRooms.Sort((mushroom1, mushroom2) =>
             mushroom1.mushRoomSprite.sortingOrder.CompareTo(mushroom2.mushRoomSprite.sortingOrder));
 
-        for (int i = 1; i < shroomRooms.Count; i++)
+        for (int i = 0; i < shroomRooms.Count; i++)
         {
             shroomRooms[i].mushRoomSprite.sortingOrder = i;
         }
@@ -860,11 +859,6 @@ public class Garden : MonoSingleton<Garden>
             _gardenSO_Data = request;
             MonoSingleton<SaveManager>.Instance.gameData.currentGarden = _gardenSO_Data.gardenID;
 
-            // The saved garden level is used as an index into sceneMaxMushroomsLevel, so valid
-            // levels run from 0 to Count - 1.
-            maxMushroom = _gardenSO_Data.sceneMaxMushroomsLevel[MonoSingleton<SaveManager>.Instance.gameData
-                .GardenDataDic[_gardenSO_Data.gardenID].level].maxMushroomNums;
-
             //获取scene
             if (!MonoSingleton<SaveManager>.Instance.gameData.GardenDataDic.ContainsKey(
                     _gardenSO_Data.gardenID))
@@ -873,6 +867,11 @@ public class Garden : MonoSingleton<Garden>
                     _gardenSO_Data.gardenID,
                     new GardenData());
             }
+
+            // The saved garden level is used as an index into sceneMaxMushroomsLevel, so valid
+            // levels run from 0 to Count - 1.
+            maxMushroom = _gardenSO_Data.sceneMaxMushroomsLevel[MonoSingleton<SaveManager>.Instance.gameData
+                .GardenDataDic[_gardenSO_Data.gardenID].level].maxMushroomNums;
 
             var savedGardenData = MonoSingleton<SaveManager>.Instance.gameData.GardenDataDic[
                 _gardenSO_Data.gardenID];
@@ -1246,7 +1245,7 @@ public class Garden : MonoSingleton<Garden>
 
     /// <summary>
     /// Lerps contrast and post exposure toward the volume entry for the given effect on the current
-    /// time of day, over that entry's changeDuration.
+    /// time of day, over that entry's changeDuration. Without such an entry it does nothing.
     /// </summary>
     public IEnumerator ChangeVolumeByEnum(EffectEnum effectEnum)
     {
@@ -1260,6 +1259,11 @@ public class Garden : MonoSingleton<Garden>
                 activeData = data;
                 break;
             }
+        }
+
+        if (activeData == null)
+        {
+            yield break;
         }
 
         float elapsedTime = 0f;

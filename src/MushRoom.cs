@@ -350,6 +350,8 @@ public class MushRoom : MonoBehaviour, IReusableObject
     }
 
     private bool isTipingMound = false;
+    /// <summary>The running MoundTip, started on the Garden, which is where it is stopped.</summary>
+    [HideInInspector] public Coroutine moundTipCoroutine;
 
     /// <summary>
     /// 处理左键单击
@@ -990,7 +992,8 @@ public class MushRoom : MonoBehaviour, IReusableObject
         _autoUpdatePolygonCollider.UpdateColliderToMatchSprite();
         _currentHeight = _autoUpdatePolygonCollider.GetHighestYLocal();
         mushroomIconTransform.position = new Vector3(mushroomIconTransform.position.x,
-            mushroomIcon.sprite.bounds.size.y / 2f + transform.position.y + _currentHeight, 0);
+            mushroomIcon.sprite.bounds.size.y / 2f + transform.position.y + _currentHeight *
+            GameObjectScaleControl.CurrentScale, 0);
         mushroomShing.transform.localPosition = mushroomPerLevel.coinPosition;
         mushroomLight.SetLightLocalPos(mushroomPerLevel.coinPosition);
         onMushroomGrowUp?.Invoke(growthType);
@@ -1075,7 +1078,7 @@ public class MushRoom : MonoBehaviour, IReusableObject
         if (isTipingMound)
         {
             isTipingMound = false;
-            StopCoroutine(MoundTip());
+            MonoSingleton<Garden>.Instance.StopCoroutine(moundTipCoroutine);
             mushroomIconAnimator.SetBool(IsMoundFind, false);
         }
 
@@ -1344,7 +1347,7 @@ public class MushRoom : MonoBehaviour, IReusableObject
         float offsetZ = (Mathf.PerlinNoise(0, Time.time * shakeFrequency) - 0.5f) * 2f * currentShakeIntensity;
 
         // 应用震动效果
-        shakeObject.localPosition = _originalPosition + new Vector3(offsetX, offsetZ, shakeObject.localPosition.z);
+        shakeObject.localPosition = _originalPosition + new Vector3(offsetX, offsetZ, 0);
     }
 
     #endregion
@@ -1607,7 +1610,7 @@ public class MushRoom : MonoBehaviour, IReusableObject
         transform.localScale = Vector3.one;
         if (isTipingMound)
         {
-            StopCoroutine(MoundTip());
+            MonoSingleton<Garden>.Instance.StopCoroutine(moundTipCoroutine);
             isTipingMound = false;
         }
 

@@ -56,6 +56,7 @@ public class MushroomInteract : MonoBehaviour
 
     public AnimationCurve bounceCurve; //用来给蘑菇添加压下动画的
     public float bounceDuration = 0.8f;
+    private Coroutine _bounceCoroutine;
 
     #endregion
 
@@ -76,6 +77,12 @@ public class MushroomInteract : MonoBehaviour
         {
             Debug.LogError("SpriteRenderer not found on this object!", this);
         }
+    }
+
+    // The renderer's own material copy goes with the mushroom.
+    private void OnDestroy()
+    {
+        Destroy(_materialInstance);
     }
 
     /// <summary>
@@ -116,10 +123,9 @@ public class MushroomInteract : MonoBehaviour
     public void AddShakeStrength()
     {
         _currentStrength = Mathf.Min(maxShakeStrength, _currentStrength + strengthPerClick);
-        // The random pull-down of 0.3 to 0.7 can go below zero on early clicks, e.g. 0 + 0.3 gives
-        // a range of -0.4 to 0; the value is sent to the shader as it is, and Update skips decay
-        // while it is not positive.
-        _currentStrength = Random.Range(_currentStrength - 0.7f, _currentStrength - 0.3f);
+        // The random pull-down keeps 30% to 70% of the strength, so it stays positive and Update
+        // decays it, e.g. 0 + 0.3 gives a range of 0.09 to 0.21.
+        _currentStrength = Random.Range(_currentStrength * 0.3f, _currentStrength * 0.7f);
         // Set the shader parameter on the instanced material
         _materialInstance.SetFloat(ShakeStrength, _currentStrength);
     }
@@ -155,9 +161,9 @@ public class MushroomInteract : MonoBehaviour
     public void TriggerPressEffect()
     {
         _currentPressStrength = maxPressStrength; //设置最大值 然后由协程进行归0
-        // Calling this again while a bounce runs starts a second coroutine, and both write
-        // PressStrength until they end.
-        StartCoroutine(PlayBounceEffect());
+        // A bounce still running is stopped first, so only the new one writes PressStrength.
+        if (_bounceCoroutine != null) StopCoroutine(_bounceCoroutine);
+        _bounceCoroutine = StartCoroutine(PlayBounceEffect());
     }
 
     #endregion

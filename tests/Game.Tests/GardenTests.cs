@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -306,6 +307,9 @@ public class GardenTests : GameTest
         // The last one goes into the garden with the place tool (a mature one, where the mouse points).
         Do("click " + Cards + "Card4/Info");
         Assert.Contains("Count (0, 0): text=\"1\"", Do("ls Game/World/MushroomPlaceTool"));
+        // Below the ground no ground is under the cursor: a click places nothing.
+        Do(MouseAt(-4f, -5.3f), "wait 0.1", "click");
+        Assert.Equal(3, Garden.currentMushroom);
         Do(MouseAt(-4f, -2f), "wait 0.1", "click");
         var placed = Garden.currentMushrooms.Last();
         Assert.Equal("MUSHROOM_Level3_30", placed.mushRoomSO.objectID);
@@ -372,6 +376,13 @@ public class GardenTests : GameTest
         float played = nod.GetCurrentAnimatorStateInfo(0).normalizedTime;
         Assert.True(played > 0.3f);
         Assert.Contains("Egg(Clone) (inactive)", Do("ls Game/World/Garden/Egg(Clone)"));
+        // A touch shakes a mushroom (its shader's strength), and the shake dies down.
+        float Shake(int i) => (float)typeof(MushroomInteract).GetField("_currentStrength", BindingFlags.Instance | BindingFlags.NonPublic)
+            .GetValue(m[i]._mushroomInteract);
+        Do("hover " + PathOf(m[0]));
+        Assert.True(Shake(0) > 0f);
+        Do("wait 0.5");
+        Assert.Equal(0f, Shake(0));
 
         string Click(int i, string child = "") => Do("click " + PathOf(m[i]), "ls " + PathOf(m[i]) + child);
 
