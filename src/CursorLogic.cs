@@ -69,6 +69,7 @@ public class CursorLogic
 
     public void ShowNotEnoughMoneyCursor()
     {
+        Cursor.SetCursor(m_GameManager.NoMoneySprite, Vector2.zero, CursorMode.ForceSoftware);
         // Repeated calls cancel the pending reset, so only the latest 0.5 s timer reapplies the
         // cursor.
         if (m_ResetCursorCoroutine != null)

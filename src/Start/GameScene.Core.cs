@@ -17,6 +17,7 @@ public static partial class GameScene
         gameManager.UIMouseDownSprite = BlankTexture("Cursor_UIDown");
         gameManager.HandSprite = BlankTexture("Cursor_Hand");
         gameManager.DragSprite = BlankTexture("Cursor_Drag");
+        gameManager.NoMoneySprite = BlankTexture("Cursor_NoMoney");
         // DLC1 always counts as owned; the others ask Steam.
         gameManager.dlc = new List<DlcClass>
         {
