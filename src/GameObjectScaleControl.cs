@@ -52,7 +52,8 @@ public class GameObjectScaleControl : MonoBehaviour
         {
             if(ratio < 1)
             {
-                // Resets the scene to 1 but leaves CurrentScale unchanged.
+                // Resets the scene and the shared CurrentScale to 1.
+                CurrentScale = 1;
                 transform.localScale = new Vector3(1, 1, 1);
                 return;
             }

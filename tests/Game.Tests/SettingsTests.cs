@@ -341,6 +341,19 @@ public class SettingsTests : GameTest
     }
 
     [Fact]
+    public void TheSceneScaleFollowsTheWindowWidthUpAndBackDown()
+    {
+        // Twice the scene's width (3840 px) doubles the scene and the shared scale; back, both are 1.
+        Screen.SetResolution(7680, 1080, false);
+        Do("wait 0.1");
+        Assert.Equal(2f, GameObjectScaleControl.CurrentScale);
+        Screen.SetResolution(1920, 1080, false);
+        Do("wait 0.1");
+        Assert.Equal(Vector3.one, Part<GameObjectScaleControl>("Game/World/Garden").transform.localScale);
+        Assert.Equal(1f, GameObjectScaleControl.CurrentScale);
+    }
+
+    [Fact]
     public void TheCursorShowsTheUiAndPressedCursorsOverTheUiAndTheDefaultElsewhere()
     {
         Open("Gardens");
