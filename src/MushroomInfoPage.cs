@@ -138,9 +138,8 @@ public class MushroomInfoPage : MonoBehaviour
         mushroomSprites.Add(mushroomSO.mushroomPerLevels[0].sprites[0]);
         mushroomSprites.Add(mushroomSO.mushroomPerLevels[1].sprites[0]);
         mushroomSprites.Add(mushroomSO.spriteInLibrary);
-        // Indexes mushroomPerLevels by _currentSpriteIndex, not mushroomSprites. An index of 2
-        // needs a third level.
-        image1.sprite = mushroomSO.mushroomPerLevels[_currentSpriteIndex].sprites[0];
+        // Shows the sprite at the current index of the list just filled.
+        image1.sprite = mushroomSprites[_currentSpriteIndex];
         image1.SetNativeSize();
         _currentMushroomNameID = mushroomSO.objectNameID;
         mushroomInfoText.text =
