@@ -476,15 +476,14 @@ public class MushroomsPage : IInitial
     }
 
     /// <summary>
-    /// The list is refreshed before the unlock state changes, so the first collect of a kind
-    /// renders as locked until the next refresh.
+    /// The list is refreshed after the unlock state changes, so the first collect of a kind
+    /// renders as unlocked at once.
     /// </summary>
     private void NewMushroomCollect(string mushroomID)
     {
         LibraryMushroomData data =
             MonoSingleton<SaveManager>.Instance.gameData
                 .LibraryMushroomDataDic[mushroomID];
-        mushroomlist_listview.RefreshList();
         // The unlock steps run once, on the first collect of a kind; later collects only refresh
         // the list.
         if (!data.isUnLocked)
@@ -497,6 +496,7 @@ public class MushroomsPage : IInitial
             MonoSingleton<WoodBox>.Instance.boxNew.ShowNew();
             MonoSingleton<GameManager>.Instance.GetCurrentUnLockedMushroom();
         }
+        mushroomlist_listview.RefreshList();
     }
 
     private void OnDisable()

@@ -111,6 +111,7 @@ public class GardenTests : GameTest
         Assert.True(Data.LibraryMushroomDataDic["MUSHROOM_Level1_1"].isUnLocked);
         Do("click Game/World/Garden/WoodBox/BoxNew", "wait 0.1");
         Assert.Contains("MushroomsPage (", Do("ls Game/Canvas/GameUI"));
+        Assert.Contains("text=\"" + Text(1001) + "\"", Do("ls " + Cards + "Card0"));
         Do("click Game/Canvas/GameUI/Close");
 
         // Full store (15 for a mature one), then no more coins come by themselves.
