@@ -388,6 +388,12 @@ public class StatusBar : MonoSingleton<StatusBar>
             _currentOrnament.isStatusShow = false;
         }
 
+        // Only the mushroom shown keeps the growth listener, once.
+        if (_currentMushroom != null)
+        {
+            _currentMushroom.onMushroomGrowUp.RemoveListener(SetMushroomGrowth);
+        }
+
         _currentMushroom = mushroom;
 
         //按钮初始化
@@ -436,8 +442,6 @@ public class StatusBar : MonoSingleton<StatusBar>
         }
 
         SetMushroomGrowth(mushroom.growthType);
-        // A listener is added on every reset without being removed, so reselecting the same
-        // mushroom adds it again.
         mushroom.onMushroomGrowUp.AddListener(SetMushroomGrowth);
 
         //按钮初始化末尾

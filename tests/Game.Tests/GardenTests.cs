@@ -99,9 +99,12 @@ public class GardenTests : GameTest
     {
         var mushroom = Mushroom(Plant(MushroomGrowthType.Seedling, ("MUSHROOM_Level1_1", -4f))[0]);
         Speed(mushroom, 25f, 0.5f);
+        // The status bar shows the mature one picked last: the seedling picked before it growing leaves its bar alone.
+        Do("rclick " + PathOf(mushroom), "rclick " + PathOf(Mushroom("MushRoom_002")));
 
         Do("wait 4.5");
         Assert.Equal(MushroomGrowthType.Sapling, mushroom.growthType);
+        Assert.True(MonoSingleton<StatusBar>.Instance.transform.Find("bigMushroomImage").GetComponent<UnityEngine.UI.Image>().enabled);
         Assert.InRange(mushroom.currentWater, 59.5f, 59.9f);
         Do("wait 4.5");
         Assert.Equal(MushroomGrowthType.Mature, mushroom.growthType);
