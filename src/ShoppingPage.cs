@@ -544,21 +544,22 @@ public class ShoppingPage : MonoBehaviour
     #region EggPurchase
 
     /// <summary>
-    /// Runs once per hatched mushroom. If the data source returns something other than a
-    /// MushRoomSO, the spawned object is destroyed.
+    /// Runs once per hatched mushroom. If the data source returns no MushRoomSO, the spawned
+    /// object is destroyed and nothing is added to the garden.
     /// </summary>
     private void HandleMushroomSpawnCallback(MushRoom mushroom)
     {
+        bool hasData = false;
         MonoSingleton<DataEventChannel>.Instance.Raise_Rarity(_currentRarity, (so) =>
         {
             var soTemp = so as MushRoomSO;
 
             if (soTemp == null)
             {
-                Destroy(mushroom.gameObject);
                 return;
             }
 
+            hasData = true;
             eggdetail_eggdetail.SetMushroomImage(soTemp.mushroomPerLevels[0].sprites[0]);
 
             mushroom.InitMushroomData(soTemp);
@@ -567,6 +568,13 @@ public class ShoppingPage : MonoBehaviour
             mushroom.currentWater = 60;
             StartCoroutine(mushroom.InitFromEgg());
         });
+
+        // The registry may not call back at all when the rarity has no mushroom on offer.
+        if (!hasData)
+        {
+            Destroy(mushroom.gameObject);
+            return;
+        }
 
         // Picks the hatch sound and light effect from the mushroom's rarity. There is no case for
         // the super-rarity tier, so no effect plays for it here.

@@ -105,6 +105,14 @@ public class ShopTests : GameTest
         AddCoins(2);
         Do($"hold {Egg}/Get1 1.2");
         Assert.Equal(MushRoomRarity.Dlc, global::Garden.Instance.currentMushrooms.Last().mushRoomSO.rarity);
+
+        // With no add-on mushroom owned, the egg hatches nothing and the garden gains nothing.
+        MonoSingleton<DataEventChannel>.Instance.Raise_ID("MUSHROOM_Dlc_1", so => ((MushRoomSO)so).dlcGroup = DLCGroup.DLC0);
+        int count = global::Garden.Instance.currentMushroom;
+        AddCoins(3);
+        Do($"hold {Egg}/Get1 1.2", "wait 1");
+        Assert.Equal(count, global::Garden.Instance.currentMushroom);
+        Assert.Equal(count, global::Garden.Instance.currentMushrooms.Count);
     }
 
     [Fact]
