@@ -230,6 +230,8 @@ public class CircularLayoutGroup : LayoutGroup
         float actualTargetAngle = currentRotation + shortestAngleDiff;
         
         // 使用实际目标角度进行旋转
+        // A rotation still running is stopped, so the new one carries on from where it is.
+        StopAllCoroutines();
         StartCoroutine(RotateToAngleCoroutine(actualTargetAngle, duration, index));
     }
 
@@ -268,8 +270,8 @@ public class CircularLayoutGroup : LayoutGroup
     
     public void RotateToAngle(float angle, float duration = 0.5f)
     {
-        // Only this entry point refuses while animating; RotateToIndex can start a second
-        // coroutine over a running one.
+        // Only this entry point refuses while animating; RotateToIndex stops a running one and
+        // starts its own.
         if (isAnimating) return;
         StartCoroutine(RotateToAngleCoroutine(angle, duration));
     }
