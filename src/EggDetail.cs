@@ -118,7 +118,7 @@ public class EggDetail : MonoBehaviour {
     public void SetMushroomImage(Sprite sprite) {
         currentMushroomImage.sprite = sprite;
         StartCoroutine(EggImageFadeOut(2f));
-        currentEggImage.SetNativeSize();
+        currentMushroomImage.SetNativeSize();
     }
 
     private IEnumerator EggImageFadeOut(float duration) {
