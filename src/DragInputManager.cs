@@ -25,6 +25,12 @@ public class DragInputManager : MonoSingleton<DragInputManager>
         transform.localScale = new Vector3(1, 1, 1)*GameObjectScaleControl.CurrentScale;
     }
 
+    private void OnDestroy()
+    {
+        // The event is static, so it must be removed or it keeps calling this destroyed manager.
+        CameraSizeAdapter.OnCameraSizeChanged -= OnScaleChange;
+    }
+
     private bool _isRightClickHolding;  // 是否正在右键按住状态
 
 
