@@ -683,6 +683,8 @@ public class UnityContextMenu : MonoBehaviour
                 bitmap.SetPixel(x, y, pmyColor);
             }
         }
-        return System.Drawing.Icon.FromHandle(bitmap.GetHicon());
+        IntPtr iconHandle = bitmap.GetHicon();
+        bitmap.Dispose();
+        return System.Drawing.Icon.FromHandle(iconHandle);
     }
 }
