@@ -185,7 +185,7 @@ public class ShoppingPage : MonoBehaviour
         ornamentname_textmeshprougui.text =
             GameManager.Instance.localizationMgr.GetLocalization(_currentOrnamentNameID);
         ornamentdescription_textmeshprougui.text =
-            GameManager.Instance.localizationMgr.GetLocalization(_currentOrnamentDescriptionID);
+            GameManager.Instance.localizationMgr.GetLocalization(_currentOrnamentDescriptionID).Replace("\"", "");
     }
 
     /// <summary>
