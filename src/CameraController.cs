@@ -220,6 +220,7 @@ public class CameraController : MonoBehaviour {
         _pixelPerfectCamera.refResolutionX = Screen.width;
         _pixelPerfectCamera.refResolutionY = Screen.height;
         currentPxScale = 1;
+        MonoSingleton<SaveManager>.Instance.gameData.settingData.scaleSize = currentPxScale;
         yield return null;
         // Copied one frame after the reset, so it picks up cam's size from the restored
         // resolution.
