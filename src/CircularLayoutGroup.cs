@@ -434,9 +434,9 @@ public class CircularLayoutGroup : LayoutGroup
 
     public RectTransform GetItemAt(int index)
     {
-        if (index < 0 || index >= rectChildren.Count)
+        if (index < 0 || index >= logicalOrder.Count)
             return null;
             
-        return rectChildren[index];
+        return logicalOrder[index];
     }
 }
