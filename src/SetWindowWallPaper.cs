@@ -683,8 +683,6 @@ public class UnityContextMenu : MonoBehaviour
                 bitmap.SetPixel(x, y, pmyColor);
             }
         }
-        IntPtr iconHandle = bitmap.GetHicon();
-        bitmap.Dispose();
-        return System.Drawing.Icon.FromHandle(iconHandle);
+        return System.Drawing.Icon.FromHandle(bitmap.GetHicon());
     }
 }
