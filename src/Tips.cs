@@ -123,7 +123,7 @@ public class Tips : MonoSingleton<Tips>
         closebtn_button.gameObject.SetActive(false);
         tipToggle.gameObject.SetActive(false);
         tipToggle.onValueChanged.RemoveAllListeners();
-        tipToggle.onValueChanged.AddListener(callback);
+        if (callback != null) tipToggle.onValueChanged.AddListener(callback);
         tipToggle.isOn = false;
         
         
@@ -150,7 +150,7 @@ public class Tips : MonoSingleton<Tips>
         closebtn_button.gameObject.SetActive(false);
         tipToggle.gameObject.SetActive(false);
         tipToggle.onValueChanged.RemoveAllListeners();
-        tipToggle.onValueChanged.AddListener(callback);
+        if (callback != null) tipToggle.onValueChanged.AddListener(callback);
         tipToggle.isOn = false;
         
         

@@ -51,6 +51,10 @@ public class PanelsTests : GameTest
         Assert.Contains(Text(12), closable);
         Assert.Contains("CloseBtn", closable);
         Assert.DoesNotContain("TipText", Do("click Game/Canvas/Tips/T/CloseBtn", "ls Game/Canvas/Tips"));
+
+        // A toggle tip with no callback shows its text and a toggle that can be ticked.
+        Tip.ShowTip("No callback", "Never", 0.1f);
+        Assert.Contains("toggle=on", Do("wait 0.2", "set Game/Canvas/Tips/T/NeverShow on", "ls Game/Canvas/Tips"));
     }
 
     [Fact]
