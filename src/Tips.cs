@@ -105,6 +105,7 @@ public class Tips : MonoSingleton<Tips>
             // This overwrites the public showTime, so the inspector value only matters until the
             // first timed tip.
             showTime = time;
+            _timer = 0;
             _isShowingWithTime = true;
             return;
         }

@@ -44,6 +44,8 @@ public class PanelsTests : GameTest
         string timed = Do("set " + Settings + "/StopGenerrateMud on", "ls Game/Canvas/Tips");
         Assert.Contains(Text(81), timed);
         Assert.DoesNotContain("NeverShow", timed);
+        // Shown again before it hides, the timed tip counts its time from the start.
+        Do("wait 2", "set " + Settings + "/StopGenerrateMud off", "set " + Settings + "/StopGenerrateMud on");
         Assert.Contains("TipText", Do("wait 2.5", "ls Game/Canvas/Tips"));
         Assert.DoesNotContain("TipText", Do("wait 0.6", "ls Game/Canvas/Tips"));
 
