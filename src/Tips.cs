@@ -78,10 +78,12 @@ public class Tips : MonoSingleton<Tips>
     }
 
     /// <summary>
-    /// Dismissable tip: the close button shows at once and the timer is not started.
+    /// Dismissable tip: the close button shows at once and the timer of an earlier timed tip is
+    /// stopped.
     /// </summary>
     public void ShowTip(string tipText)
     {
+        _isShowingWithTime = false;
         t_recttransform.gameObject.SetActive(true);
         closebtn_button.gameObject.SetActive(true);
         tipToggle.gameObject.SetActive(false);
@@ -110,6 +112,7 @@ public class Tips : MonoSingleton<Tips>
             return;
         }
 
+        _isShowingWithTime = false;
         StartCoroutine(ShowCloseBtn(time));
     }
     
@@ -120,6 +123,7 @@ public class Tips : MonoSingleton<Tips>
     /// </summary>
     public void ShowTip(string tipText, string toggleText, float showCloseDuration, UnityAction<bool> callback = null)
     {
+        _isShowingWithTime = false;
         t_recttransform.gameObject.SetActive(true);
         closebtn_button.gameObject.SetActive(false);
         tipToggle.gameObject.SetActive(false);
@@ -147,6 +151,7 @@ public class Tips : MonoSingleton<Tips>
     {
         yield return new WaitForSeconds(showDuration);
         
+        _isShowingWithTime = false;
         t_recttransform.gameObject.SetActive(true);
         closebtn_button.gameObject.SetActive(false);
         tipToggle.gameObject.SetActive(false);

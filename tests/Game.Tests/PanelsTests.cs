@@ -49,6 +49,8 @@ public class PanelsTests : GameTest
         Assert.Contains("TipText", Do("wait 2.5", "ls Game/Canvas/Tips"));
         Assert.DoesNotContain("TipText", Do("wait 0.6", "ls Game/Canvas/Tips"));
 
+        // The closable tip shown while a timed one counts stays until its button.
+        Do("set " + Settings + "/StopGenerrateMud off", "set " + Settings + "/StopGenerrateMud on", "wait 1");
         string closable = Do("click " + Settings + "/DesktopWallPaperButton", "wait 3.5", "ls Game/Canvas/Tips");
         Assert.Contains(Text(12), closable);
         Assert.Contains("CloseBtn", closable);
