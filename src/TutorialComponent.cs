@@ -50,10 +50,9 @@ public class TutorialComponent : MonoBehaviour, IPointerClickHandler
     /// </summary>
     public void Complete()
     {
-        onComplete?.Invoke();
-        // Cleared after the callback, so a click during the callback can still re-enter while the
-        // flag is true.
+        // Cleared before the callback, which may set this component up for the next step.
         isActive = false;
+        onComplete?.Invoke();
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -111,5 +112,22 @@ public class TutorialTests : GameTest
         Assert.Equal(2, Data.currentTutorialStep);
         Assert.Contains("TutorialOK", Do("ls Game/TutorialCanvas"));
         Assert.DoesNotContain("TutorialOK", Do("wait 1.1", "ls Game/TutorialCanvas"));
+    }
+
+    [Fact]
+    public void AStepIsDoneOnceByItsClickOrCustomEventAndOnlyWhileItIsShown()
+    {
+        var box = MonoSingleton<WoodBox>.Instance.gameObject;
+        TutorialStep Step(TutorialAction action) =>
+            new TutorialStep { animateName = "Arrow_Down_Left", targetGameObject = box, requiredAction = action };
+        var steps = new List<TutorialStep>
+            { Step(TutorialAction.LeftClick), Step(TutorialAction.LeftClick), Step(TutorialAction.Custom), Step(TutorialAction.Custom), Step(TutorialAction.Custom) };
+        Do("wait 0.5");
+        Tutorial.Setup(steps);
+        Tutorial.StartTutorial();
+
+        // Two steps on the same target: each click does one.
+        Assert.Equal(1, After("click " + Box));
+        Assert.Equal(2, After("click " + Box));
     }
 }
