@@ -28,11 +28,11 @@ public class TutorialComponent : MonoBehaviour, IPointerClickHandler
 
     public void TriggerCustomComplete()
     {
-        // Fires the step's custom event first, then the manager callback.
+        // Fires the step's custom event, whose handler in the manager moves to the next step.
         if (isActive && currentStep.requiredAction == TutorialAction.Custom)
         {
+            isActive = false;
             currentStep.InvokeCustomComplete();
-            Complete();
         }
     }
 

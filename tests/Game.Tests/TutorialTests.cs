@@ -129,5 +129,9 @@ public class TutorialTests : GameTest
         // Two steps on the same target: each click does one.
         Assert.Equal(1, After("click " + Box));
         Assert.Equal(2, After("click " + Box));
+
+        // A custom step done through its component moves one step on.
+        box.GetComponent<TutorialComponent>().TriggerCustomComplete();
+        Assert.Equal(3, Tutorial.currentStep);
     }
 }
