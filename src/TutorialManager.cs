@@ -120,9 +120,10 @@ public class TutorialManager : MonoSingleton<TutorialManager>
             comp.Setup(step, () => NextStep());
             if (step.requiredAction == TutorialAction.Custom)
             {
-                // The handler is added every time the step is shown and never removed, so showing
-                // it twice advances twice per event.
-                step.onCustomComplete += () => NextStep();
+                // Added once however often the step is shown, and removed when the step ends
+                // (NextStep, End).
+                step.onCustomComplete -= NextStep;
+                step.onCustomComplete += NextStep;
             }
             
         }
@@ -132,6 +133,7 @@ public class TutorialManager : MonoSingleton<TutorialManager>
     {
         // Runs the finish hook and moves the OK animation to the arrow before the index changes.
         // The arrow must still exist at this point.
+        steps[currentStep].onCustomComplete -= NextStep;
         steps[currentStep].onTutorialFinished?.Invoke();
         finishedOKAnimation.gameObject.SetActive(true);
         finishedOKAnimation.position = arrow.transform.position;
@@ -177,6 +179,7 @@ public class TutorialManager : MonoSingleton<TutorialManager>
         targetComponents.Clear();
         
         // End does not hide finishedOKAnimation.
+        if (currentStep >= 0 && currentStep < steps.Count) steps[currentStep].onCustomComplete -= NextStep;
         currentStep = -1;
     }
 

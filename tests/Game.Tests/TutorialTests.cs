@@ -133,5 +133,15 @@ public class TutorialTests : GameTest
         // A custom step done through its component moves one step on.
         box.GetComponent<TutorialComponent>().TriggerCustomComplete();
         Assert.Equal(3, Tutorial.currentStep);
+
+        // A custom step's event moves the tutorial only while the step is shown, once however often it was shown.
+        steps[2].InvokeCustomComplete();
+        Assert.Equal(3, Tutorial.currentStep);
+        Tutorial.StartTutorial(3);
+        steps[3].InvokeCustomComplete();
+        Assert.Equal(4, Tutorial.currentStep);
+        Tutorial.End();
+        steps[4].InvokeCustomComplete();
+        Assert.Equal(-1, Tutorial.currentStep);
     }
 }
