@@ -38,9 +38,10 @@ public class TutorialManager : MonoSingleton<TutorialManager>
     /// <param name="tutorialSteps">教程步骤列表</param>
     public void Setup(List<TutorialStep> tutorialSteps)
     {
+        // A running tutorial is ended first, so its arrow, target components and step events do
+        // not act on the new list.
+        End();
         steps = tutorialSteps;
-        // Replaces the list without ending a running tutorial, so a live arrow stays until the
-        // next step or End.
         currentStep = -1;
     }
 
