@@ -44,12 +44,13 @@ public class UINew : MonoBehaviour, IPointerEnterHandler
     }
 
     /// <summary>
-    /// A marker that was clicked is hidden when disabled, so it does not appear again when the page
-    /// reopens.
+    /// A marker that was clicked is hidden when its page closes, so it does not appear again when the
+    /// page reopens. SetActive is refused while the page deactivates, so the hide is invoked for just
+    /// after; a marker that hid itself needs none.
     /// </summary>
     private void OnDisable()
     {
-        if(isClickedNew)
-            InvisibleNew();
+        if(isClickedNew && gameObject.activeSelf)
+            Invoke(nameof(InvisibleNew), 0);
     }
 }
