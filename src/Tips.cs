@@ -78,10 +78,12 @@ public class Tips : MonoSingleton<Tips>
     }
 
     /// <summary>
-    /// Dismissable tip: the close button shows at once and the timer is not started.
+    /// Dismissable tip: the close button shows at once and the timer of an earlier timed tip is
+    /// stopped.
     /// </summary>
     public void ShowTip(string tipText)
     {
+        _isShowingWithTime = false;
         t_recttransform.gameObject.SetActive(true);
         closebtn_button.gameObject.SetActive(true);
         tipToggle.gameObject.SetActive(false);
@@ -105,10 +107,12 @@ public class Tips : MonoSingleton<Tips>
             // This overwrites the public showTime, so the inspector value only matters until the
             // first timed tip.
             showTime = time;
+            _timer = 0;
             _isShowingWithTime = true;
             return;
         }
 
+        _isShowingWithTime = false;
         StartCoroutine(ShowCloseBtn(time));
     }
     
@@ -119,11 +123,12 @@ public class Tips : MonoSingleton<Tips>
     /// </summary>
     public void ShowTip(string tipText, string toggleText, float showCloseDuration, UnityAction<bool> callback = null)
     {
+        _isShowingWithTime = false;
         t_recttransform.gameObject.SetActive(true);
         closebtn_button.gameObject.SetActive(false);
         tipToggle.gameObject.SetActive(false);
         tipToggle.onValueChanged.RemoveAllListeners();
-        tipToggle.onValueChanged.AddListener(callback);
+        if (callback != null) tipToggle.onValueChanged.AddListener(callback);
         tipToggle.isOn = false;
         
         
@@ -146,11 +151,12 @@ public class Tips : MonoSingleton<Tips>
     {
         yield return new WaitForSeconds(showDuration);
         
+        _isShowingWithTime = false;
         t_recttransform.gameObject.SetActive(true);
         closebtn_button.gameObject.SetActive(false);
         tipToggle.gameObject.SetActive(false);
         tipToggle.onValueChanged.RemoveAllListeners();
-        tipToggle.onValueChanged.AddListener(callback);
+        if (callback != null) tipToggle.onValueChanged.AddListener(callback);
         tipToggle.isOn = false;
         
         

@@ -28,11 +28,11 @@ public class TutorialComponent : MonoBehaviour, IPointerClickHandler
 
     public void TriggerCustomComplete()
     {
-        // Fires the step's custom event first, then the manager callback.
+        // Fires the step's custom event, whose handler in the manager moves to the next step.
         if (isActive && currentStep.requiredAction == TutorialAction.Custom)
         {
+            isActive = false;
             currentStep.InvokeCustomComplete();
-            Complete();
         }
     }
 
@@ -50,10 +50,9 @@ public class TutorialComponent : MonoBehaviour, IPointerClickHandler
     /// </summary>
     public void Complete()
     {
-        onComplete?.Invoke();
-        // Cleared after the callback, so a click during the callback can still re-enter while the
-        // flag is true.
+        // Cleared before the callback, which may set this component up for the next step.
         isActive = false;
+        onComplete?.Invoke();
     }
 
     /// <summary>

@@ -38,9 +38,10 @@ public class TutorialManager : MonoSingleton<TutorialManager>
     /// <param name="tutorialSteps">教程步骤列表</param>
     public void Setup(List<TutorialStep> tutorialSteps)
     {
+        // A running tutorial is ended first, so its arrow, target components and step events do
+        // not act on the new list.
+        End();
         steps = tutorialSteps;
-        // Replaces the list without ending a running tutorial, so a live arrow stays until the
-        // next step or End.
         currentStep = -1;
     }
 
@@ -120,9 +121,10 @@ public class TutorialManager : MonoSingleton<TutorialManager>
             comp.Setup(step, () => NextStep());
             if (step.requiredAction == TutorialAction.Custom)
             {
-                // The handler is added every time the step is shown and never removed, so showing
-                // it twice advances twice per event.
-                step.onCustomComplete += () => NextStep();
+                // Added once however often the step is shown, and removed when the step ends
+                // (NextStep, End).
+                step.onCustomComplete -= NextStep;
+                step.onCustomComplete += NextStep;
             }
             
         }
@@ -132,6 +134,7 @@ public class TutorialManager : MonoSingleton<TutorialManager>
     {
         // Runs the finish hook and moves the OK animation to the arrow before the index changes.
         // The arrow must still exist at this point.
+        steps[currentStep].onCustomComplete -= NextStep;
         steps[currentStep].onTutorialFinished?.Invoke();
         finishedOKAnimation.gameObject.SetActive(true);
         finishedOKAnimation.position = arrow.transform.position;
@@ -177,6 +180,7 @@ public class TutorialManager : MonoSingleton<TutorialManager>
         targetComponents.Clear();
         
         // End does not hide finishedOKAnimation.
+        if (currentStep >= 0 && currentStep < steps.Count) steps[currentStep].onCustomComplete -= NextStep;
         currentStep = -1;
     }
 

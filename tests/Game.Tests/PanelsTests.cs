@@ -44,13 +44,21 @@ public class PanelsTests : GameTest
         string timed = Do("set " + Settings + "/StopGenerrateMud on", "ls Game/Canvas/Tips");
         Assert.Contains(Text(81), timed);
         Assert.DoesNotContain("NeverShow", timed);
+        // Shown again before it hides, the timed tip counts its time from the start.
+        Do("wait 2", "set " + Settings + "/StopGenerrateMud off", "set " + Settings + "/StopGenerrateMud on");
         Assert.Contains("TipText", Do("wait 2.5", "ls Game/Canvas/Tips"));
         Assert.DoesNotContain("TipText", Do("wait 0.6", "ls Game/Canvas/Tips"));
 
+        // The closable tip shown while a timed one counts stays until its button.
+        Do("set " + Settings + "/StopGenerrateMud off", "set " + Settings + "/StopGenerrateMud on", "wait 1");
         string closable = Do("click " + Settings + "/DesktopWallPaperButton", "wait 3.5", "ls Game/Canvas/Tips");
         Assert.Contains(Text(12), closable);
         Assert.Contains("CloseBtn", closable);
         Assert.DoesNotContain("TipText", Do("click Game/Canvas/Tips/T/CloseBtn", "ls Game/Canvas/Tips"));
+
+        // A toggle tip with no callback shows its text and a toggle that can be ticked.
+        Tip.ShowTip("No callback", "Never", 0.1f);
+        Assert.Contains("toggle=on", Do("wait 0.2", "set Game/Canvas/Tips/T/NeverShow on", "ls Game/Canvas/Tips"));
     }
 
     [Fact]
