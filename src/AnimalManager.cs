@@ -20,6 +20,9 @@ public class AnimalManager : MonoSingleton<AnimalManager>
     
     // 记录每种动物的存活时间，用于判定清理
     private List<AnimalInstance> activeAnimals = new List<AnimalInstance>();
+
+    // Animals fading out after DespawnAnimal, until their release after the fade
+    private List<AnimalInstance> fadingAnimals = new List<AnimalInstance>();
     
     /// <summary>
     /// despawnCoroutine holds the post-fade release coroutine, not the lifetime timer. The timer is
@@ -282,6 +285,7 @@ public class AnimalManager : MonoSingleton<AnimalManager>
             
             // 等待淡出动画完成后释放动物
             instance.despawnCoroutine = StartCoroutine(ReleaseAnimalAfterFade(instance.animal));
+            fadingAnimals.Add(instance);
         }
     }
     
@@ -293,6 +297,7 @@ public class AnimalManager : MonoSingleton<AnimalManager>
         
         // 释放动物
         MonoSingleton<AnimalPool>.Instance.ReleaseAnimal(animal);
+        fadingAnimals.RemoveAll(inst => inst.animal == animal);
     }
 
     Vector3 GetRandomSpawnPosition()
@@ -401,12 +406,13 @@ public class AnimalManager : MonoSingleton<AnimalManager>
     public void ReleaseAnimalDirectly(AnimalBase animal)
     {
         // 从活动列表中找到这个动物的实例
-        AnimalInstance instance = activeAnimals.Find(inst => inst.animal == animal);
+        AnimalInstance instance = activeAnimals.Find(inst => inst.animal == animal) ?? fadingAnimals.Find(inst => inst.animal == animal);
         // Matched by reference. An animal that isn't tracked is still returned to the pool below.
         if (instance != null)
         {
             // 从活动列表中移除
-            activeAnimals.Remove(instance);
+            bool wasActive = activeAnimals.Remove(instance);
+            fadingAnimals.Remove(instance);
             
             // 如果有正在进行的DespawnAnimalCoroutine，停止它
             if (instance.despawnCoroutine != null)
@@ -417,8 +423,8 @@ public class AnimalManager : MonoSingleton<AnimalManager>
                 instance.despawnCoroutine = null;
             }
             
-            // 减少动物数量计数
-            if (currentAnimalCount.ContainsKey(instance.animalName))
+            // 减少动物数量计数 (a fading animal was already counted off by DespawnAnimal)
+            if (wasActive && currentAnimalCount.ContainsKey(instance.animalName))
             {
                 currentAnimalCount[instance.animalName] = Mathf.Max(0, currentAnimalCount[instance.animalName] - 1);
             }

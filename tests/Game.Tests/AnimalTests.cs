@@ -280,7 +280,16 @@ public class AnimalTests : GameTest
         OpenPanel();
         Assert.Contains("Toggle6 (960, 540): toggle=on", Do("ls Game/Canvas/AnimalPanel"));
         Do("set Game/Canvas/AnimalPanel/Toggle6 off", "click Game/Canvas/AnimalPanel/Close", "click Game/Canvas/GameUI/Close");
-        Assert.Equal(AnimalType.Frog, WaitFor(a => true, 130f).animalType);
+        frog = WaitFor(a => true, 130f);
+        Assert.Equal(AnimalType.Frog, frog.animalType);
+
+        // Released at once while it fades out and handed out again, it is not released a second time as the fade ends.
+        OpenPanel();
+        Do("set Game/Canvas/AnimalPanel/Toggle6 on", "wait 0.5");
+        AnimalManager.Instance.ReleaseAnimalDirectly(frog);
+        Assert.Same(frog, AnimalPool.Instance.SpawnAnimal(frog, frog.transform.position));
+        Do("wait 1");
+        Assert.True(frog.gameObject.activeSelf);
     }
 
     [Fact]
