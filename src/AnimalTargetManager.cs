@@ -135,9 +135,10 @@ public class AnimalTargetManager : MonoSingleton<AnimalTargetManager>
         }
 
         AnimalStayPoint selectedPoint = availablePoints[Random.Range(0, availablePoints.Count)];
+        // The same type GetAvailableStayPoints filtered the points by.
         AnimalStayPoint.StayPointType targetType = preferTop
             ? AnimalStayPoint.StayPointType.Top
-            : AnimalStayPoint.StayPointType.Inside;
+            : GetStayPointTypeForAnimal(animalType);
 
         StayRectArea selectedArea;
         Vector3 pos = selectedPoint.GetRandomPosition(targetType, out selectedArea);

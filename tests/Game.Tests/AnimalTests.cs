@@ -130,6 +130,8 @@ public class AnimalTests : GameTest
 
         Assert.True(landed);
         Assert.InRange(left - arrived, 59f, 123f);
+        // A bird's target without preferring the top is still on the top, where the points were chosen for it.
+        Assert.True(OnFenceArea(AnimalTargetManager.Instance.GetRandomTargetPosition(AnimalType.Bird, false), AnimalStayPoint.StayPointType.Top));
     }
 
     [Fact]
