@@ -161,7 +161,17 @@ public class PriorityQueue<TElement, TPriority> : IEnumerable<TElement>
     {
         int lastIndex = _heap.Count - 1;
         // 更新被移除元素的索引记录
-        _elementIndices.Remove(_heap[index].Element);
+        TElement element = _heap[index].Element;
+        _elementIndices.Remove(element);
+        // With duplicates, a copy that remains keeps the element's entry (moves and swaps below keep it current).
+        for (int i = 0; AllowDuplicates && i <= lastIndex; i++)
+        {
+            if (i != index && _elementIndices.Comparer.Equals(_heap[i].Element, element))
+            {
+                _elementIndices[element] = i;
+                break;
+            }
+        }
         
         if (index == lastIndex)
         {

@@ -13,7 +13,7 @@ using Z.UI;
 /// <summary>
 /// Issue 4: the maker's framework. Pages find their parts by name (Z.UI.UIReferenceComponent),
 /// lists draw an item per entry (Z.UI.ListView), texts come from the localization table in the
-/// chosen language (Z.Core.Localization, Z.Data).
+/// chosen language (Z.Core.Localization, Z.Data). Then the shared object pool and priority queue.
 /// </summary>
 public class FrameworkTests : GameTest
 {
@@ -161,5 +161,19 @@ public class FrameworkTests : GameTest
         Assert.Contains("Error: SettingPage: no Nothing_Button below it", Log.ToString());
         // The page's own object is not one of its parts.
         Assert.Null(page.GetUI<UIReferenceComponent>("SettingPage_UIReferenceComponent"));
+    }
+
+    [Fact]
+    public void AQueueWithDuplicatesStillHoldsAnElementWhileACopyOfItRemains()
+    {
+        var queue = new PriorityQueue<string, int>(allowDuplicates: true);
+        queue.Enqueue("a", 1);
+        queue.Enqueue("b", 2);
+        queue.Enqueue("a", 3);
+        queue.Enqueue("c", 4);
+        Assert.Equal("a", queue.Dequeue());
+        Assert.True(queue.Contains("a"));
+        queue.UpdatePriority("a", 0);
+        Assert.Equal(new[] { "a", "b", "c" }, queue);
     }
 }
