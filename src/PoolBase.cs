@@ -80,10 +80,11 @@ public class PoolBase<T> where T : MonoBehaviour, IReusableObject
         }
         else
         {
-            // When the pool is full and nothing is idle, the first child is recycled and handed
-            // out again. Its OnRecycle runs before OnSpawn, and _activeCount stays the same
-            // overall: 50 of 50 active stays 50.
-            obj = _poolParent.GetChild(0).GetComponent<T>();
+            // When the pool is full and nothing is idle, the first pooled object under the parent
+            // (other children of a shared parent are passed over) is recycled and handed out
+            // again. Its OnRecycle runs before OnSpawn, and _activeCount stays the same overall:
+            // 50 of 50 active stays 50.
+            obj = _poolParent.GetComponentInChildren<T>();
             ReleaseObject(obj);
             // The queue was empty in this branch, so this returns the object just released.
             obj = _availableObjects.Dequeue();

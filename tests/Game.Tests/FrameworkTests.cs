@@ -176,4 +176,15 @@ public class FrameworkTests : GameTest
         queue.UpdatePriority("a", 0);
         Assert.Equal(new[] { "a", "b", "c" }, queue);
     }
+
+    [Fact]
+    public void AFullPoolOnAParentSharedWithAnotherObjectHandsOutItsOwnObjectAgain()
+    {
+        var shared = new GameObject("Shared");
+        new GameObject("Other").transform.SetParent(shared.transform);
+        var pool = new PoolBase<Coin>(CoinPool.Instance.coinPrefab, 0, 2, shared.transform);
+        Coin coin = pool.GetObject(Vector3.zero);
+        Assert.Same(coin, pool.GetObject(Vector3.zero));
+        Assert.Equal(1, pool.ActiveCount);
+    }
 }
