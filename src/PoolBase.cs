@@ -127,8 +127,9 @@ public class PoolBase<T> where T : MonoBehaviour, IReusableObject
     /// </summary>
     public virtual void ClearPool()
     {
-        // Only idle, queued objects are destroyed; handed-out objects are left in place. Destroy
-        // takes effect at frame end, so childCount drops only then.
+        // Only idle, queued objects are destroyed; handed-out objects are left in place and stay
+        // counted as active until released. Destroy takes effect at frame end, so childCount drops
+        // only then.
         while (_availableObjects.Count > 0)
         {
             T obj = _availableObjects.Dequeue();
@@ -137,7 +138,6 @@ public class PoolBase<T> where T : MonoBehaviour, IReusableObject
                 UnityEngine.Object.Destroy(obj.gameObject);
             }
         }
-        _activeCount = 0;
     }
     
     /// <summary>
