@@ -443,9 +443,9 @@ public class AnimalManager : MonoSingleton<AnimalManager>
         float groundHeight = 0f;
         if (m_GroundBoxCollider)
         {
-            // Half the collider height scaled by localScale.y. Bounds height 2, scale 1 and ground
-            // y = -3 give -3 + 1 = -2.
-            groundHeight = m_GroundBoxCollider.bounds.size.y * GroundTransform.localScale.y / 2;
+            // Half the collider height; bounds are in world space, so the scale is already in it.
+            // Bounds height 2 and ground y = -3 give -3 + 1 = -2.
+            groundHeight = m_GroundBoxCollider.bounds.size.y / 2;
         }
 
         // 计算有效高度（基础Y坐标 + 高度的一半）
