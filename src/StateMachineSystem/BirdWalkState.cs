@@ -324,11 +324,16 @@ namespace StateMachineSystem
         /// </summary>
         public void OnTriggerExit2D(Collider2D collision)
         {
+            // Only leaving the landing object OnTriggerEnter2D saved counts; the triggers it ignores
+            // (mushrooms, coins, the ground, other animals) leave IsInObject as it is.
+            if (collision.gameObject != currentCollidedObject)
+            {
+                return;
+            }
+
             // Reset animal's IsInObject property
             if (stateMachine.Current != null)
             {
-                // There is no filtering here, so leaving any trigger, including ones Enter
-                // ignores, clears IsInObject.
                 stateMachine.Current.IsInObject = false;
             }
         }
