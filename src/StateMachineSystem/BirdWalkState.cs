@@ -330,6 +330,8 @@ namespace StateMachineSystem
             {
                 return;
             }
+            // Once left, it is no longer the object a later arrival hands to the state machine.
+            currentCollidedObject = null;
 
             // Reset animal's IsInObject property
             if (stateMachine.Current != null)
