@@ -164,8 +164,9 @@ public class SceneEffectController : MonoBehaviour
 
         foreach (var sceneEffect in sceneEffectGroup)
         {
-            // Night-only groups are frozen during the day; their timers do not advance.
-            if (sceneEffect.isOnlyPlayAtNight && !MonoSingleton<Garden>.Instance.IsAtNight())
+            // Night-only groups are frozen during the day; their timers do not advance, except that
+            // a run still playing when day comes goes on to its end.
+            if (sceneEffect.isOnlyPlayAtNight && !MonoSingleton<Garden>.Instance.IsAtNight() && !sceneEffect.isPlaying)
                 continue;
 
             sceneEffect.effectTimer += Time.deltaTime;

@@ -228,6 +228,11 @@ public class WeatherTests : GameTest
 
         Assert.True(WaitFor(() => Effects.isEffectPlaying(EffectEnum.Firefly), 300));
         Assert.Contains("particles=", Do("ls Game/World/Garden/SceneEffects/FlyFires(Clone)"));
+        // Day comes while they play: they still end on time.
+        Do("click " + Settings + "TimeChangeButton", "wait 3");
+        Assert.False(Garden.Instance.IsAtNight());
+        Assert.True(WaitFor(() => !firefly.isPlaying, 65));
+        Assert.False(Effects.isEffectPlaying(EffectEnum.Firefly));
         Assert.True(WaitFor(() => !tyndall.isColdDowning, 65));
     }
 
