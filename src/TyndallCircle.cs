@@ -8,7 +8,8 @@ public class TyndallCircle : SceneEffect
 {
     public ParticleSystem tyndallCircleParticles;
     /// <summary>
-    /// Only up to five live particles are recolored; GetParticles fills at most the buffer length.
+    /// Live particles for recoloring; GetParticles fills at most the buffer length, so
+    /// SetEffectColor grows it until every live particle fits.
     /// </summary>
     private ParticleSystem.Particle[] _currentParticles = new ParticleSystem.Particle[5];
 
@@ -41,6 +42,11 @@ public class TyndallCircle : SceneEffect
     {
         // 获取当前现有的粒子
         int particleCount = tyndallCircleParticles.GetParticles(_currentParticles);
+        while (particleCount == _currentParticles.Length)
+        {
+            _currentParticles = new ParticleSystem.Particle[_currentParticles.Length * 2];
+            particleCount = tyndallCircleParticles.GetParticles(_currentParticles);
+        }
 
         // 更新每个粒子的颜色
         for (int i = 0; i < particleCount; i++)

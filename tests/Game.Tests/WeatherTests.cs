@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -223,6 +224,11 @@ public class WeatherTests : GameTest
         Assert.True(WaitFor(() => Effects.isEffectPlaying(EffectEnum.Tyndall), 300));
         Assert.True(tyndall.isPlaying);
         Assert.Contains("particles=", Do("ls Game/World/Garden/SceneEffects/TyndallCircle(Clone)"));
+        // The new time's colour reaches the circle's live particles without thinning them out.
+        Do("click " + Settings + "TimeChangeButton", "wait 2.2");
+        string circle = Do("ls Game/World/Garden/SceneEffects/TyndallCircle(Clone)");
+        Assert.True(int.Parse(Regex.Match(circle, @"particles=(\d+)").Groups[1].Value) > 15, circle);
+        Do("click " + Settings + "TimeChangeButton", "wait 3");
         Assert.True(WaitFor(() => tyndall.isColdDowning, 65));
         Assert.False(Effects.isEffectPlaying(EffectEnum.Tyndall));
 
