@@ -71,8 +71,8 @@ public class WeatherEffectController : MonoSingleton<WeatherEffectController>
 
     private void Start()
     {
-        // The pool is built from inspector flags before loading, so the save can then only remove
-        // entries through RemoveFromRandomPool.
+        // The pool is built from inspector flags before loading; the save then removes or adds
+        // entries to match its own flags.
         SetRandomWeatherInterval();
         ResolutionScaleAdapter();
         InitRandomWeatherPoolData();
@@ -124,6 +124,10 @@ public class WeatherEffectController : MonoSingleton<WeatherEffectController>
                     if (!weatherData.isInRandomPool)
                     {
                         RemoveFromRandomPool(weatherData.weatherType, false);
+                    }
+                    else if (!randomWeatherPool.Contains(weatherData.weatherType))
+                    {
+                        randomWeatherPool.Add(weatherData.weatherType);
                     }
                 }
             }

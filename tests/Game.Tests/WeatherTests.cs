@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -49,6 +50,16 @@ public class WeatherTests : GameTest
         Do("wait 3.5");
         Assert.Empty(Playing());
         Assert.True(WaitFor(() => Playing().Length > 0, 20));
+
+        // Snow left out of the pool in the inspector, added by the player, is drawn after a restart
+        // (the start's pool build and load run again with its inspector flag off).
+        Do("click " + Panel + "Rain/Rain_Icon", "click " + Panel + "Snow/Snow_Icon");
+        Restart();
+        Weather.weatherEffects.Find(w => w.weatherType == EffectEnum.Snow).isInRandomPool = false;
+        var hidden = BindingFlags.Instance | BindingFlags.NonPublic;
+        typeof(WeatherEffectController).GetMethod("InitRandomWeatherPoolData", hidden).Invoke(Weather, null);
+        typeof(WeatherEffectController).GetMethod("OnLoaded", hidden).Invoke(Weather, new object[] { SaveManager.Instance.gameData });
+        Assert.True(WaitFor(() => Weather.IsPlaying(EffectEnum.Snow), 60));
     }
 
     [Fact]
