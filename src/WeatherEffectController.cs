@@ -168,8 +168,9 @@ public class WeatherEffectController : MonoSingleton<WeatherEffectController>
         switch (type)
         {
             case WallPaperType.None:
-                // Only stops weather when the change leaves weather blocked; otherwise leaving
-                // wallpaper mode changes nothing.
+            case WallPaperType.Wallpaper:
+                // Only stops weather when the change leaves weather blocked; otherwise the change
+                // does nothing here.
                 if (!CanPlayWeather())
                 {
                     EffectEnum stoppedWeather = currentWeather;
@@ -177,7 +178,6 @@ public class WeatherEffectController : MonoSingleton<WeatherEffectController>
                     OnWeatherStop?.Invoke(stoppedWeather);
                 }
                 break;
-            case WallPaperType.Wallpaper:
             case WallPaperType.BorderlessFullScreen:
                 break;
         }

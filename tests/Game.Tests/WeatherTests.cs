@@ -79,6 +79,13 @@ public class WeatherTests : GameTest
         FullScreen();
         Assert.Empty(Playing());
         Assert.Equal(WallPaperType.None, WindowController.Instance.currentWallPaperType);
+
+        // So does going from full screen to the desktop wallpaper.
+        FullScreen();
+        Assert.True(WaitFor(() => Playing().Length > 0, 20));
+        Do("click " + Settings + "DesktopWallPaperButton", "wait 0.5");
+        Assert.Equal(WallPaperType.Wallpaper, WindowController.Instance.currentWallPaperType);
+        Assert.Empty(Playing());
     }
 
     [Fact]
