@@ -822,13 +822,19 @@ public class WeatherUIController : MonoBehaviour,IBeginDragHandler, IDragHandler
     }
     
     /// <summary>
-    /// Deactivating the object stops its running coroutines, so CloseTyndallEffectSmooth never
-    /// reaches the line that clears its flag. The flag is cleared here so the next refresh reads
-    /// live state again.
+    /// Deactivating the object stops its running coroutines, so CloseTyndallEffectSmooth and the
+    /// firefly fades never reach the lines that clear their flags (and, for the fireflies, save).
+    /// The flags are cleared here so the next refresh reads live state again, and a cut firefly
+    /// fade saves here.
     /// </summary>
     private void OnDisable()
     {
         gameObject.SetActive(false);
         isTyndallTransitioning = false; // 重置过渡状态
+        if (isFireflyTransitioning)
+        {
+            isFireflyTransitioning = false;
+            MonoSingleton<Garden>.Instance.SceneEffectController.OnSave();
+        }
     }
 }

@@ -289,5 +289,14 @@ public class WeatherTests : GameTest
 
         Do("click " + Panel + "FireFlyOnce", "wait 1");
         Assert.False(Effects.isEffectPlaying(EffectEnum.Firefly));
+
+        // Focus lost during a fade hides the panel: a stop is still saved, and after a cut start
+        // the icons shown again follow the live state.
+        Do("click " + Panel + "FireFlyOnce", "wait 3", "click " + Panel + "FireFlyOnce", "mouse -10 -10", "click");
+        Assert.False(SaveManager.Instance.gameData.sceneEffectSaveData["Firefly"].isPlaying);
+        Do("click " + Settings + "WeatherButton", "click " + Panel + "FireFlyStartAndStop", "mouse -10 -10", "click", "wait 3",
+            "click " + Settings + "WeatherButton");
+        Assert.Contains("image=FireFlyStartAndStop_" + (Effects.isEffectPlaying(EffectEnum.Firefly) ? "On" : "Off"),
+            Do("ls " + Panel + "FireFlyStartAndStop"));
     }
 }
