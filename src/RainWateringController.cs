@@ -19,9 +19,8 @@ public class RainWateringController : MonoBehaviour
             LogManager.Log("RainWateringController: 订阅天气事件.");
         }
 
-        // Catches rain that was already falling before subscribing. This line uses Instance
-        // without the null check above.
-        if (MonoSingleton<WeatherEffectController>.Instance.IsPlaying(EffectEnum.Rain))
+        // Catches rain that was already falling before subscribing.
+        if (MonoSingleton<WeatherEffectController>.Instance != null && MonoSingleton<WeatherEffectController>.Instance.IsPlaying(EffectEnum.Rain))
             OnWeatherStart(EffectEnum.Rain);
     }
 
