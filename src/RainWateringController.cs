@@ -88,5 +88,10 @@ public class RainWateringController : MonoBehaviour
     {
         if (rainWateringCoroutine != null)
             StopCoroutine(rainWateringCoroutine);
+        if (MonoSingleton<WeatherEffectController>.Instance != null)
+        {
+            MonoSingleton<WeatherEffectController>.Instance.OnWeatherStart -= OnWeatherStart;
+            MonoSingleton<WeatherEffectController>.Instance.OnWeatherStop -= OnWeatherStop;
+        }
     }
 }
