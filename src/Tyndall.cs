@@ -42,6 +42,8 @@ public class Tyndall : SceneEffect
 
     public override void PlayEffect()
     {
+        // A fade still running either way is stopped first, so only one coroutine writes the color.
+        StopAllCoroutines();
         StartCoroutine(SmoothShowTyndall(Random.Range(minShowDuration,maxShowDuration)));
         // The offset is rerolled after the fade starts, so each play takes a new drift path; the
         // fade does not read it.
@@ -60,6 +62,7 @@ public class Tyndall : SceneEffect
     public override void StopEffect()
     {
         // The fade-out takes a fresh random duration, independent of the one used for the fade-in.
+        StopAllCoroutines();
         StartCoroutine(SmoothCloseTyndall(Random.Range(minShowDuration,maxShowDuration)));
     }
 
