@@ -58,5 +58,11 @@ public class WallPaper : MonoBehaviour
         _targetTexture = sprite.texture;
         _wallpaperMaterial.SetTexture(SecondTex, _targetTexture);
     }
+
+    private void OnDestroy()
+    {
+        // The material instance made in Awake belongs to this layer alone, so it goes with it.
+        Destroy(_wallpaperMaterial);
+    }
     
 }
