@@ -137,10 +137,10 @@ public class WeatherUIController : MonoBehaviour,IBeginDragHandler, IDragHandler
 
     private void OnEffectPlayStart(EffectEnum effectEnum)
     {
-        // Both the start and end events clear the light-beam transition flag, whichever effect
-        // raised the event. The event itself means the fade has finished, so the local playing
-        // flags below can take the controller's live state again.
-        isTyndallTransitioning = false; //重置过渡状态
+        // Both the start and end events of the light beam clear its transition flag. The event
+        // itself means the fade has finished, so the local playing flags below can take the
+        // controller's live state again.
+        if (effectEnum == EffectEnum.Tyndall) isTyndallTransitioning = false; //重置过渡状态
         if (effectEnum == EffectEnum.Firefly)
         {
             isFireflyPlaying = MonoSingleton<Garden>.Instance.SceneEffectController.isEffectPlaying(EffectEnum.Firefly);
@@ -163,7 +163,7 @@ public class WeatherUIController : MonoBehaviour,IBeginDragHandler, IDragHandler
     /// </summary>
     private void OnEffectPlayEnd(EffectEnum effectEnum)
     {
-        isTyndallTransitioning = false; //重置过渡状态
+        if (effectEnum == EffectEnum.Tyndall) isTyndallTransitioning = false; //重置过渡状态
         if (effectEnum == EffectEnum.Firefly)
         {
             isFireflyPlaying = MonoSingleton<Garden>.Instance.SceneEffectController.isEffectPlaying(EffectEnum.Firefly);
