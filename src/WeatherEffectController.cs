@@ -71,8 +71,8 @@ public class WeatherEffectController : MonoSingleton<WeatherEffectController>
 
     private void Start()
     {
-        // The pool is built from inspector flags before loading, so the save can then only remove
-        // entries through RemoveFromRandomPool.
+        // The pool is built from inspector flags before loading; the save then removes or adds
+        // entries to match its own flags.
         SetRandomWeatherInterval();
         ResolutionScaleAdapter();
         InitRandomWeatherPoolData();
@@ -125,6 +125,10 @@ public class WeatherEffectController : MonoSingleton<WeatherEffectController>
                     {
                         RemoveFromRandomPool(weatherData.weatherType, false);
                     }
+                    else if (!randomWeatherPool.Contains(weatherData.weatherType))
+                    {
+                        randomWeatherPool.Add(weatherData.weatherType);
+                    }
                 }
             }
         }
@@ -164,8 +168,9 @@ public class WeatherEffectController : MonoSingleton<WeatherEffectController>
         switch (type)
         {
             case WallPaperType.None:
-                // Only stops weather when the change leaves weather blocked; otherwise leaving
-                // wallpaper mode changes nothing.
+            case WallPaperType.Wallpaper:
+                // Only stops weather when the change leaves weather blocked; otherwise the change
+                // does nothing here.
                 if (!CanPlayWeather())
                 {
                     EffectEnum stoppedWeather = currentWeather;
@@ -173,7 +178,6 @@ public class WeatherEffectController : MonoSingleton<WeatherEffectController>
                     OnWeatherStop?.Invoke(stoppedWeather);
                 }
                 break;
-            case WallPaperType.Wallpaper:
             case WallPaperType.BorderlessFullScreen:
                 break;
         }

@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -48,6 +50,16 @@ public class WeatherTests : GameTest
         Do("wait 3.5");
         Assert.Empty(Playing());
         Assert.True(WaitFor(() => Playing().Length > 0, 20));
+
+        // Snow left out of the pool in the inspector, added by the player, is drawn after a restart
+        // (the start's pool build and load run again with its inspector flag off).
+        Do("click " + Panel + "Rain/Rain_Icon", "click " + Panel + "Snow/Snow_Icon");
+        Restart();
+        Weather.weatherEffects.Find(w => w.weatherType == EffectEnum.Snow).isInRandomPool = false;
+        var hidden = BindingFlags.Instance | BindingFlags.NonPublic;
+        typeof(WeatherEffectController).GetMethod("InitRandomWeatherPoolData", hidden).Invoke(Weather, null);
+        typeof(WeatherEffectController).GetMethod("OnLoaded", hidden).Invoke(Weather, new object[] { SaveManager.Instance.gameData });
+        Assert.True(WaitFor(() => Weather.IsPlaying(EffectEnum.Snow), 60));
     }
 
     [Fact]
@@ -67,6 +79,13 @@ public class WeatherTests : GameTest
         FullScreen();
         Assert.Empty(Playing());
         Assert.Equal(WallPaperType.None, WindowController.Instance.currentWallPaperType);
+
+        // So does going from full screen to the desktop wallpaper.
+        FullScreen();
+        Assert.True(WaitFor(() => Playing().Length > 0, 20));
+        Do("click " + Settings + "DesktopWallPaperButton", "wait 0.5");
+        Assert.Equal(WallPaperType.Wallpaper, WindowController.Instance.currentWallPaperType);
+        Assert.Empty(Playing());
     }
 
     [Fact]
@@ -223,11 +242,21 @@ public class WeatherTests : GameTest
         Assert.True(WaitFor(() => Effects.isEffectPlaying(EffectEnum.Tyndall), 300));
         Assert.True(tyndall.isPlaying);
         Assert.Contains("particles=", Do("ls Game/World/Garden/SceneEffects/TyndallCircle(Clone)"));
+        // The new time's colour reaches the circle's live particles without thinning them out.
+        Do("click " + Settings + "TimeChangeButton", "wait 2.2");
+        string circle = Do("ls Game/World/Garden/SceneEffects/TyndallCircle(Clone)");
+        Assert.True(int.Parse(Regex.Match(circle, @"particles=(\d+)").Groups[1].Value) > 15, circle);
+        Do("click " + Settings + "TimeChangeButton", "wait 3");
         Assert.True(WaitFor(() => tyndall.isColdDowning, 65));
         Assert.False(Effects.isEffectPlaying(EffectEnum.Tyndall));
 
         Assert.True(WaitFor(() => Effects.isEffectPlaying(EffectEnum.Firefly), 300));
         Assert.Contains("particles=", Do("ls Game/World/Garden/SceneEffects/FlyFires(Clone)"));
+        // Day comes while they play: they still end on time.
+        Do("click " + Settings + "TimeChangeButton", "wait 3");
+        Assert.False(Garden.Instance.IsAtNight());
+        Assert.True(WaitFor(() => !firefly.isPlaying, 65));
+        Assert.False(Effects.isEffectPlaying(EffectEnum.Firefly));
         Assert.True(WaitFor(() => !tyndall.isColdDowning, 65));
     }
 
@@ -260,5 +289,14 @@ public class WeatherTests : GameTest
 
         Do("click " + Panel + "FireFlyOnce", "wait 1");
         Assert.False(Effects.isEffectPlaying(EffectEnum.Firefly));
+
+        // Focus lost during a fade hides the panel: a stop is still saved, and after a cut start
+        // the icons shown again follow the live state.
+        Do("click " + Panel + "FireFlyOnce", "wait 3", "click " + Panel + "FireFlyOnce", "mouse -10 -10", "click");
+        Assert.False(SaveManager.Instance.gameData.sceneEffectSaveData["Firefly"].isPlaying);
+        Do("click " + Settings + "WeatherButton", "click " + Panel + "FireFlyStartAndStop", "mouse -10 -10", "click", "wait 3",
+            "click " + Settings + "WeatherButton");
+        Assert.Contains("image=FireFlyStartAndStop_" + (Effects.isEffectPlaying(EffectEnum.Firefly) ? "On" : "Off"),
+            Do("ls " + Panel + "FireFlyStartAndStop"));
     }
 }
