@@ -19,10 +19,10 @@ public class MushroomEffect : MonoBehaviour
     /// <summary>
     /// 冒蘑菇光效动画
     /// </summary>
-    private static readonly int Property = Animator.StringToHash("1Level_moundup");
-    private static readonly int Property1 = Animator.StringToHash("2Level_moundup");
-    private static readonly int Property2 = Animator.StringToHash("3Level_moundup");
-    private static readonly int Property3 = Animator.StringToHash("4Level_moundup");
+    private static readonly int MoundUpLevel1 = Animator.StringToHash("1Level_moundup");
+    private static readonly int MoundUpLevel2 = Animator.StringToHash("2Level_moundup");
+    private static readonly int MoundUpLevel3 = Animator.StringToHash("3Level_moundup");
+    private static readonly int MoundUpLevel4 = Animator.StringToHash("4Level_moundup");
 
     /// <summary>
     /// 光效图Layer
@@ -68,20 +68,20 @@ public class MushroomEffect : MonoBehaviour
         switch (rarity)
         {
             case MushRoomRarity.Normal:
-                _effectAnimator.SetTrigger(Property);
+                _effectAnimator.SetTrigger(MoundUpLevel1);
                 break;
             case MushRoomRarity.Rarity:
-                _effectAnimator.SetTrigger(Property1);
+                _effectAnimator.SetTrigger(MoundUpLevel2);
                 break;
             case MushRoomRarity.Epic:
-                _effectAnimator.SetTrigger(Property2);
+                _effectAnimator.SetTrigger(MoundUpLevel3);
                 break;
             case MushRoomRarity.Legendary:
-                _effectAnimator.SetTrigger(Property3);
+                _effectAnimator.SetTrigger(MoundUpLevel4);
                 break;
             // Dlc reuses the Legendary trigger, so both rarities play the same mound-up animation.
             case MushRoomRarity.Dlc:
-                _effectAnimator.SetTrigger(Property3);
+                _effectAnimator.SetTrigger(MoundUpLevel4);
                 break;
         } 
     }
