@@ -42,7 +42,7 @@ public class MushRoom : MonoBehaviour, IReusableObject
 
     private static readonly int LackWater = Animator.StringToHash("LackWater");
     private static readonly int IsWild = Animator.StringToHash("isWild");
-    private static readonly int Water1 = Animator.StringToHash("Water");
+    private static readonly int WaterTrigger = Animator.StringToHash("Water");
     private static readonly int IsMoundFind = Animator.StringToHash("isMoundFind");
     private static readonly int IsNewForCatalog = Animator.StringToHash("isNewForCatalog");
     private static readonly int IsNewFromEgg = Animator.StringToHash("isNewFromEgg");
@@ -761,7 +761,7 @@ public class MushRoom : MonoBehaviour, IReusableObject
     {
         _showIconTimer = 0f;
         
-        mushroomIconAnimator.SetTrigger(Water1);
+        mushroomIconAnimator.SetTrigger(WaterTrigger);
         mushroomIconAnimator.SetBool( IsWild, false);
     }
 
