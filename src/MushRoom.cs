@@ -803,10 +803,10 @@ public class MushRoom : MonoBehaviour, IReusableObject
     public void GenerateCoins(bool isPlayAudio = true)
     {
         if (growthType == MushroomGrowthType.Mound) return;
-        int num = 0;
+        int releasedCoins = 0;
         if (_currentCoin >= 1)
         {
-            num = _currentCoin;
+            releasedCoins = _currentCoin;
             while (_currentCoin > 0)
             {
                 int coinsValue = 1;
@@ -852,9 +852,9 @@ public class MushRoom : MonoBehaviour, IReusableObject
 
 
         // The garden total is reduced by the number of stored coins released here. When nothing
-        // was stored, num stays 0 and the total does not change.
+        // was stored, releasedCoins stays 0 and the total does not change.
         MonoSingleton<SaveManager>.Instance.gameData
-            .GardenDataDic[MonoSingleton<SaveManager>.Instance.gameData.currentGarden].coinsSum -= num;
+            .GardenDataDic[MonoSingleton<SaveManager>.Instance.gameData.currentGarden].coinsSum -= releasedCoins;
     }
 
     #endregion
