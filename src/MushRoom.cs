@@ -921,9 +921,9 @@ public class MushRoom : MonoBehaviour, IReusableObject
                     .growthType = MushroomGrowthType.Seedling;
 
                 mushroomPerLevel = mushRoomSO.mushroomPerLevels[0];
-                var vector2 = dragObjectController.placeCollider.size;
-                vector2.x = mushroomPerLevel.mushroomColliderWidth;
-                dragObjectController.placeCollider.size = vector2;
+                var seedlingColliderSize = dragObjectController.placeCollider.size;
+                seedlingColliderSize.x = mushroomPerLevel.mushroomColliderWidth;
+                dragObjectController.placeCollider.size = seedlingColliderSize;
                 _mushroomInteract.interactInterval = mushRoomSO.mushroomPerLevels[0].intervalInteractTime;
                 LightMushroom();
 
@@ -952,9 +952,9 @@ public class MushRoom : MonoBehaviour, IReusableObject
 
                 mushroomPerLevel = mushRoomSO.mushroomPerLevels[1];
                 _mushroomInteract.interactInterval = mushRoomSO.mushroomPerLevels[1].intervalInteractTime;
-                var vector3 = dragObjectController.placeCollider.size;
-                vector3.x = mushroomPerLevel.mushroomColliderWidth;
-                dragObjectController.placeCollider.size = vector3;
+                var saplingColliderSize = dragObjectController.placeCollider.size;
+                saplingColliderSize.x = mushroomPerLevel.mushroomColliderWidth;
+                dragObjectController.placeCollider.size = saplingColliderSize;
 
                 break;
             case MushroomGrowthType.Sapling:
@@ -971,9 +971,9 @@ public class MushRoom : MonoBehaviour, IReusableObject
 
                 mushroomPerLevel = mushRoomSO.mushroomPerLevels[2];
                 _mushroomInteract.interactInterval = mushRoomSO.mushroomPerLevels[2].intervalInteractTime;
-                var vector4 = dragObjectController.placeCollider.size;
-                vector4.x = mushroomPerLevel.mushroomColliderWidth;
-                dragObjectController.placeCollider.size = vector4;
+                var matureColliderSize = dragObjectController.placeCollider.size;
+                matureColliderSize.x = mushroomPerLevel.mushroomColliderWidth;
+                dragObjectController.placeCollider.size = matureColliderSize;
 
                 // Reaching maturity triggers the same collect notification used when returning a
                 // mushroom to the library.
@@ -1016,9 +1016,9 @@ public class MushRoom : MonoBehaviour, IReusableObject
                 mushRoomSprite.sprite = mushRoomSO.mushroomPerLevels[0].sprites[colorIndex];
                 dragObjectController.targetSprite = mushRoomSO.mushroomPerLevels[0].sprites[colorIndex];
                 mushroomPerLevel = mushRoomSO.mushroomPerLevels[0];
-                var vector2 = dragObjectController.placeCollider.size;
-                vector2.x = mushroomPerLevel.mushroomColliderWidth;
-                dragObjectController.placeCollider.size = vector2;
+                var seedlingColliderSize = dragObjectController.placeCollider.size;
+                seedlingColliderSize.x = mushroomPerLevel.mushroomColliderWidth;
+                dragObjectController.placeCollider.size = seedlingColliderSize;
                 _mushroomInteract.interactInterval = mushRoomSO.mushroomPerLevels[0].intervalInteractTime;
                 _mushroomInteract.ShowMud();
                 break;
@@ -1026,9 +1026,9 @@ public class MushRoom : MonoBehaviour, IReusableObject
                 mushRoomSprite.sprite = mushRoomSO.mushroomPerLevels[1].sprites[colorIndex];
                 dragObjectController.targetSprite = mushRoomSO.mushroomPerLevels[1].sprites[colorIndex];
                 mushroomPerLevel = mushRoomSO.mushroomPerLevels[1];
-                var vector3 = dragObjectController.placeCollider.size;
-                vector3.x = mushroomPerLevel.mushroomColliderWidth;
-                dragObjectController.placeCollider.size = vector3;
+                var saplingColliderSize = dragObjectController.placeCollider.size;
+                saplingColliderSize.x = mushroomPerLevel.mushroomColliderWidth;
+                dragObjectController.placeCollider.size = saplingColliderSize;
 
                 _mushroomInteract.interactInterval = mushRoomSO.mushroomPerLevels[1].intervalInteractTime;
                 _mushroomInteract.ShowMud();
@@ -1038,9 +1038,9 @@ public class MushRoom : MonoBehaviour, IReusableObject
                 mushRoomSprite.sprite = mushRoomSO.mushroomPerLevels[2].sprites[colorIndex];
                 dragObjectController.targetSprite = mushRoomSO.mushroomPerLevels[2].sprites[colorIndex];
                 mushroomPerLevel = mushRoomSO.mushroomPerLevels[2];
-                var vector4 = dragObjectController.placeCollider.size;
-                vector4.x = mushroomPerLevel.mushroomColliderWidth;
-                dragObjectController.placeCollider.size = vector4;
+                var matureColliderSize = dragObjectController.placeCollider.size;
+                matureColliderSize.x = mushroomPerLevel.mushroomColliderWidth;
+                dragObjectController.placeCollider.size = matureColliderSize;
 
                 _mushroomInteract.interactInterval = mushRoomSO.mushroomPerLevels[2].intervalInteractTime;
                 _mushroomInteract.ShowMud();
@@ -1475,9 +1475,9 @@ public class MushRoom : MonoBehaviour, IReusableObject
         guid = Guid.NewGuid().ToString();
         colorIndex = 0;
         dragObjectController.targetSprite = mushRoomSO.mushroomPerLevels[0].sprites[colorIndex];
-        var vector2 = dragObjectController.placeCollider.size;
-        vector2.x = mushRoomSO.mushroomPerLevels[0].mushroomColliderWidth;
-        dragObjectController.placeCollider.size = vector2;
+        var colliderSize = dragObjectController.placeCollider.size;
+        colliderSize.x = mushRoomSO.mushroomPerLevels[0].mushroomColliderWidth;
+        dragObjectController.placeCollider.size = colliderSize;
         Vector3 localPosition =
             MonoSingleton<Garden>.Instance.transform.InverseTransformPoint(transform.position);
         MushRoomData data = new MushRoomData(mushRoomSO.objectID, colorIndex, localPosition.x,
