@@ -1344,10 +1344,10 @@ public class MushRoom : MonoBehaviour, IReusableObject
 
         // 基于柏林噪声的震动偏移
         float offsetX = (Mathf.PerlinNoise(Time.time * shakeFrequency, 0) - 0.5f) * 2f * currentShakeIntensity;
-        float offsetZ = (Mathf.PerlinNoise(0, Time.time * shakeFrequency) - 0.5f) * 2f * currentShakeIntensity;
+        float offsetY = (Mathf.PerlinNoise(0, Time.time * shakeFrequency) - 0.5f) * 2f * currentShakeIntensity;
 
         // 应用震动效果
-        shakeObject.localPosition = _originalPosition + new Vector3(offsetX, offsetZ, 0);
+        shakeObject.localPosition = _originalPosition + new Vector3(offsetX, offsetY, 0);
     }
 
     #endregion
