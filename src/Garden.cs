@@ -1237,9 +1237,7 @@ public class Garden : MonoSingleton<Garden>
     public bool IsAtNight()
     {
         //这里注意，如果gardenSO_data不完整，有些可以读取的参数的运行会异常
-        bool isNightBool = _gardenSO_Data.scenesList[_currentSceneIndex].dayTimeData[_currentTimeIndex].isNight;
-
-        return isNightBool;
+        return _gardenSO_Data.scenesList[_currentSceneIndex].dayTimeData[_currentTimeIndex].isNight;
     }
 
 
