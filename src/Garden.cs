@@ -1470,9 +1470,9 @@ public class Garden : MonoSingleton<Garden>
     public void RemoveCurrentOrnament(string key)
     {
         // Throws if the key is not present in currentOrnaments.
-        var temp = currentOrnaments[key];
+        var ornament = currentOrnaments[key];
         currentOrnaments.Remove(key);
-        MonoSingleton<DragInputManager>.Instance.placeObjectsList.Remove(temp.dragObjectController);
+        MonoSingleton<DragInputManager>.Instance.placeObjectsList.Remove(ornament.dragObjectController);
     }
 
     #endregion
