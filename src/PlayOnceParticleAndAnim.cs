@@ -43,26 +43,26 @@ public class PlayOnceParticleAndAnim : IMushroomInteract
 
     public override void ExecuteEffect(GameObject mushroomInstance)
     {
-        if (_particleSystems.TryGetValue(mushroomInstance, out ParticleWithAnim particleSystem))
+        if (_particleSystems.TryGetValue(mushroomInstance, out ParticleWithAnim particleWithAnim))
         {
-            particleSystem.interactParticleSystem.Play();
+            particleWithAnim.interactParticleSystem.Play();
             // Uses the base-class "interact" trigger hash. The particle prefab needs an Animator
             // for this call.
-            particleSystem.interactAnimator.SetTrigger(Interact);
+            particleWithAnim.interactAnimator.SetTrigger(Interact);
         }
     }
     
     public override void OnMushroomRelease(GameObject mushroomInstance)
     {
-        if (_particleSystems.TryGetValue(mushroomInstance,out ParticleWithAnim particleSystem))
+        if (_particleSystems.TryGetValue(mushroomInstance,out ParticleWithAnim particleWithAnim))
         {
             if (isApplySceneColor)
             {
                 // Takes the system out of the garden list before destroying the object, which also
                 // removes the animator with it.
-                MonoSingleton<Garden>.Instance.otherParticleSystemsInScene.Remove(particleSystem.interactParticleSystem);
+                MonoSingleton<Garden>.Instance.otherParticleSystemsInScene.Remove(particleWithAnim.interactParticleSystem);
             }
-            Destroy(particleSystem.interactParticleSystem.gameObject);
+            Destroy(particleWithAnim.interactParticleSystem.gameObject);
             _particleSystems.Remove(mushroomInstance);
         }
     }
