@@ -1237,9 +1237,7 @@ public class Garden : MonoSingleton<Garden>
     public bool IsAtNight()
     {
         //这里注意，如果gardenSO_data不完整，有些可以读取的参数的运行会异常
-        bool isNightBool = _gardenSO_Data.scenesList[_currentSceneIndex].dayTimeData[_currentTimeIndex].isNight;
-
-        return isNightBool;
+        return _gardenSO_Data.scenesList[_currentSceneIndex].dayTimeData[_currentTimeIndex].isNight;
     }
 
 
@@ -1472,9 +1470,9 @@ public class Garden : MonoSingleton<Garden>
     public void RemoveCurrentOrnament(string key)
     {
         // Throws if the key is not present in currentOrnaments.
-        var temp = currentOrnaments[key];
+        var ornament = currentOrnaments[key];
         currentOrnaments.Remove(key);
-        MonoSingleton<DragInputManager>.Instance.placeObjectsList.Remove(temp.dragObjectController);
+        MonoSingleton<DragInputManager>.Instance.placeObjectsList.Remove(ornament.dragObjectController);
     }
 
     #endregion
