@@ -18,24 +18,24 @@ public class OrnamentSORegistry : ScriptableObject
         Initialize(allOrnamentSOs);
     }
 
-    public void Initialize(List<OrnamentSO> allGardens)
+    public void Initialize(List<OrnamentSO> allOrnaments)
     {
         // The dictionary is rebuilt on every call. An empty or null ID is skipped with a warning.
         // With duplicate IDs the first entry in list order wins, and later ones are dropped
         // without a message.
         _ornamentDictionary = new Dictionary<string, OrnamentSO>();
-        foreach (var garden in allGardens)
+        foreach (var ornament in allOrnaments)
         {
-            string id = garden.objectID;
+            string id = ornament.objectID;
             if (string.IsNullOrEmpty(id))
             {
-                Debug.LogWarning("发现一个OrnamentSO的ObjectID为空或Null，已跳过。名称: " + garden.name);
+                Debug.LogWarning("发现一个OrnamentSO的ObjectID为空或Null，已跳过。名称: " + ornament.name);
                 continue;
             }
 
             if (!_ornamentDictionary.ContainsKey(id))
             {
-                _ornamentDictionary[id] = garden;
+                _ornamentDictionary[id] = ornament;
             }
         }
 
