@@ -39,7 +39,7 @@ public class GardenListPage:MonoBehaviour
         // after a load.
         MonoSingleton<DataEventChannel>.Instance.Raise_All_SO("GARDEN", HandleDataCallBack); 
         upgradegardenbtn_longpressbutton.onLongPressStart.AddListener(PressTextPos);
-        upgradegardenbtn_longpressbutton.onLongPress.AddListener(BuyOrnamentProgress);
+        upgradegardenbtn_longpressbutton.onLongPress.AddListener(UpgradeGardenProgress);
         upgradegardenbtn_longpressbutton.onLongPressEnd.AddListener(OnUpgradeBtnUp);
         gardenlist_listview.onItemRender.AddListener(OnItemRender);
         upgradegardenbtn_longpressbutton.onLongPressFinished.AddListener(UpgradeGarden);
@@ -54,7 +54,7 @@ public class GardenListPage:MonoBehaviour
         price_textmeshprougui.rectTransform.anchoredPosition = pressedPricePos;
     }
 
-    private void BuyOrnamentProgress(float progress)
+    private void UpgradeGardenProgress(float progress)
     {
         // The 0.2 offset means the fill starts part full, and it reaches 1 before progress does.
         purchasefill_image.fillAmount = progress+0.2f;
