@@ -102,8 +102,8 @@ public class GardenListPage:MonoBehaviour
         if ((index + 1) > gardenList.Count) return;
         var gardenSo = gardenList[index] as GardenSO;
         if (gardenSo == null) return;
-        var buyGardenButton = uiComponent.GetUI<RectTransform>("BuyGardenButton_RectTransform");
-        var buygardenButton = uiComponent.GetUI<Button>("BuyGardenButton_Button");
+        var buyGarden_RectTransform = uiComponent.GetUI<RectTransform>("BuyGardenButton_RectTransform");
+        var buyGarden_button = uiComponent.GetUI<Button>("BuyGardenButton_Button");
         var price_textmeshprougui = uiComponent.GetUI<TextMeshProUGUI>("Price_TextMeshProUGUI");
         var garden_RectTransform = uiComponent.GetUI<RectTransform>("BoughtGarden_RectTransform");
         var gardenName_tmpInput = uiComponent.GetUI<TMP_InputField>("GardenName_TMP_InputField");
@@ -118,15 +118,15 @@ public class GardenListPage:MonoBehaviour
         //如果没有拥有该花园数据，则按钮设置为购买按钮
         if ((index + 1) > MonoSingleton<SaveManager>.Instance.gameData.GardenDataDic.Count)
          {
-             buyGardenButton.gameObject.SetActive(true);
+             buyGarden_RectTransform.gameObject.SetActive(true);
              garden_RectTransform.gameObject.SetActive(false);
              int price = gardenSo.basePrice;
              price_textmeshprougui.text=price.ToString();
              // Row views are reused by the list, so old handlers are cleared before binding this
              // garden.
-             buygardenButton.onClick.RemoveAllListeners();
+             buyGarden_button.onClick.RemoveAllListeners();
              //设置直接购买花园的逻辑
-             buygardenButton.onClick.AddListener((() =>
+             buyGarden_button.onClick.AddListener((() =>
              {
                  // Adding gardenID to the dictionary throws on a duplicate key, so the same garden
                  // cannot be bought twice.
@@ -147,7 +147,7 @@ public class GardenListPage:MonoBehaviour
          }
         
         //如果拥有该花园数据，则按钮设置为其他按钮
-        buyGardenButton.gameObject.SetActive(false);
+        buyGarden_RectTransform.gameObject.SetActive(false);
         garden_RectTransform.gameObject.SetActive(true);
         // Throws if the owned count and the dictionary keys disagree about which gardens exist.
         var gardenData = MonoSingleton<SaveManager>.Instance.gameData.GardenDataDic[gardenSo.gardenID];
