@@ -894,12 +894,12 @@ public class ShoppingPage : MonoBehaviour
         progress_image.fillAmount = 0;
         string id = _currentOrnamentID.ToString();
         var isSuccess = GameManager.Instance.BuyItem(_currentPrice * 2);
-        var orderCanback =
+        var hasLibraryEntry =
             SaveManager.Instance.gameData.OrnamentDatasInLibrary.TryGetValue(id,
                 out OrnamentDataInLibrary ornamentdatainlibrary);
         if (isSuccess)
         {
-            if (orderCanback)
+            if (hasLibraryEntry)
             {
                 ornamentdatainlibrary.isBought = true;
                 ornamentdatainlibrary.hasStorage = true;
@@ -918,7 +918,7 @@ public class ShoppingPage : MonoBehaviour
         else
         {
             // Even a failed purchase leaves a not-bought entry for this ID in the library.
-            if (!orderCanback)
+            if (!hasLibraryEntry)
             {
                 SaveManager.Instance.gameData.OrnamentDatasInLibrary.Add(id, new OrnamentDataInLibrary(false));
             }
