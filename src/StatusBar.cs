@@ -284,11 +284,11 @@ public class StatusBar : MonoSingleton<StatusBar>
 
     private float CalculateRemainTimeToMature(out float seconds)
     {
-        float num = 0;
+        float remainTime = 0;
         // Below 5 water, growth is taken to run at half speed, so the remaining time doubles.
         if (_currentMushroom.currentWater < 5)
         {
-            num =
+            remainTime =
                 (
                     _currentMushroom.mushroomPerLevel.growthToNextLevel
                     - _currentMushroom.currentGrowth
@@ -296,7 +296,7 @@ public class StatusBar : MonoSingleton<StatusBar>
         }
         else
         {
-            num =
+            remainTime =
                 (
                     _currentMushroom.mushroomPerLevel.growthToNextLevel
                     - _currentMushroom.currentGrowth
@@ -305,10 +305,10 @@ public class StatusBar : MonoSingleton<StatusBar>
 
         // The remainder is taken before dividing, so seconds stays in 0..60 and minutes are
         // floored.
-        seconds = num % 60;
+        seconds = remainTime % 60;
 
-        num /= 60;
-        return Mathf.Floor(num);
+        remainTime /= 60;
+        return Mathf.Floor(remainTime);
     }
 
     public void ResetOrnament(Ornament ornament)
@@ -341,9 +341,9 @@ public class StatusBar : MonoSingleton<StatusBar>
             CultureInfo.InvariantCulture
         );
         // The price label is resized to its text width so the coin layout fits the number.
-        Vector2 vector = sellnum_textmeshprougui.rectTransform.sizeDelta;
-        vector.x = sellnum_textmeshprougui.preferredWidth;
-        sellnum_textmeshprougui.rectTransform.sizeDelta = vector;
+        Vector2 sizeDelta = sellnum_textmeshprougui.rectTransform.sizeDelta;
+        sizeDelta.x = sellnum_textmeshprougui.preferredWidth;
+        sellnum_textmeshprougui.rectTransform.sizeDelta = sizeDelta;
     }
 
     private void SellOrnament()
@@ -462,9 +462,9 @@ public class StatusBar : MonoSingleton<StatusBar>
             "1g/" + mushroom.mushroomPerLevel.generateCoinInterval + "s";
         sellnum_textmeshprougui.text = mushroom.mushroomPerLevel.mushroomPrice.ToString();
 
-        Vector2 vector = sellnum_textmeshprougui.rectTransform.sizeDelta;
-        vector.x = sellnum_textmeshprougui.preferredWidth;
-        sellnum_textmeshprougui.rectTransform.sizeDelta = vector;
+        Vector2 sizeDelta = sellnum_textmeshprougui.rectTransform.sizeDelta;
+        sizeDelta.x = sellnum_textmeshprougui.preferredWidth;
+        sellnum_textmeshprougui.rectTransform.sizeDelta = sizeDelta;
     }
 
     private void DragMushroom()
