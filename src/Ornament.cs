@@ -60,7 +60,7 @@ public class Ornament : MonoBehaviour
         dragObjectController.OnCancel += HideRotateTip;
     }
     
-    private void HideRotateTip(GameObject obj)
+    private void HideRotateTip(GameObject hitObject)
     {
         _ornamentRotateRenderer.enabled = false;
     }
@@ -109,9 +109,9 @@ public class Ornament : MonoBehaviour
     }
     void InteractAllMushrooms()
     {
-        foreach (var v in mushRoomsOnOrnament)
+        foreach (var mushRoom in mushRoomsOnOrnament)
         {
-            v.MushroomShake();
+            mushRoom.MushroomShake();
         }
     }
     
@@ -283,7 +283,7 @@ public class Ornament : MonoBehaviour
         _ornamentRotateRenderer.enabled = true;
         AudioManager.Instance.PlaySFX("SelectOrnament", false, null);
     }
-    private void OrnamentPlaceAudio(GameObject v)
+    private void OrnamentPlaceAudio(GameObject hitObject)
     {
         AudioManager.Instance.PlaySFX("PlaceOrnament", false, null);
     }
