@@ -105,9 +105,9 @@ public class MushroomsPage : IInitial
     /// Called once per save load; it rebuilds the list, adds the render listener again and fills
     /// mushroomDic with Add, so a second load would throw on the duplicate IDs.
     /// </summary>
-    private void HandleMushroomList(List<ScriptableObject> obj)
+    private void HandleMushroomList(List<ScriptableObject> mushrooms)
     {
-        mushroomList = obj.ConvertAll(
+        mushroomList = mushrooms.ConvertAll(
             (ScriptableObject so) => so as MushRoomSO);
         mushroomlist_listview.numItems = (uint)mushroomList.Count;
         mushroomlist_listview.onItemRender.AddListener(OnItemRender);
