@@ -129,7 +129,7 @@ public class MushroomUI : IInitial, IBeginDragHandler, IDragHandler
             if (MonoSingleton<SaveManager>.Instance.gameData == null) return;
             if (!MonoSingleton<SaveManager>.Instance.gameData.neverShowMaxMushroomTip)
             {
-                MonoSingleton<Tips>.Instance.ShowTip(MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(51), MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(70), 1f, 1f, (isOn) =>
+                MonoSingleton<Tips>.Instance.ShowTip(MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(51), MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization((uint)TipUI.Common), 1f, 1f, (isOn) =>
                 {
                     // The tip's toggle writes straight into the save data, so opting out persists
                     // with it.

@@ -207,7 +207,7 @@ public class MushroomsPage : IInitial
                                 .localizationMgr
                                 .GetLocalization(53), MonoSingleton<
                                     GameManager>.Instance.localizationMgr
-                                .GetLocalization(70), 1f, (isOn) =>
+                                .GetLocalization((uint)TipUI.Common), 1f, (isOn) =>
                             {
                                 MonoSingleton<SaveManager>.Instance.gameData
                                     .neverShowMushroomLibraryTip =
@@ -236,7 +236,7 @@ public class MushroomsPage : IInitial
                                 .localizationMgr
                                 .GetLocalization(51), MonoSingleton<
                                     GameManager>.Instance.localizationMgr
-                                .GetLocalization(70), 1f, 1f,
+                                .GetLocalization((uint)TipUI.Common), 1f, 1f,
                             (isOn) =>
                             {
                                 MonoSingleton<SaveManager>.Instance.gameData

@@ -156,7 +156,7 @@ public class ShoppingPage : MonoBehaviour
         if (SaveManager.Instance.gameData.neverShowMushroomEggTip == false)
         {
             Tips.Instance.ShowTip(GameManager.Instance.localizationMgr.GetLocalization(50),
-                GameManager.Instance.localizationMgr.GetLocalization(70)
+                GameManager.Instance.localizationMgr.GetLocalization((uint)TipUI.Common)
                 , 1,
                 (isOn) => { SaveManager.Instance.gameData.neverShowMushroomEggTip = isOn; });
         }
@@ -428,7 +428,7 @@ public class ShoppingPage : MonoBehaviour
             if (SaveManager.Instance.gameData.neverShowMaxMushroomTip == false)
             {
                 Tips.Instance.ShowTip(GameManager.Instance.localizationMgr.GetLocalization(51),
-                    GameManager.Instance.localizationMgr.GetLocalization(70)
+                    GameManager.Instance.localizationMgr.GetLocalization((uint)TipUI.Common)
                     , 1, 1,
                     (isOn) => { SaveManager.Instance.gameData.neverShowMaxMushroomTip = isOn; });
             }
@@ -618,7 +618,7 @@ public class ShoppingPage : MonoBehaviour
         {
             _buyEggTimes = 0;
             Tips.Instance.ShowTip(GameManager.Instance.localizationMgr.GetLocalization(71),
-                GameManager.Instance.localizationMgr.GetLocalization(70)
+                GameManager.Instance.localizationMgr.GetLocalization((uint)TipUI.Common)
                 , 1, 1,
                 (isOn) => { SaveManager.Instance.gameData.neverShowMushroomBuyEgg5TimesTip = isOn; });
         }

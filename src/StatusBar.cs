@@ -541,7 +541,7 @@ public class StatusBar : MonoSingleton<StatusBar>
         {
             MonoSingleton<Tips>.Instance.ShowTip(
                 MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(52U),
-                MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(70U),
+                MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization((uint)TipUI.Common),
                 1f,
                 isOn =>
                 {
