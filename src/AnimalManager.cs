@@ -63,12 +63,12 @@ public class AnimalManager : MonoSingleton<AnimalManager>
     public Transform SceneRoot;
 
     public Transform GroundTransform;       // Ground节点的Transform引用
-    private EdgeCollider2D m_GroundBoxCollider;          // Ground节点的EdgeCollider2D组件
+    private EdgeCollider2D m_GroundEdgeCollider;          // Ground节点的EdgeCollider2D组件
 
     protected override void Awake()
     {
         base.Awake();
-        m_GroundBoxCollider = GroundTransform.GetComponent<EdgeCollider2D>();
+        m_GroundEdgeCollider = GroundTransform.GetComponent<EdgeCollider2D>();
         MonoSingleton<SaveManager>.Instance.OnDataLoaded += OnDataLoaded;
         // 开始生成协程
         StartCoroutine(SpawnAnimalsCoroutine());
@@ -441,11 +441,11 @@ public class AnimalManager : MonoSingleton<AnimalManager>
     {
         // 获取Ground节点的高度
         float groundHeight = 0f;
-        if (m_GroundBoxCollider)
+        if (m_GroundEdgeCollider)
         {
             // Half the collider height; bounds are in world space, so the scale is already in it.
             // Bounds height 2 and ground y = -3 give -3 + 1 = -2.
-            groundHeight = m_GroundBoxCollider.bounds.size.y / 2;
+            groundHeight = m_GroundEdgeCollider.bounds.size.y / 2;
         }
 
         // 计算有效高度（基础Y坐标 + 高度的一半）
