@@ -332,12 +332,12 @@ public class AnimalManager : MonoSingleton<AnimalManager>
         }
     }
     
-    public void SetAnimalTypeEnabled(AnimalType animalTypeName, bool enabled)
+    public void SetAnimalTypeEnabled(AnimalType animalType, bool enabled)
     {        
         foreach (var config in animalConfigs)
         {
             // Only the first config with this type is changed. The break ends the search.
-            if (config.animalData.animalType == animalTypeName)
+            if (config.animalData.animalType == animalType)
             {
                 config.enabled = enabled;
                 
@@ -350,7 +350,7 @@ public class AnimalManager : MonoSingleton<AnimalManager>
                     // 找出该类型的所有动物实例
                     foreach (var instance in activeAnimals)
                     {
-                        if (instance.animal.animalType == animalTypeName)
+                        if (instance.animal.animalType == animalType)
                         {
                             instancesToRemove.Add(instance);
                         }
@@ -370,11 +370,11 @@ public class AnimalManager : MonoSingleton<AnimalManager>
         SaveAnimals();
     }
     
-    public bool IsAnimalTypeEnabled(AnimalType animalTypeName)
+    public bool IsAnimalTypeEnabled(AnimalType animalType)
     {
         foreach (var config in animalConfigs)
         {
-            if (config.animalData.animalType == animalTypeName)
+            if (config.animalData.animalType == animalType)
             {
                 return config.enabled;
             }
