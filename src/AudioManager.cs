@@ -509,9 +509,9 @@ public class AudioManager : MonoSingleton<AudioManager>
         float time = Time.time;
         // The cooldown is tracked per Audio entry, not per caller. A coldDownTime of 0 never
         // blocks, because elapsed time is never negative.
-        if (_audioColdDictionary.TryGetValue(sfx, out float anotherTime))
+        if (_audioColdDictionary.TryGetValue(sfx, out float lastPlayTime))
         {
-            if (time - anotherTime < coldDownTime)
+            if (time - lastPlayTime < coldDownTime)
             {
                 return; // 仍在冷却中
             }
