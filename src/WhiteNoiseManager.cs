@@ -236,12 +236,12 @@ public class WhiteNoiseManager : MonoSingleton<WhiteNoiseManager>
     {
         // Slider input runs 0 to 10 and is stored as 0 to 1; for example 7 becomes 0.7, and 15
         // clamps to 1.
-        float val = Mathf.Clamp01(volume / 10.0f);
+        float whiteNoiseVolume = Mathf.Clamp01(volume / 10.0f);
 
-        float finalVolume = CalculateVolume(val);
+        float finalVolume = CalculateVolume(whiteNoiseVolume);
 
         // Unknown names are added here, unlike OnLoaded, which only updates existing keys.
-        _whiteNoiseVolumes[audioName] = val;
+        _whiteNoiseVolumes[audioName] = whiteNoiseVolume;
 
         List<AudioSource> audioSources = MonoSingleton<AudioManager>.Instance
             .GetFadeLoopWhiteNoiseAudioSource(audioName);
