@@ -397,9 +397,9 @@ public class SceneEffectController : MonoBehaviour
         var isPlaying = false;
 
         // True if any instance of the type is playing; false when none exist.
-        foreach (var particle in _sceneEffects)
-            if (particle.effectEnum == effectEnum)
-                isPlaying |= particle.isPlaying;
+        foreach (var effect in _sceneEffects)
+            if (effect.effectEnum == effectEnum)
+                isPlaying |= effect.isPlaying;
 
         return isPlaying;
     }
