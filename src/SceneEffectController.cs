@@ -50,7 +50,7 @@ public class SceneEffectGroup
     public bool isOnlyPlayAtNight;
 
     /// <summary>
-    /// Serialized but not read by the shown code.
+    /// Serialized but not read by any code.
     /// </summary>
     public bool stopPlay;
 }
