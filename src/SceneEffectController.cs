@@ -50,7 +50,7 @@ public class SceneEffectGroup
     public bool isOnlyPlayAtNight;
 
     /// <summary>
-    /// Serialized but not read by the shown code.
+    /// Serialized but not read by any code.
     /// </summary>
     public bool stopPlay;
 }
@@ -397,9 +397,9 @@ public class SceneEffectController : MonoBehaviour
         var isPlaying = false;
 
         // True if any instance of the type is playing; false when none exist.
-        foreach (var particle in _sceneEffects)
-            if (particle.effectEnum == effectEnum)
-                isPlaying |= particle.isPlaying;
+        foreach (var effect in _sceneEffects)
+            if (effect.effectEnum == effectEnum)
+                isPlaying |= effect.isPlaying;
 
         return isPlaying;
     }
