@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Z.Core.Localization;
 using Z.UI;
@@ -22,10 +21,8 @@ public class SettingPage : MonoBehaviour
         MonoSingleton<SaveManager>.Instance.OnDataLoaded += OnLoad;
         ontop_toggle = ui.GetUI<Toggle>("OnTop_Toggle");
         ontop_toggle.onValueChanged.AddListener(Top);
-        GameManager instance = MonoSingleton<GameManager>.Instance;
-        // Delegate.Combine appends to GameManager's existing OnTopChanged handlers rather than
-        // replacing them.
-        instance.OnTopChanged = (UnityAction<bool>)Delegate.Combine(instance.OnTopChanged, new UnityAction<bool>(OnTopChanged));
+        // Appends to GameManager's existing OnTopChanged handlers rather than replacing them.
+        MonoSingleton<GameManager>.Instance.OnTopChanged += OnTopChanged;
         button1_button = ui.GetUI<Button>("Button1_Button");
         button2_button = ui.GetUI<Button>("Button2_Button");
         button1_button.onClick.AddListener(ClickButton1);
