@@ -306,9 +306,9 @@ public class SettingPage : MonoBehaviour
             MonoSingleton<Garden>.Instance.autoSceneChangeTime = sceneTimes[_sceneTimeTimeIndex] * 60f;
             scenechangetimetext_textmeshprougui.text = sceneTimes[_sceneTimeTimeIndex].ToString(CultureInfo.InvariantCulture);
             autochangescenebutton_image.sprite = autoTimeOpenSprite;
-            SpriteState spriteState2 = autochangescenebutton_button.spriteState;
-            spriteState2.pressedSprite = autoTimeOpenPressedSprite;
-            autochangescenebutton_button.spriteState = spriteState2;
+            SpriteState spriteState = autochangescenebutton_button.spriteState;
+            spriteState.pressedSprite = autoTimeOpenPressedSprite;
+            autochangescenebutton_button.spriteState = spriteState;
         }
         MonoSingleton<SaveManager>.Instance.gameData.settingData.autoSceneIndex = _sceneTimeTimeIndex;
     }
@@ -330,9 +330,9 @@ public class SettingPage : MonoBehaviour
             return;
         }
         timechangeimage_image.sprite = daySprite;
-        SpriteState spriteState2 = timechangebutton_button.spriteState;
-        spriteState2.pressedSprite = daySpritePressed;
-        timechangebutton_button.spriteState = spriteState2;
+        SpriteState daySpriteState = timechangebutton_button.spriteState;
+        daySpriteState.pressedSprite = daySpritePressed;
+        timechangebutton_button.spriteState = daySpriteState;
     }
 
     /// <summary>
@@ -364,9 +364,9 @@ public class SettingPage : MonoBehaviour
             MonoSingleton<Garden>.Instance.autoTimeChangeTime = timeTimes[_currentTimeTimeIndex] * 60f;
             timechangetimetext_textmeshprougui.text = timeTimes[_currentTimeTimeIndex].ToString(CultureInfo.InvariantCulture);
             autochangebutton_image.sprite = autoTimeOpenSprite;
-            SpriteState spriteState2 = timechangetimeincreasebutton_button.spriteState;
-            spriteState2.pressedSprite = autoTimeOpenPressedSprite;
-            timechangetimeincreasebutton_button.spriteState = spriteState2;
+            SpriteState spriteState = timechangetimeincreasebutton_button.spriteState;
+            spriteState.pressedSprite = autoTimeOpenPressedSprite;
+            timechangetimeincreasebutton_button.spriteState = spriteState;
             MonoSingleton<SaveManager>.Instance.gameData.settingData.isOpenAutoTime = true;
         }
         MonoSingleton<SaveManager>.Instance.gameData.settingData.autoTimeIndex = _currentTimeTimeIndex;

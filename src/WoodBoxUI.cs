@@ -107,9 +107,9 @@ public class WoodBoxUI : MonoBehaviour
         }
 
         topButton.image.sprite = nonTopSprite;
-        SpriteState state1 = topButton.spriteState;
-        state1.pressedSprite = nonTopPressSprite;
-        topButton.spriteState = state1;
+        SpriteState nonTopState = topButton.spriteState;
+        nonTopState.pressedSprite = nonTopPressSprite;
+        topButton.spriteState = nonTopState;
     }
 
     private void MuteVoice()
@@ -143,9 +143,9 @@ public class WoodBoxUI : MonoBehaviour
         }
 
         muteButton.image.sprite = unMuteSprite;
-        SpriteState state1 = topButton.spriteState;
-        state1.pressedSprite = unMutePressSprite;
-        muteButton.spriteState = state1;
+        SpriteState unMuteState = topButton.spriteState;
+        unMuteState.pressedSprite = unMutePressSprite;
+        muteButton.spriteState = unMuteState;
     }
 
     private void FullScreen()
@@ -166,9 +166,9 @@ public class WoodBoxUI : MonoBehaviour
         }
 
         backGroundButton.image.sprite = unWallpaperSprite;
-        SpriteState state1 = topButton.spriteState;
-        state1.pressedSprite = unWallpaperPressedSprite;
-        backGroundButton.spriteState = state1;
+        SpriteState unWallpaperState = topButton.spriteState;
+        unWallpaperState.pressedSprite = unWallpaperPressedSprite;
+        backGroundButton.spriteState = unWallpaperState;
     }
 
     private void OnClickWaterButton()
