@@ -51,9 +51,9 @@ public class GuideVideoController : MonoBehaviour
         {
             // A missing canvas counts as hidden, so this call shows the panel and starts the
             // current video.
-            bool toggle = guideVideoUIController.VideoCanvas != null && guideVideoUIController.VideoCanvas.activeSelf;
-            guideVideoUIController.ToggleVideoCanvas(!toggle);
-            if (!toggle)
+            bool isShowing = guideVideoUIController.VideoCanvas != null && guideVideoUIController.VideoCanvas.activeSelf;
+            guideVideoUIController.ToggleVideoCanvas(!isShowing);
+            if (!isShowing)
             {
                 PlayVideo(currentVideoIndex);
             }
