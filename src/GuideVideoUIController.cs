@@ -45,22 +45,22 @@ public class GuideVideoUIController : MonoBehaviour,IBeginDragHandler,IDragHandl
     {
         // A null camera is the form used for screen-space overlay canvases.
         if (RectTransformUtility.ScreenPointToWorldPointInRectangle(_rectTransform, eventData.position, null,
-                out var localPointerPosition))
+                out var pointerPosition))
         {
             // Store the grab offset so the panel keeps its grab point instead of snapping its
             // pivot to the cursor.
-            _pointerOffset = _rectTransform.position - localPointerPosition;
+            _pointerOffset = _rectTransform.position - pointerPosition;
         }
     }
 
     public void OnDrag(PointerEventData eventData)
     {
         if (RectTransformUtility.ScreenPointToWorldPointInRectangle(_rectTransform, eventData.position, null,
-                out var localPointerPosition))
+                out var pointerPosition))
         {
             // Reapply the offset recorded in OnBeginDrag. A point that misses the plane leaves the
             // panel where it is.
-            _rectTransform.position = _pointerOffset + localPointerPosition;
+            _rectTransform.position = _pointerOffset + pointerPosition;
         }
     }
 
