@@ -66,15 +66,15 @@ public class ScrollViewSliderLink : MonoBehaviour
         isUpdatingFromSlider = true;
 
         // 将反转后的值转换为ScrollRect需要的0~1范围
-        float verticalPos = 1 - sliderValue;
+        float normalizedPos = 1 - sliderValue;
 
         if (isHorizontalScroll)
         {
-            targetScrollView.horizontalNormalizedPosition = verticalPos;
+            targetScrollView.horizontalNormalizedPosition = normalizedPos;
         }
         else
         {
-            targetScrollView.verticalNormalizedPosition = verticalPos;
+            targetScrollView.verticalNormalizedPosition = normalizedPos;
         }
 
         isUpdatingFromSlider = false;
