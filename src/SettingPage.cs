@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Z.Core.Localization;
 using Z.UI;
@@ -22,10 +21,8 @@ public class SettingPage : MonoBehaviour
         MonoSingleton<SaveManager>.Instance.OnDataLoaded += OnLoad;
         ontop_toggle = ui.GetUI<Toggle>("OnTop_Toggle");
         ontop_toggle.onValueChanged.AddListener(Top);
-        GameManager instance = MonoSingleton<GameManager>.Instance;
-        // Delegate.Combine appends to GameManager's existing OnTopChanged handlers rather than
-        // replacing them.
-        instance.OnTopChanged = (UnityAction<bool>)Delegate.Combine(instance.OnTopChanged, new UnityAction<bool>(OnTopChanged));
+        // Appends to GameManager's existing OnTopChanged handlers rather than replacing them.
+        MonoSingleton<GameManager>.Instance.OnTopChanged += OnTopChanged;
         button1_button = ui.GetUI<Button>("Button1_Button");
         button2_button = ui.GetUI<Button>("Button2_Button");
         button1_button.onClick.AddListener(ClickButton1);
@@ -309,9 +306,9 @@ public class SettingPage : MonoBehaviour
             MonoSingleton<Garden>.Instance.autoSceneChangeTime = sceneTimes[_sceneTimeTimeIndex] * 60f;
             scenechangetimetext_textmeshprougui.text = sceneTimes[_sceneTimeTimeIndex].ToString(CultureInfo.InvariantCulture);
             autochangescenebutton_image.sprite = autoTimeOpenSprite;
-            SpriteState spriteState2 = autochangescenebutton_button.spriteState;
-            spriteState2.pressedSprite = autoTimeOpenPressedSprite;
-            autochangescenebutton_button.spriteState = spriteState2;
+            SpriteState spriteState = autochangescenebutton_button.spriteState;
+            spriteState.pressedSprite = autoTimeOpenPressedSprite;
+            autochangescenebutton_button.spriteState = spriteState;
         }
         MonoSingleton<SaveManager>.Instance.gameData.settingData.autoSceneIndex = _sceneTimeTimeIndex;
     }
@@ -333,9 +330,9 @@ public class SettingPage : MonoBehaviour
             return;
         }
         timechangeimage_image.sprite = daySprite;
-        SpriteState spriteState2 = timechangebutton_button.spriteState;
-        spriteState2.pressedSprite = daySpritePressed;
-        timechangebutton_button.spriteState = spriteState2;
+        SpriteState daySpriteState = timechangebutton_button.spriteState;
+        daySpriteState.pressedSprite = daySpritePressed;
+        timechangebutton_button.spriteState = daySpriteState;
     }
 
     /// <summary>
@@ -367,9 +364,9 @@ public class SettingPage : MonoBehaviour
             MonoSingleton<Garden>.Instance.autoTimeChangeTime = timeTimes[_currentTimeTimeIndex] * 60f;
             timechangetimetext_textmeshprougui.text = timeTimes[_currentTimeTimeIndex].ToString(CultureInfo.InvariantCulture);
             autochangebutton_image.sprite = autoTimeOpenSprite;
-            SpriteState spriteState2 = timechangetimeincreasebutton_button.spriteState;
-            spriteState2.pressedSprite = autoTimeOpenPressedSprite;
-            timechangetimeincreasebutton_button.spriteState = spriteState2;
+            SpriteState spriteState = timechangetimeincreasebutton_button.spriteState;
+            spriteState.pressedSprite = autoTimeOpenPressedSprite;
+            timechangetimeincreasebutton_button.spriteState = spriteState;
             MonoSingleton<SaveManager>.Instance.gameData.settingData.isOpenAutoTime = true;
         }
         MonoSingleton<SaveManager>.Instance.gameData.settingData.autoTimeIndex = _currentTimeTimeIndex;
