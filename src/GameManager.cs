@@ -276,7 +276,7 @@ public class GameManager : MonoSingleton<GameManager>
         var hasData = true;
         MonoSingleton<DataEventChannel>.Instance.Raise_Rarity_RandomAll(_currentRarity, so =>
         {
-            if ((object)so is not MushRoomSO data)
+            if (so is not MushRoomSO data)
             {
                 // No data of that rarity came back, so the spawned object is removed and not
                 // registered with the garden below.
