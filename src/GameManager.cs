@@ -345,20 +345,20 @@ public class GameManager : MonoSingleton<GameManager>
     /// </summary>
     public void AddCoin(int nums)
     {
-        var instance = MonoSingleton<SaveManager>.Instance;
-        int tempNum = coins;
+        var saveManager = MonoSingleton<SaveManager>.Instance;
+        int previousCoins = coins;
         coins += nums;
-        instance.gameData.currentCoins = coins;
-        instance.gameData.totalCoinsCollectedNew += nums;
-        OnCoinChanged?.Invoke(tempNum, coins);
+        saveManager.gameData.currentCoins = coins;
+        saveManager.gameData.totalCoinsCollectedNew += nums;
+        OnCoinChanged?.Invoke(previousCoins, coins);
 
-        if (instance.gameData.neverShowReviewTip)
+        if (saveManager.gameData.neverShowReviewTip)
         {
             return;
         }
 
         // Counts toward the review tip only while that tip can still appear.
-        instance.gameData.tipCoinNumTemp += nums;
+        saveManager.gameData.tipCoinNumTemp += nums;
     }
 
     public bool BuyItem(int price)
@@ -370,11 +370,11 @@ public class GameManager : MonoSingleton<GameManager>
             return false;
         }
 
-        int tempNum = coins;
+        int previousCoins = coins;
         // Spending does not change totalCoinsCollectedNew.
         coins -= price;
         MonoSingleton<SaveManager>.Instance.gameData.currentCoins = coins;
-        OnCoinChanged?.Invoke(tempNum, coins);
+        OnCoinChanged?.Invoke(previousCoins, coins);
         return true;
     }
 
@@ -451,17 +451,17 @@ public class GameManager : MonoSingleton<GameManager>
 
     public void GetCurrentLibraryMushroomNums()
     {
-        int num = 0;
+        int normalMushroomNums = 0;
         foreach (var item in MonoSingleton<SaveManager>.Instance.gameData.LibraryMushroomDataDic)
         {
             // Adds up the held counts of the normal mushrooms (no add-on group, or DLC0).
             if (item.Value.dlcGroup is DLCGroup.None or DLCGroup.DLC0)
             {
-                num += item.Value.nums;
+                normalMushroomNums += item.Value.nums;
             }
         }
 
-        currentLibraryNormalMushroomTotalNums = num;
+        currentLibraryNormalMushroomTotalNums = normalMushroomNums;
     }
 
     #endregion
