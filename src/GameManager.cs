@@ -416,8 +416,7 @@ public class GameManager : MonoSingleton<GameManager>
         {
             if (_sortingLayers[i].id == sortingLayerID)
             {
-                var sortingLayer = _sortingLayers[i - offset];
-                return sortingLayer.id;
+                return _sortingLayers[i - offset].id;
             }
         }
 
