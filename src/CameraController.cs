@@ -28,7 +28,7 @@ public class CameraController : MonoBehaviour {
     private PixelPerfectCamera _pixelPerfectCamera;
 
     private readonly Vector3 _vctRight = Vector3.right;
-    private readonly Vector3 _vector3 = Vector3.left;
+    private readonly Vector3 _vctLeft = Vector3.left;
     /// <summary>
     /// Pixel zoom factor, one of 1, 2 or 4; static, so shared by all instances.
     /// </summary>
@@ -124,7 +124,7 @@ public class CameraController : MonoBehaviour {
         else if (mousePosition.x <= widthEdgeSize && mousePosition.y <= heightEdgeSize) {
             _timer += Time.deltaTime;
             if (_timer >= _sumTime) {
-                transform.Translate(_vector3 * (moveSpeed * _speedOffset * Time.deltaTime));
+                transform.Translate(_vctLeft * (moveSpeed * _speedOffset * Time.deltaTime));
                 MonoSingleton<SaveManager>.Instance.gameData.settingData.GamePosXOffset = transform.position.x;
             }
         }
