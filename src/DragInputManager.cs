@@ -85,13 +85,13 @@ public class DragInputManager : MonoSingleton<DragInputManager>
             // leaves a 1.01 gap, just past the ray's reach.
             hitPosition = hitPosition + Vector2.right * (checkLength-(hitPosition-raycastHit2DLeft.point).magnitude+0.01f);
 
-            return CheckSidesHasObject(hitPosition, checkLength, colliderLayer);
+            return CheckSidesAreClear(hitPosition, checkLength, colliderLayer);
         }
         else if (raycastHit2DLeft == false && raycastHit2DRight != false)
         {
             hitPosition = hitPosition + Vector2.left * (checkLength - (hitPosition - raycastHit2DRight.point).magnitude + 0.01f);
 
-            return CheckSidesHasObject(hitPosition, checkLength, colliderLayer);
+            return CheckSidesAreClear(hitPosition, checkLength, colliderLayer);
         }
         else
         {
@@ -99,7 +99,7 @@ public class DragInputManager : MonoSingleton<DragInputManager>
         }
     }
     
-    private bool CheckSidesHasObject(Vector2 position,float checkLength, LayerMask colliderLayer)
+    private bool CheckSidesAreClear(Vector2 position,float checkLength, LayerMask colliderLayer)
     {
         var raycastHit2DRight = Physics2D.Raycast(position, Vector2.right, checkLength, colliderLayer);
         var raycastHit2DLeft = Physics2D.Raycast(position, Vector2.left, checkLength, colliderLayer);
