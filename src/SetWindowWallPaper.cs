@@ -76,9 +76,9 @@ public class SetWindowWallPaper : MonoBehaviour
         targetWindowHandler = target;
 
         RECT screenPos = GetCurrentScreenInfo();
-        var backgrandHandler = GetBackground();
+        var backgroundHandler = GetBackground();
 
-        if (backgrandHandler == IntPtr.Zero)
+        if (backgroundHandler == IntPtr.Zero)
         {
             Debug.LogError("Failed to find wallpaper window!");
             yield break;
@@ -93,7 +93,7 @@ public class SetWindowWallPaper : MonoBehaviour
         }
 
         // 4. 挂载窗口
-        SetParent(targetWindowHandler, backgrandHandler);
+        SetParent(targetWindowHandler, backgroundHandler);
 
         // This replaces the whole style value, so caption and border bits are dropped rather than
         // combined.
@@ -106,13 +106,13 @@ public class SetWindowWallPaper : MonoBehaviour
         // 设置窗口完全不透明（使用Alpha选项）
         SetLayeredWindowAttributes(targetWindowHandler, 0, 255, LWA_ALPHA);
 
-        RECT backgrandPos = new RECT();
-        GetWindowRect(backgrandHandler, ref backgrandPos);
+        RECT backgroundPos = new RECT();
+        GetWindowRect(backgroundHandler, ref backgroundPos);
         // A child window's position is relative to its parent, so the monitor's screen origin is
         // shifted by the WorkerW origin. Example: WorkerW Left = -1920 and monitor Left = 0 give
         // adjustX = 1920.
-        int adjustX = screenPos.Left - backgrandPos.Left;
-        int adjustY = screenPos.Top - backgrandPos.Top;
+        int adjustX = screenPos.Left - backgroundPos.Left;
+        int adjustY = screenPos.Top - backgroundPos.Top;
         // SWP_FRAMECHANGED is needed so the replaced styles above take effect. The window is sized
         // to the full monitor rectangle, including the taskbar area.
         SetWindowPos(targetWindowHandler, 0, adjustX, adjustY, screenPos.Width, screenPos.Height,
@@ -195,19 +195,19 @@ public class SetWindowWallPaper : MonoBehaviour
                 EnumWindows((topHandle, topParamHandle) =>
                 {
                     //只遍历目标窗口
-                    IntPtr defiewHandle = FindWindowEx(topHandle, IntPtr.Zero, "SHELLDLL_DefView", null);
-                    if (defiewHandle != IntPtr.Zero)
+                    IntPtr defViewHandle = FindWindowEx(topHandle, IntPtr.Zero, "SHELLDLL_DefView", null);
+                    if (defViewHandle != IntPtr.Zero)
                     {
                         //找到目标窗口，缓存桌面点击窗口1，2（用于透传事件）
-                        Debug.Log("(win1124H2)SHELLDLL_DefView窗口: " + defiewHandle.ToString());
+                        Debug.Log("(win1124H2)SHELLDLL_DefView窗口: " + defViewHandle.ToString());
                         // In this layout the wallpaper WorkerW is a child of the same top window,
                         // found by searching after the SHELLDLL_DefView sibling. If it is missing,
                         // Zero is returned and the caller logs the error.
-                        workerw = FindWindowEx(topHandle, defiewHandle, "workerw", null);
+                        workerw = FindWindowEx(topHandle, defViewHandle, "workerw", null);
 
-                        clickWindow1 = defiewHandle;
+                        clickWindow1 = defViewHandle;
                         // find both windows for impl transparent window
-                        clickWindow2 = FindWindowEx(defiewHandle, IntPtr.Zero, "SysListView32", null);
+                        clickWindow2 = FindWindowEx(defViewHandle, IntPtr.Zero, "SysListView32", null);
                         Debug.Log("点击窗口：" + clickWindow1.ToString() + ", " + clickWindow2.ToString());
 
                         // Returning false stops EnumWindows at the first top window that holds
