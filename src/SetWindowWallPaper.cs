@@ -604,27 +604,27 @@ public class UnityContextMenu : MonoBehaviour
 
         notifyIcon.DoubleClick += NotifyIcon_DoubleClick;
 
-        System.Windows.Forms.MenuItem menuItem2 = new System.Windows.Forms.MenuItem();
-        menuItem2.Click += OnSetTopClick;
-        menuItem2.Index = 2;
-        menuItem2.Text = "置顶";
+        System.Windows.Forms.MenuItem topItem = new System.Windows.Forms.MenuItem();
+        topItem.Click += OnSetTopClick;
+        topItem.Index = 2;
+        topItem.Text = "置顶";
 
-        System.Windows.Forms.MenuItem menuItem1 = new System.Windows.Forms.MenuItem();
-        menuItem1.Click += OnRestoreWindowClick;
-        menuItem1.Index = 1;
-        menuItem1.Text = "恢复最小化";
+        System.Windows.Forms.MenuItem restoreItem = new System.Windows.Forms.MenuItem();
+        restoreItem.Click += OnRestoreWindowClick;
+        restoreItem.Index = 1;
+        restoreItem.Text = "恢复最小化";
 
-        System.Windows.Forms.MenuItem menuItem3 = new System.Windows.Forms.MenuItem();
-        menuItem3.Click += OnExitClick;
-        menuItem3.Index = 1;
-        menuItem3.Text = "退出游戏";
+        System.Windows.Forms.MenuItem exitItem = new System.Windows.Forms.MenuItem();
+        exitItem.Click += OnExitClick;
+        exitItem.Index = 1;
+        exitItem.Text = "退出游戏";
 
         System.Windows.Forms.ContextMenu contextMenu = new System.Windows.Forms.ContextMenu();
         // The menu shows items in the order of these Add calls, not the order of their Index
         // values.
-        contextMenu.MenuItems.Add(menuItem2);
-        contextMenu.MenuItems.Add(menuItem3);
-        contextMenu.MenuItems.Add(menuItem1);
+        contextMenu.MenuItems.Add(topItem);
+        contextMenu.MenuItems.Add(exitItem);
+        contextMenu.MenuItems.Add(restoreItem);
 
         notifyIcon.ContextMenu = contextMenu;
     }
