@@ -674,13 +674,13 @@ public class UnityContextMenu : MonoBehaviour
                 // readable.
                 Color color = texture.GetPixel(x, texture.height - 1 - y);
                 // 将Unity的Color转换为System.Drawing,Color，注意Unity颜色通道为0-1浮点数，而System.Drawing.Color为0-255整数
-                System.Drawing.Color pmyColor = System.Drawing.Color.FromArgb(
+                System.Drawing.Color pixelColor = System.Drawing.Color.FromArgb(
                     (int)(color.a * 255), // 从这里获取透明度 (A)
                     (int)(color.r * 255),
                     (int)(color.g * 255),
                     (int)(color.b * 255)
                 );
-                bitmap.SetPixel(x, y, pmyColor);
+                bitmap.SetPixel(x, y, pixelColor);
             }
         }
         return System.Drawing.Icon.FromHandle(bitmap.GetHicon());
