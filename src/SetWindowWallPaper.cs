@@ -76,9 +76,9 @@ public class SetWindowWallPaper : MonoBehaviour
         targetWindowHandler = target;
 
         RECT screenPos = GetCurrentScreenInfo();
-        var backgrandHandler = GetBackground();
+        var backgroundHandler = GetBackground();
 
-        if (backgrandHandler == IntPtr.Zero)
+        if (backgroundHandler == IntPtr.Zero)
         {
             Debug.LogError("Failed to find wallpaper window!");
             yield break;
@@ -93,7 +93,7 @@ public class SetWindowWallPaper : MonoBehaviour
         }
 
         // 4. 挂载窗口
-        SetParent(targetWindowHandler, backgrandHandler);
+        SetParent(targetWindowHandler, backgroundHandler);
 
         // This replaces the whole style value, so caption and border bits are dropped rather than
         // combined.
@@ -106,13 +106,13 @@ public class SetWindowWallPaper : MonoBehaviour
         // 设置窗口完全不透明（使用Alpha选项）
         SetLayeredWindowAttributes(targetWindowHandler, 0, 255, LWA_ALPHA);
 
-        RECT backgrandPos = new RECT();
-        GetWindowRect(backgrandHandler, ref backgrandPos);
+        RECT backgroundPos = new RECT();
+        GetWindowRect(backgroundHandler, ref backgroundPos);
         // A child window's position is relative to its parent, so the monitor's screen origin is
         // shifted by the WorkerW origin. Example: WorkerW Left = -1920 and monitor Left = 0 give
         // adjustX = 1920.
-        int adjustX = screenPos.Left - backgrandPos.Left;
-        int adjustY = screenPos.Top - backgrandPos.Top;
+        int adjustX = screenPos.Left - backgroundPos.Left;
+        int adjustY = screenPos.Top - backgroundPos.Top;
         // SWP_FRAMECHANGED is needed so the replaced styles above take effect. The window is sized
         // to the full monitor rectangle, including the taskbar area.
         SetWindowPos(targetWindowHandler, 0, adjustX, adjustY, screenPos.Width, screenPos.Height,
@@ -195,19 +195,19 @@ public class SetWindowWallPaper : MonoBehaviour
                 EnumWindows((topHandle, topParamHandle) =>
                 {
                     //只遍历目标窗口
-                    IntPtr defiewHandle = FindWindowEx(topHandle, IntPtr.Zero, "SHELLDLL_DefView", null);
-                    if (defiewHandle != IntPtr.Zero)
+                    IntPtr defViewHandle = FindWindowEx(topHandle, IntPtr.Zero, "SHELLDLL_DefView", null);
+                    if (defViewHandle != IntPtr.Zero)
                     {
                         //找到目标窗口，缓存桌面点击窗口1，2（用于透传事件）
-                        Debug.Log("(win1124H2)SHELLDLL_DefView窗口: " + defiewHandle.ToString());
+                        Debug.Log("(win1124H2)SHELLDLL_DefView窗口: " + defViewHandle.ToString());
                         // In this layout the wallpaper WorkerW is a child of the same top window,
                         // found by searching after the SHELLDLL_DefView sibling. If it is missing,
                         // Zero is returned and the caller logs the error.
-                        workerw = FindWindowEx(topHandle, defiewHandle, "workerw", null);
+                        workerw = FindWindowEx(topHandle, defViewHandle, "workerw", null);
 
-                        clickWindow1 = defiewHandle;
+                        clickWindow1 = defViewHandle;
                         // find both windows for impl transparent window
-                        clickWindow2 = FindWindowEx(defiewHandle, IntPtr.Zero, "SysListView32", null);
+                        clickWindow2 = FindWindowEx(defViewHandle, IntPtr.Zero, "SysListView32", null);
                         Debug.Log("点击窗口：" + clickWindow1.ToString() + ", " + clickWindow2.ToString());
 
                         // Returning false stops EnumWindows at the first top window that holds
@@ -604,27 +604,27 @@ public class UnityContextMenu : MonoBehaviour
 
         notifyIcon.DoubleClick += NotifyIcon_DoubleClick;
 
-        System.Windows.Forms.MenuItem menuItem2 = new System.Windows.Forms.MenuItem();
-        menuItem2.Click += OnSetTopClick;
-        menuItem2.Index = 2;
-        menuItem2.Text = "置顶";
+        System.Windows.Forms.MenuItem topItem = new System.Windows.Forms.MenuItem();
+        topItem.Click += OnSetTopClick;
+        topItem.Index = 2;
+        topItem.Text = "置顶";
 
-        System.Windows.Forms.MenuItem menuItem1 = new System.Windows.Forms.MenuItem();
-        menuItem1.Click += OnRestoreWindowClick;
-        menuItem1.Index = 1;
-        menuItem1.Text = "恢复最小化";
+        System.Windows.Forms.MenuItem restoreItem = new System.Windows.Forms.MenuItem();
+        restoreItem.Click += OnRestoreWindowClick;
+        restoreItem.Index = 1;
+        restoreItem.Text = "恢复最小化";
 
-        System.Windows.Forms.MenuItem menuItem3 = new System.Windows.Forms.MenuItem();
-        menuItem3.Click += OnExitClick;
-        menuItem3.Index = 1;
-        menuItem3.Text = "退出游戏";
+        System.Windows.Forms.MenuItem exitItem = new System.Windows.Forms.MenuItem();
+        exitItem.Click += OnExitClick;
+        exitItem.Index = 1;
+        exitItem.Text = "退出游戏";
 
         System.Windows.Forms.ContextMenu contextMenu = new System.Windows.Forms.ContextMenu();
         // The menu shows items in the order of these Add calls, not the order of their Index
         // values.
-        contextMenu.MenuItems.Add(menuItem2);
-        contextMenu.MenuItems.Add(menuItem3);
-        contextMenu.MenuItems.Add(menuItem1);
+        contextMenu.MenuItems.Add(topItem);
+        contextMenu.MenuItems.Add(exitItem);
+        contextMenu.MenuItems.Add(restoreItem);
 
         notifyIcon.ContextMenu = contextMenu;
     }
@@ -674,13 +674,13 @@ public class UnityContextMenu : MonoBehaviour
                 // readable.
                 Color color = texture.GetPixel(x, texture.height - 1 - y);
                 // 将Unity的Color转换为System.Drawing,Color，注意Unity颜色通道为0-1浮点数，而System.Drawing.Color为0-255整数
-                System.Drawing.Color pmyColor = System.Drawing.Color.FromArgb(
+                System.Drawing.Color pixelColor = System.Drawing.Color.FromArgb(
                     (int)(color.a * 255), // 从这里获取透明度 (A)
                     (int)(color.r * 255),
                     (int)(color.g * 255),
                     (int)(color.b * 255)
                 );
-                bitmap.SetPixel(x, y, pmyColor);
+                bitmap.SetPixel(x, y, pixelColor);
             }
         }
         return System.Drawing.Icon.FromHandle(bitmap.GetHicon());
