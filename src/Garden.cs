@@ -830,7 +830,7 @@ public class Garden : MonoSingleton<Garden>
             {
                 MonoSingleton<Tips>.Instance.ShowTip(
                     MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(78),
-                    MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(70), 0.5f,
+                    MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization((uint)TipUI.Common), 0.5f,
                     isOn =>
                     {
                         MonoSingleton<SaveManager>.Instance.gameData.neverShowNotEnoughSpaceToPlantMushroomTip =

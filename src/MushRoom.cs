@@ -1658,7 +1658,7 @@ public class MushRoom : MonoBehaviour, IReusableObject
                 {
                     MonoSingleton<Tips>.Instance.ShowTip(
                         MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(79),
-                        MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(70),
+                        MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization((uint)TipUI.Common),
                         1, 1,
                         (isOn) =>
                         {
@@ -1717,7 +1717,7 @@ public class MushRoom : MonoBehaviour, IReusableObject
         if (!MonoSingleton<SaveManager>.Instance.gameData.neverShowMushroomCollectTip)
         {
             MonoSingleton<Tips>.Instance.ShowTip(MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(52),
-                MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(70), 1,
+                MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization((uint)TipUI.Common), 1,
                 (isOn) => { MonoSingleton<SaveManager>.Instance.gameData.neverShowMushroomCollectTip = isOn; });
         }
     }

@@ -63,7 +63,7 @@ public class MushRoomPool : MonoSingleton<MushRoomPool>
 
                 Tips.Instance.ShowTip(letterMessageBuilder.ToString(),
                     GameManager.Instance.localizationMgr.GetLocalization(
-                        70u),
+                        (uint)TipUI.Common),
                     1f,
                     isOn =>
                     {
