@@ -334,7 +334,7 @@ public class WhiteNoiseManager : MonoSingleton<WhiteNoiseManager>
             return;
         MonoSingleton<Tips>.Instance.ShowTip(
             MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(73u),
-            MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(70u), 1f,
+            MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization((uint)TipUI.Common), 1f,
             delegate (bool isOn) { MonoSingleton<SaveManager>.Instance.gameData.neverShowweatherTip = isOn; });
     }
 }
