@@ -101,7 +101,7 @@ public class CreditsButton : MonoBehaviour
             // The tip callback stores the checkbox state so the tip can be turned off for good.
             if (!MonoSingleton<SaveManager>.Instance.gameData.neverShowCreditsDollTip)
             {
-                MonoSingleton<Tips>.Instance.ShowTip( MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(83),MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(70),0.1f,(isOn)=>
+                MonoSingleton<Tips>.Instance.ShowTip( MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization(83),MonoSingleton<GameManager>.Instance.localizationMgr.GetLocalization((uint)TipUI.Common),0.1f,(isOn)=>
                 {
                     MonoSingleton<SaveManager>.Instance.gameData.neverShowCreditsDollTip = isOn;
                 });
