@@ -328,17 +328,19 @@ public class GardenTests : GameTest
     [Fact]
     public void TheShovelCollectsTheMatureOneClickedAndCollectAllComesAfterTwoAreCollected()
     {
-        var names = Plant(MushroomGrowthType.Mature, ("MUSHROOM_Level1_1", -4f), ("MUSHROOM_Level1_2", -6f), ("MUSHROOM_Level2_41", 2f));
-        var starter = Garden.currentMushrooms.Single(m => m.mushRoomSO.objectID == "MUSHROOM_Level3_30");
+        var names = Plant(MushroomGrowthType.Mature, ("MUSHROOM_Level1_1", -4f), ("MUSHROOM_Level1_2", -6f), ("MUSHROOM_Level2_41", 2f),
+            ("MUSHROOM_Level3_30", 5f));
+        var starter = Garden.currentMushrooms.Single(m => m.mushRoomSO.objectID == "MUSHROOM_Level3_30" && m.name != names[3]);
         var seedling = Garden.currentMushrooms.Single(m => m.mushRoomSO.objectID == "MUSHROOM_Level2_40");
         Assert.DoesNotContain("CollectAllMushroom", Do("click Game/World/Garden/WoodBox", "ls Game/Canvas/GameUI"));
 
         // Collect mode: the shovel follows the mouse; a click on a growing one does nothing, on a mature one collects it.
-        Do("click Game/Canvas/GameUI/CollectModeButton");
+        Do("wait 1", "click Game/Canvas/GameUI/CollectModeButton");
         Assert.True(MonoSingleton<GameManager>.Instance.isInCollectMode);
         Assert.Contains("ShovelCursor", Do("ls Game/World"));
         Do("click " + PathOf(seedling));
         Assert.Contains(seedling, Garden.currentMushrooms);
+        // A second in, its click starts its timed animation, which the collection stops in the same frame.
         Do("click " + PathOf(starter));
         Assert.DoesNotContain(starter, Garden.currentMushrooms);
         Assert.Equal(1, Data.LibraryMushroomDataDic["MUSHROOM_Level3_30"].nums);
@@ -347,6 +349,9 @@ public class GardenTests : GameTest
         Assert.DoesNotContain("ShovelCursor", Do("ls Game/World"));
         Do("click " + PathOf(Mushroom(names[0])));
         Assert.Contains(Mushroom(names[0]), Garden.currentMushrooms);
+        // A timed animation started later still ends.
+        Assert.Contains("animator interact", Do("click " + PathOf(Mushroom(names[3])), "ls " + PathOf(Mushroom(names[3])) + "/Sprite"));
+        Assert.Contains("animator Idle", Do("wait 2.1", "ls " + PathOf(Mushroom(names[3])) + "/Sprite"));
 
         // A second one collected (from the status bar) unlocks collect all, which takes every mature one.
         Do("rclick " + PathOf(Mushroom(names[2])), "click Game/Canvas/StatusBar/Collect");

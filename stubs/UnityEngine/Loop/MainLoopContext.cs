@@ -106,7 +106,7 @@ namespace UnityEngine
             {
                 if (list.Count == 0) return;
                 foreach (Timer timer in list)
-                    if (TimerState.GetValue(timer) is Task task && task.GetType() == DelayPromise && (long)TimerDue.GetValue(timer) > 0)
+                    if (TimerState.GetValue(timer) is Task task && task.GetType() == DelayPromise && !task.IsCompleted && (long)TimerDue.GetValue(timer) > 0)
                         Found.Add(timer);
             }
             foreach (var timer in Found)
