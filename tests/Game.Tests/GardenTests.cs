@@ -350,8 +350,11 @@ public class GardenTests : GameTest
         Do("click " + PathOf(Mushroom(names[0])));
         Assert.Contains(Mushroom(names[0]), Garden.currentMushrooms);
         // A timed animation started later still ends.
-        Assert.Contains("animator interact", Do("click " + PathOf(Mushroom(names[3])), "ls " + PathOf(Mushroom(names[3])) + "/Sprite"));
-        Assert.Contains("animator Idle", Do("wait 2.1", "ls " + PathOf(Mushroom(names[3])) + "/Sprite"));
+        var wave = Mushroom(names[3]);
+        Do("click " + PathOf(wave));
+        Assert.Contains("animator interact", Ls(wave, "/Sprite"));
+        Do("wait 2.1");
+        Assert.Contains("animator Idle", Ls(wave, "/Sprite"));
 
         // A second one collected (from the status bar) unlocks collect all, which takes every mature one.
         Do("rclick " + PathOf(Mushroom(names[2])), "click Game/Canvas/StatusBar/Collect");
